@@ -196,12 +196,12 @@ namespace AMP
                     // of the loop goes on.
                     try
                     {
-                        EvnoRexCds.ErrorReporting.ErrorUtil.ReportSilentMsg("Deleting file " + currentFile);
+                        AnyModalCds.ErrorReporting.ErrorUtil.ReportSilentMsg("Deleting file " + currentFile);
                         File.Delete(currentFile);
                     }
                     catch (Exception ex)
                     {
-                        EvnoRexCds.ErrorReporting.ErrorUtil.ReportSilentException(ex);
+                        AnyModalCds.ErrorReporting.ErrorUtil.ReportSilentException(ex);
                     }
                 }
             }

@@ -10,6 +10,7 @@ using AnyModalCds;
 using AnyModalCds.ServerAccess;
 using AnyModalCds.DataView;
 using AnyModalCds.DataModel;
+using ErrorReporting = AnyModalCds.ErrorReporting;
 
 namespace AMP.DocumentModel
 {

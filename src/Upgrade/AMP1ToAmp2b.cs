@@ -3,7 +3,6 @@ using System.Data;
 using System.Windows.Forms;
 using AMP.DocumentModel;
 using Microsoft.Office.Interop.Word;
-using Janus.Windows.UI.CommandBars;
 
 namespace AMP.Upgrade
 {

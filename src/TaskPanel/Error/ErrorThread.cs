@@ -13,7 +13,6 @@ using AnyModalCds;
 
 using AMP.TaskPanel.Error;
 using AMP.DocumentModel;
-using AMP.TypeFaces;
 
 namespace AMP.TaskPanel.Error {
     /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using Microsoft.Office.Tools.Word;
 using System.Windows.Forms;
 using Microsoft.Office.Interop.Word;
  

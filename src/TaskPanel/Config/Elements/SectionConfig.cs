@@ -111,7 +111,7 @@ namespace AMP.TaskPanel.Config.Elements
             // The written-form cache is loaded only while connected.
             if (WordTools.IsConnected())
             {
-                AMP.DocumentModel.WrittenFormCache.loadData("LOCAL", EvnoRexCds.ServerAccess.ServerAccessConfigDialog.getSingleton().Customer);
+                AMP.DocumentModel.WrittenFormCache.loadData("LOCAL", AnyModalCds.ServerAccess.ServerAccessConfigDialog.getSingleton().Customer);
             }
 
             ctrl_ = ctrl;
@@ -132,7 +132,7 @@ namespace AMP.TaskPanel.Config.Elements
         {
             if (WordTools.IsConnected())
             {
-                AMP.DocumentModel.WrittenFormCache.loadData("LOCAL", EvnoRexCds.ServerAccess.ServerAccessConfigDialog.getSingleton().Customer);
+                AMP.DocumentModel.WrittenFormCache.loadData("LOCAL", AnyModalCds.ServerAccess.ServerAccessConfigDialog.getSingleton().Customer);
             }
 
             node_ = node;

@@ -1,0 +1,151 @@
+// Stand-in for the VSTO custom task panes (Microsoft.Office.Tools.CustomTaskPaneCollection/CustomTaskPane) and
+// Microsoft.Office.Core.MsoCTPDockPosition. A visible pane shows its control in a plain window titled with the
+// pane's title; the user closing that window hides the pane.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+namespace Microsoft.Office.Core
+{
+    public enum MsoCTPDockPosition
+    {
+        msoCTPDockPositionLeft = 0,
+        msoCTPDockPositionTop = 1,
+        msoCTPDockPositionRight = 2,
+        msoCTPDockPositionBottom = 3,
+        msoCTPDockPositionFloating = 4
+    }
+}
+
+namespace Microsoft.Office.Tools
+{
+    public class CustomTaskPaneCollection : IEnumerable<CustomTaskPane>, IDisposable
+    {
+        private List<CustomTaskPane> m_panes = new List<CustomTaskPane>();
+
+        public CustomTaskPaneCollection(Microsoft.VisualStudio.Tools.Applications.Runtime.IHostItemProvider hostItemProvider,
+            IServiceProvider serviceProvider, string primaryCookie, object container, string identifier)
+        {
+        }
+
+        public CustomTaskPane Add(UserControl control, string title)
+        {
+            CustomTaskPane pane = new CustomTaskPane(control, title);
+            m_panes.Add(pane);
+            return pane;
+        }
+
+        public bool Remove(CustomTaskPane customTaskPane)
+        {
+            customTaskPane.Close();
+            return m_panes.Remove(customTaskPane);
+        }
+
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
+        }
+
+        public void Dispose()
+        {
+            foreach (CustomTaskPane pane in m_panes.ToArray())
+            {
+                Remove(pane);
+            }
+        }
+
+        public IEnumerator<CustomTaskPane> GetEnumerator()
+        {
+            return m_panes.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+    }
+
+    public class CustomTaskPane
+    {
+        private Form m_form;
+        private bool m_closing;
+        private bool m_visible;
+
+        public event EventHandler VisibleChanged;
+
+        internal CustomTaskPane(UserControl control, string title)
+        {
+            m_form = new Form();
+            m_form.Text = title;
+            control.Dock = DockStyle.Fill;
+            m_form.Controls.Add(control);
+            m_form.FormClosing += new FormClosingEventHandler(m_form_FormClosing);
+        }
+
+        public string Title
+        {
+            get { return m_form.Text; }
+        }
+
+        public Microsoft.Office.Core.MsoCTPDockPosition DockPosition { get; set; }
+
+        public int Width
+        {
+            get { return m_form.Width; }
+            set { m_form.Width = value; }
+        }
+
+        public int Height
+        {
+            get { return m_form.Height; }
+            set { m_form.Height = value; }
+        }
+
+        public bool Visible
+        {
+            get { return m_visible; }
+            set
+            {
+                if (value == m_visible)
+                {
+                    return;
+                }
+                m_visible = value;
+                if (value)
+                {
+                    m_form.Show();
+                }
+                else
+                {
+                    m_form.Hide();
+                }
+                if (VisibleChanged != null)
+                {
+                    VisibleChanged(this, EventArgs.Empty);
+                }
+            }
+        }
+
+        internal void Close()
+        {
+            m_closing = true;
+            m_visible = false;
+            m_form.Close();
+            m_form.Dispose();
+        }
+
+        private void m_form_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            // Only the user closes the window this way; the pane is hidden, not removed.
+            if (!m_closing)
+            {
+                e.Cancel = true;
+                Visible = false;
+            }
+        }
+    }
+}
