@@ -259,8 +259,7 @@ namespace AMP.DocumentModel
         writtenFormXmlHash.Add(id, doc);
       }
       }
-      // When nothing was cached, this returns null; loadStructureModel then fails on doc.NameTable
-      // before its own null check.
+      // When nothing was cached, this returns null; the callers check for it.
       return (System.Xml.XmlDocument)writtenFormXmlHash[id];
     }
 
@@ -432,11 +431,11 @@ namespace AMP.DocumentModel
 
         System.Xml.XmlDocument doc = getWrittenForms(id, oid);
 
-        XmlNamespaceManager nsmgr = new XmlNamespaceManager(doc.NameTable);
-        nsmgr.AddNamespace("cds", "urn:cds");
-
         if (doc != null && ServerAccessConfigDialog.getSingleton().getServerAccess().isInternalVersionAtLeast(2420))
         {
+          XmlNamespaceManager nsmgr = new XmlNamespaceManager(doc.NameTable);
+          nsmgr.AddNamespace("cds", "urn:cds");
+
           foreach (XmlElement node in doc.GetElementsByTagName("VocabularyEntry"))
           {
             string code = node.SelectSingleNode("cds:code", nsmgr).InnerText;
@@ -559,6 +558,10 @@ namespace AMP.DocumentModel
       if (codeHash.Keys.Count == 0)
       {
         System.Xml.XmlDocument doc = getWrittenForms(id, oid);
+        if (doc == null)
+        {
+          return;
+        }
         Hashtable dictHash = new Hashtable();
 
         // normalized forms
@@ -1085,7 +1088,7 @@ namespace AMP.DocumentModel
 
         if (tagDomains.Length > 7)
         {
-          normalisedCache += "NormalizedForms" + oid.root.Replace("2.16.840.1.113883.3.21", "") + ".xml";
+          normalisedCache += "NormalizedForms" + id.Replace("2.16.840.1.113883.3.21", "") + ".xml";
         }
         else
         {
@@ -1182,7 +1185,7 @@ namespace AMP.DocumentModel
         string surfacedCache = ConfigurationManager.ConfigReader.GetValue("CommonDirectory", "");
         if (tagDomains.Length > 7)
         {
-          surfacedCache += "SurfaceForms" + oid.root.Replace("2.16.840.1.113883.3.21", "") + ".xml";
+          surfacedCache += "SurfaceForms" + id.Replace("2.16.840.1.113883.3.21", "") + ".xml";
         }
         else
         {
