@@ -392,7 +392,7 @@ namespace AMP.Upgrade
             else if (amp1Format == "March-01") { return "MMMM-yy"; }
             else if (amp1Format == "March 14, 2001") { return "MMMM d, yyyy"; }
             else if (amp1Format == "3/14/01 1:30 PM") { return "d/M/yyyy h:mm tt"; }
-            else if (amp1Format == "3/14/01 13:30") { return "d/M/yyyy h:mm"; }
+            else if (amp1Format == "3/14/01 13:30") { return "d/M/yyyy H:mm"; }
             else if (amp1Format == "M") { return "M"; }
             else if (amp1Format == "M-01") { return "M-yy"; }
             else if (amp1Format == "14-Mar-2001") { return "dd-MMM-yyyy"; }
