@@ -1093,7 +1093,7 @@ namespace AMP
             // The pane is removed and the ribbon refreshed only if the pane is actually shown.
             if (HasErrorCheckerTaskPane())
             {
-                RemoveErrorPanelTaskPane();
+                form.Invoke(new delegateVoid(RemoveErrorPanelTaskPane));
                 WordTools.Ribbon.UpdateRibbon();
             }
         }

@@ -13,7 +13,6 @@ using AnyModalCds;
 
 using AMP.TaskPanel.Error;
 using AMP.DocumentModel;
-using AMP.TypeFaces;
 
 namespace AMP.TaskPanel.Error {
     /// <summary>
@@ -456,10 +455,9 @@ namespace AMP.TaskPanel.Error {
                                         {
                                             hasCodesButNoDM = true;
                                         }
-                                        // The cache returns the code in brackets when it has no
-                                        // title for it. For example, code "X1" comes back as
-                                        // "[X1]", which marks it as unknown.
-                                        if (WrittenFormCache.getDisplayCodeTitle("LOCAL", sectionCode, false) == "[" + sectionCode + "]")
+                                        // A code without a structured title in the cache is
+                                        // unknown.
+                                        if (!WrittenFormCache.hasStructuredTitle("LOCAL", sectionCode))
                                         {
                                             // unknown code
                                             warningCount++;
@@ -620,9 +618,9 @@ namespace AMP.TaskPanel.Error {
                                 else
                                 {
                                     // At subsubsection level parentCode is the string built in the
-                                    // recursive call: the section code, "#", then the subsection
-                                    // code. The first two parts become the section and subsection
-                                    // codes.
+                                    // recursive call: the section code, FILTER_DELIMITER, then the
+                                    // subsection code. The first two parts become the section and
+                                    // subsection codes.
                                     pCode = parentCode.Split(WordTools.FILTER_DELIMITER)[0];
                                     sCode = parentCode.Split(WordTools.FILTER_DELIMITER)[1];
                                     ssCode = currSub;
@@ -639,7 +637,7 @@ namespace AMP.TaskPanel.Error {
                                     {
                                         hasCodesButNoDM = true;
                                     }
-                                    if (WrittenFormCache.getDisplayCodeTitle("LOCAL", currSub, false) == "[" + currSub + "]")
+                                    if (!WrittenFormCache.hasStructuredTitle("LOCAL", currSub))
                                     {
                                         // unknown code
                                         warningCount++;
@@ -655,7 +653,7 @@ namespace AMP.TaskPanel.Error {
                         // again using only the first filter.
                         if (i == 0 && suborsubsubElemName == WordTools.ELEM_SUBSECTION)
                         {
-                            checkSubSectionWarnings(xn, WordTools.ELEM_SUBSUBSECTION, parentCode + "#" + newsectionCode, isGroupOrdering);
+                            checkSubSectionWarnings(xn, WordTools.ELEM_SUBSUBSECTION, parentCode + WordTools.FILTER_DELIMITER + newsectionCode, isGroupOrdering);
                         }
                     }
                 }
@@ -850,7 +848,7 @@ namespace AMP.TaskPanel.Error {
                                         {
                                             hasCodesButNoDM = true;
                                         }
-                                        if (WrittenFormCache.getDisplayCodeTitle("LOCAL", sectionCode, false) == "[" + sectionCode + "]")
+                                        if (!WrittenFormCache.hasStructuredTitle("LOCAL", sectionCode))
                                         {
                                             // unknown code
                                             warningCount++;
@@ -1016,7 +1014,7 @@ namespace AMP.TaskPanel.Error {
                                     {
                                         hasCodesButNoDM = true;
                                     }
-                                    if (WrittenFormCache.getDisplayCodeTitle("LOCAL", currSub, false) == "[" + currSub + "]")
+                                    if (!WrittenFormCache.hasStructuredTitle("LOCAL", currSub))
                                     {
                                         // unknown code
                                         warningCount++;
@@ -1030,7 +1028,7 @@ namespace AMP.TaskPanel.Error {
                         }
                         if (i == 0 && suborsubsubElemName == WordTools.ELEM_SUBSECTION)
                         {
-                            checkSubSectionWarnings(xn, WordTools.ELEM_SUBSUBSECTION, parentCode + "#" + newsectionCode, isGroupOrdering);
+                            checkSubSectionWarnings(xn, WordTools.ELEM_SUBSUBSECTION, parentCode + WordTools.FILTER_DELIMITER + newsectionCode, isGroupOrdering);
                         }
                     }
                 }
