@@ -196,12 +196,12 @@ namespace AMP
                     // of the loop goes on.
                     try
                     {
-                        EvnoRexCds.ErrorReporting.ErrorUtil.ReportSilentMsg("Deleting file " + currentFile);
+                        AnyModalCds.ErrorReporting.ErrorUtil.ReportSilentMsg("Deleting file " + currentFile);
                         File.Delete(currentFile);
                     }
                     catch (Exception ex)
                     {
-                        EvnoRexCds.ErrorReporting.ErrorUtil.ReportSilentException(ex);
+                        AnyModalCds.ErrorReporting.ErrorUtil.ReportSilentException(ex);
                     }
                 }
             }
@@ -1093,7 +1093,7 @@ namespace AMP
             // The pane is removed and the ribbon refreshed only if the pane is actually shown.
             if (HasErrorCheckerTaskPane())
             {
-                RemoveErrorPanelTaskPane();
+                form.Invoke(new delegateVoid(RemoveErrorPanelTaskPane));
                 WordTools.Ribbon.UpdateRibbon();
             }
         }
