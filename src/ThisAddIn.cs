@@ -13,6 +13,7 @@ using Ribbon = Microsoft.Office.Tools.Ribbon;
 using AMP.CDA;
 using AMP.CDA.Wordtools;
 using AMP.CDA.Wordtools.Ribbon;
+using WordTools = AMP.WordDocumentTools.WordTools;
 
 
 namespace AMP

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Microsoft.Office.Tools;
 using Microsoft.Office.Interop.Word;
+using WordTools = AMP.WordDocumentTools.WordTools;
 
 namespace AMP.Controls
 {

@@ -3,6 +3,7 @@ using System.Data;
 using System.Windows.Forms;
 using AMP.DocumentModel;
 using Microsoft.Office.Interop.Word;
+using WordTools = AMP.WordDocumentTools.WordTools;
 
 namespace AMP.Upgrade
 {

@@ -16,9 +16,9 @@ namespace AMP.WordDocumentTools
     {
         public enum SECTIONTYPES { SECTION, SUBSECTION, SUBSUBSECTION }
 
-        public const string AMP_NAMESPACE = "http://www.welrevan.com/AMP.xsd";
-        public const string ROOT_TAG = "AMP";
-        public const string ATTR_CTRLID = "CtrlID";
+        private const string AMP_NAMESPACE = "http://www.welrevan.com/AMP.xsd";
+        private const string ROOT_TAG = "AMP";
+        private const string ATTR_CTRLID = "CtrlID";
 
         public const string ELEM_SECTION = "Section";
         public const string ELEM_SUBSECTION = "SubSection";
@@ -463,15 +463,7 @@ namespace AMP.WordDocumentTools
 
         public static TemplateLibraryGroupEntry GetTemplate(string lib, string group, string entry)
         {
-            TemplateLibrary library = ThisAddIn.TemplateLibraryCollection.getLibCollection()[lib];
-            foreach (TemplateLibraryGroup g in library.Groups)
-            {
-                if (g.GroupName == group && g.GroupEntries.Contains(entry))
-                {
-                    return (TemplateLibraryGroupEntry)g.GroupEntries[entry];
-                }
-            }
-            throw new ArgumentException("No template " + entry + " in group " + group + " of library " + lib);
+            return ThisAddIn.TemplateLibraryCollection.getLibCollection()[lib].Groups[group].GroupEntries[entry];
         }
 
         /// <summary>Inserts at the range; a range that is not collapsed is replaced.</summary>
@@ -598,7 +590,7 @@ namespace AMP.WordDocumentTools
 
         public static bool IsConnected()
         {
-            return AnyModalCds.ServerAccess.ServerAccessConfigDialog.getSingleton().IsConnected;
+            return AnyModalCds.ServerAccess.ServerAccessConfigDialog.getSingleton().getServerAccess() != null;
         }
 
         /// <summary>The preview folder under the user's AMP folder, created if missing.</summary>

@@ -13,6 +13,7 @@ using AnyModalCds;
 
 using AMP.TaskPanel.Error;
 using AMP.DocumentModel;
+using WordTools = AMP.WordDocumentTools.WordTools;
 
 namespace AMP.TaskPanel.Error {
     /// <summary>

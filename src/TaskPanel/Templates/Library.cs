@@ -8,6 +8,7 @@ namespace AMP.TaskPanel.Templates
    using System.Data;
    using System.Drawing;
    using System.Windows.Forms;
+   using WordTools = AMP.WordDocumentTools.WordTools;
 
    /// <summary>
    /// Side panel for one template library group. Raises UIUpdateRequest on every updateUI, and

@@ -1,5 +1,6 @@
 using System;
 using Word = Microsoft.Office.Interop.Word;
+using WordTools = AMP.WordDocumentTools.WordTools;
 
 namespace AMP.TaskPanel.Config.Elements
 {

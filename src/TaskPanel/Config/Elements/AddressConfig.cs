@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Microsoft.Office.Interop.Word;
+using WordTools = AMP.WordDocumentTools.WordTools;
  
 
 namespace AMP.TaskPanel.Config.Elements

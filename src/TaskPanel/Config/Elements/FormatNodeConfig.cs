@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Microsoft.Office.Interop.Word;
+using WordTools = AMP.WordDocumentTools.WordTools;
 
 namespace AMP.TaskPanel.Config.Elements
 {

@@ -2,6 +2,7 @@ using System.Windows.Forms;
 using System;
 using Microsoft;
 using Microsoft.Office.Interop.Word;
+using WordTools = AMP.WordDocumentTools.WordTools;
 
 namespace AMP.TaskPanel.Config.Elements
 {

@@ -5,6 +5,7 @@ using Microsoft.Office.Interop.Word;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop;
 using System.Runtime.InteropServices.ComTypes;
+using WordTools = AMP.WordDocumentTools.WordTools;
 
 namespace AMP.TaskPanel.Config.Elements
 {

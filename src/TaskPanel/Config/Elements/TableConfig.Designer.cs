@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Microsoft.Office.Interop.Word;
 
 using AnyModalCds.ErrorReporting;
+using WordTools = AMP.WordDocumentTools.WordTools;
 
 namespace AMP.TaskPanel.Config.Elements
 {
