@@ -974,6 +974,11 @@ namespace AMP.TaskPanel.Config.Elements
             AddRemoveNode(WordTools.ELEM_BOOKMARKFORMAT, new string[] { WordTools.ELEM_BODY_FORMAT, WordTools.ELEM_TITLE_FORMAT });
         }
 
+        private void enumerationBox_CheckedChanged(object sender, EventArgs e)
+        {
+            AddRemoveNode(WordTools.ELEM_ENUMERATIONFORMAT, new string[] { WordTools.ELEM_BOOKMARKFORMAT, WordTools.ELEM_BODY_FORMAT, WordTools.ELEM_TITLE_FORMAT });
+        }
+
         private void AddRemoveNode(string element, string[] searchElements)
         {
             if (WordTools.useContentControls)
