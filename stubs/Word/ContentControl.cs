@@ -21,6 +21,7 @@ namespace Microsoft.Office.Interop.Word
             Tag = "";
             Title = "";
             BuildingBlockCategory = "";
+            m_placeholder.Value = "";
         }
 
         internal Story Story
@@ -127,7 +128,6 @@ namespace Microsoft.Office.Interop.Word
         private readonly XMLNode m_owner;
         private readonly string m_baseName;
         private string m_value;
-        private string m_validationErrorText = "";
 
         internal XMLNode(Span span, string baseName, string ns, string prefix)
         {
@@ -237,9 +237,10 @@ namespace Microsoft.Office.Interop.Word
             }
         }
 
+        // No schema is validated here (see Document.XMLSchemaViolations).
         public string get_ValidationErrorText(bool Advanced)
         {
-            return m_validationErrorText;
+            return "";
         }
     }
 

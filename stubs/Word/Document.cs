@@ -1,5 +1,5 @@
 // Stand-in for Word's object model (Microsoft.Office.Interop.Word): documents, their stories, sections,
-// variables and events. A document file is its WordML (Range.WordOpenXML) plus w:hdr stories and w:docVars.
+// variables and events; its file format is described in WordML.cs.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -3,6 +3,8 @@
 // content control (w:sdtPr: w:alias = Title, w:tag, w:id, w:placeholder/w:docPart w:val = placeholder
 // text; w:sdtContent), w:tbl/w:tr/w:tc and w:fldSimple are kept as spans, any element of another
 // namespace is an XML node with its attributes. Other w: elements are containers; *Pr elements are skipped.
+// A document file: <w:document> holding <w:body>, one <w:hdr w:type="(WdStoryType)"> per header or footer
+// story with text, and <w:docVars> with <w:docVar w:name=".." w:val=".."/> per variable.
 using System;
 using System.Collections.Generic;
 using System.IO;
