@@ -995,17 +995,10 @@ namespace AMP.TaskPanel.Config.Elements
                 {
                     Range insertRange = GetInsertPosition(searchElements);
 
-                    // The selection is made before the range is adjusted, so the selection and the
-                    // insert point can differ by one character.
+                    // GetInsertPosition has already moved one character past the found element, out
+                    // of it; moving back would put the new element inside the found one, or before
+                    // the section when nothing was found.
                     insertRange.Select();
-                    object unit = WdUnits.wdCharacter;
-                    object count = -1;
-                    // GetInsertPosition has already moved one character past the found element, so
-                    // this step takes it back. A title ending at 40 gives 41, then 40 again. With
-                    // nothing found, a section start S becomes S-1. The XML path below keeps the
-                    // extra character.
-                    insertRange.MoveEnd(ref unit, ref count);
-                    insertRange.Start = insertRange.End;
 
                     object missing = System.Type.Missing;
 
