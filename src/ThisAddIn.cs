@@ -649,8 +649,9 @@ namespace AMP
         {
             //updatepanel
             UpdateConfigurationPanel();
-            // Disabling the timer after the first tick makes it fire only once per delete.
-            t.Enabled = false;
+            // The timer that ticked is disabled, so each timer fires only once, even one already
+            // replaced in the field.
+            ((System.Windows.Forms.Timer)sender).Enabled = false;
         }
 
 
@@ -1117,6 +1118,66 @@ namespace AMP
                 form.Invoke(new delegateVoid(AddErrorCheckerTaskPane));
             }
             WordTools.Ribbon.UpdateRibbon();
+        }
+
+        /// <summary>
+        /// Startup: the invoke form, the libraries, the ribbon and the Word events
+        /// </summary>
+        /// <param name="sender">Sender</param>
+        /// <param name="e">EventArg</param>
+        private void ThisAddIn_Startup(object sender, System.EventArgs e)
+        {
+            form = new Form();
+            IntPtr handle = form.Handle;
+
+            TemplateLibraryCollection = TaskPanel.Templates.TemplateLibraryCollection.Load();
+            CdaLibrary = new CdaLibrary();
+
+            try
+            {
+                deleteOldPreviewFiles();
+            }
+            catch (Exception ex)
+            {
+                AnyModalCds.ErrorReporting.ErrorUtil.ReportSilentException(ex);
+            }
+
+            // The handlers call the ribbon without a check, so it is there before they are hooked.
+            WordTools.Ribbon = new AmpRibbon();
+
+            this.Application.DocumentBeforeClose += new Word.ApplicationEvents4_DocumentBeforeCloseEventHandler(Application_DocumentBeforeClose);
+            this.Application.DocumentBeforeSave += new Word.ApplicationEvents4_DocumentBeforeSaveEventHandler(Application_DocumentBeforeSave);
+            this.Application.XMLValidationError += new Word.ApplicationEvents4_XMLValidationErrorEventHandler(Application_XMLValidationError);
+            this.Application.XMLSelectionChange += new Word.ApplicationEvents4_XMLSelectionChangeEventHandler(Application_XMLSelectionChange);
+            this.Application.WindowSelectionChange += new Word.ApplicationEvents4_WindowSelectionChangeEventHandler(Application_WindowSelectionChange);
+            this.Application.DocumentOpen += new Word.ApplicationEvents4_DocumentOpenEventHandler(Application_DocumentOpen);
+            this.Application.NewDocument += new Word.ApplicationEvents4_NewDocumentEventHandler(Application_DocumentOpen);
+
+            foreach (Word.Document doc in this.Application.Documents)
+            {
+                Application_DocumentOpen(doc);
+            }
+            WordTools.Ribbon.UpdateRibbon();
+        }
+
+        /// <summary>
+        /// hooks the document events of an opened or new document and upgrades it
+        /// </summary>
+        /// <param name="Doc">document</param>
+        void Application_DocumentOpen(Word.Document Doc)
+        {
+            Doc.ContentControlBeforeContentUpdate += new Word.DocumentEvents2_ContentControlBeforeContentUpdateEventHandler(ThisAddIn_ContentControlBeforeContentUpdate);
+            Doc.ContentControlOnExit += new Word.DocumentEvents2_ContentControlOnExitEventHandler(ThisAddIn_ContentControlOnExit);
+            Doc.ContentControlOnEnter += new Word.DocumentEvents2_ContentControlOnEnterEventHandler(ThisAddIn_ContentControlOnEnter);
+            Doc.ContentControlBeforeDelete += new Word.DocumentEvents2_ContentControlBeforeDeleteEventHandler(ThisAddIn_ContentControlBeforeDelete);
+            Doc.XMLBeforeDelete += new Word.DocumentEvents2_XMLBeforeDeleteEventHandler(ThisAddIn_XMLBeforeDelete);
+
+            upgradeFilterSeperator();
+            if (Amp1ToAmp2b.isAMP1(Doc)
+                && MessageBox.Show("This document was made with AMP 1. Upgrade it now?", "AMP", MessageBoxButtons.YesNo) == DialogResult.Yes)
+            {
+                new Amp1ToAmp2b(Doc).upgrade();
+            }
         }
 
         #region VSTO generated code
