@@ -1,0 +1,153 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using AMP;
+using Xunit;
+using Word = Microsoft.Office.Interop.Word;
+using WordTools = AMP.WordDocumentTools.WordTools;
+
+namespace AMP.Tests
+{
+    [CollectionDefinition("AddIn")]
+    public class AddInCollection
+    {
+    }
+
+    /// <summary>
+    /// Starts ThisAddIn through the add-in runtime on a Word document the test gives (WordML text), with the
+    /// user's profile in a temporary folder; Dispose unloads it. Also: pumping messages, answering modal
+    /// dialogs, clicking the ribbon.
+    /// </summary>
+    public sealed class AddInFixture : IDisposable
+    {
+        public static readonly string Profile = Path.Combine(Path.GetTempPath(), "amp-tests-" + Process.GetCurrentProcess().Id);
+
+        public readonly Word.Application App;
+        public readonly Word.Document Doc;
+        public readonly ThisAddIn AddIn;
+
+        static AddInFixture()
+        {
+            Directory.CreateDirectory(Profile);
+            Environment.SetEnvironmentVariable("HOME", Profile);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Profile);
+        }
+
+        public AddInFixture(string wordML)
+        {
+            App = new Word.Application();
+            string file = Path.Combine(Profile, "doc" + Guid.NewGuid().ToString("N") + ".xml");
+            File.WriteAllText(file, wordML);
+            object path = file;
+            Doc = App.Documents.Open(ref path);
+            AddIn = new ThisAddIn();
+            AddIn.Load(App);
+        }
+
+        public void Dispose()
+        {
+            AddIn.Unload();
+            WordTools.Ribbon.Dispose();
+            foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+            {
+                f.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// Runs the message loop for the given time (timers, marshalled calls)
+        /// </summary>
+        public static void Pump(int ms)
+        {
+            Stopwatch w = Stopwatch.StartNew();
+            while (w.ElapsedMilliseconds < ms)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        /// <summary>
+        /// Runs act and answers the first modal dialog it opens with the given result; returns that dialog's
+        /// title, or null when none opened. A dialog not closed within 10 s is closed.
+        /// </summary>
+        public static string Answer(DialogResult answer, Action act)
+        {
+            string title = null;
+            Stopwatch w = Stopwatch.StartNew();
+            System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
+            t.Interval = 50;
+            t.Tick += delegate
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+                {
+                    if (f.Modal)
+                    {
+                        if (title == null)
+                        {
+                            title = f.Text;
+                            f.DialogResult = answer;
+                        }
+                        else if (w.ElapsedMilliseconds > 10000)
+                        {
+                            f.Close();
+                        }
+                    }
+                }
+            };
+            t.Start();
+            try
+            {
+                act();
+            }
+            finally
+            {
+                t.Dispose();
+            }
+            return title;
+        }
+
+        /// <summary>
+        /// The control with the given text in the ribbon's window
+        /// </summary>
+        public static T RibbonControl<T>(string text) where T : Control
+        {
+            Form ribbon = Application.OpenForms.Cast<Form>().First(f => f.Text == "Ribbon");
+            return Find<T>(ribbon, c => c.Text.StartsWith(text) || c.Name == text);
+        }
+
+        /// <summary>
+        /// Clicks a ribbon toggle button
+        /// </summary>
+        public static void ClickRibbon(string label)
+        {
+            CheckBox box = RibbonControl<CheckBox>(label);
+            Assert.True(box.Enabled, label + " is disabled");
+            box.Checked = !box.Checked;
+        }
+
+        /// <summary>
+        /// The first visible control of type T under parent that matches
+        /// </summary>
+        public static T Find<T>(Control parent, Func<T, bool> match) where T : Control
+        {
+            foreach (Control c in parent.Controls)
+            {
+                T found = c as T;
+                if (found != null && match(found))
+                {
+                    return found;
+                }
+                found = Find<T>(c, match);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+    }
+}
