@@ -1,0 +1,192 @@
+using System;
+using System.IO;
+using AMP.WordDocumentTools;
+using Xunit;
+using Word = Microsoft.Office.Interop.Word;
+
+namespace AMP.Tests
+{
+    /// <summary>
+    /// The rules the element editors rest on, through WordTools on a template opened in the Word
+    /// stand-in with the add-in started.
+    /// </summary>
+    [Collection("AddIn")]
+    public class WordToolsTests : IDisposable
+    {
+        private const string W = "http://schemas.openxmlformats.org/wordprocessingml/2006/main";
+
+        private readonly string m_dir;
+        private readonly Word.Application m_app = new Word.Application();
+        private readonly ThisAddIn m_addIn = new ThisAddIn();
+
+        public WordToolsTests()
+        {
+            m_dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(m_dir);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_dir);
+            m_addIn.Load(m_app);
+        }
+
+        public void Dispose()
+        {
+            m_addIn.Unload();
+            Directory.Delete(m_dir, true);
+        }
+
+        private static string Sdt(string tag, string content)
+        {
+            return "<w:sdt><w:sdtPr><w:tag w:val=\"" + tag + "\"/></w:sdtPr><w:sdtContent>" + content + "</w:sdtContent></w:sdt>";
+        }
+
+        private static string P(string text)
+        {
+            return "<w:p><w:r><w:t>" + text + "</w:t></w:r></w:p>";
+        }
+
+        private static string Section(string tag, string content)
+        {
+            return Sdt(tag, Sdt(WordTools.ELEM_TITLE_FORMAT, P("Title of " + tag)) + content);
+        }
+
+        // AMP > Section (own title) > SubSection (own title) > SubSubSection (no title of its own).
+        private static readonly string Template = Sdt("AMP",
+            Section(WordTools.ELEM_SECTION,
+                Section(WordTools.ELEM_SUBSECTION,
+                    Sdt(WordTools.ELEM_SUBSUBSECTION, P("Content of SubSubSection")))));
+
+        private Word.Document Open(string body, string name)
+        {
+            object path = Path.Combine(m_dir, name);
+            File.WriteAllText((string)path, "<w:document xmlns:w=\"" + W + "\"><w:body>" + body + "</w:body></w:document>");
+            return m_app.Documents.Open(ref path);
+        }
+
+        private static Word.ContentControl Find(string tag)
+        {
+            foreach (Word.ContentControl c in WordTools.GetActiveDocument().ContentControls)
+            {
+                if (c.Tag == tag) return c;
+            }
+            return null;
+        }
+
+        [Fact]
+        public void AttributesSurviveSaveAndReopenAndTravelWithTheControl()
+        {
+            Word.Document doc = Open(Template, "template.xml");
+            Word.ContentControl section = WordTools.GetChild(WordTools.GetMainDocumentAmpControl(), WordTools.ELEM_SECTION);
+            WordTools.SetFilter(section, false, new string[] { "Allergies", "Problems" });
+            WordTools.SetAttribute(section, WordTools.ATTR_DEFAULT_TEXT, "None \"known\" <yet>");
+            WordTools.SetAttribute(section, WordTools.ATTR_DEFAULT_TEXT, "None \"known\" <yet>");
+            WordTools.SetAttribute(Find(WordTools.ELEM_SUBSECTION), WordTools.ATTR_CHILDSECTION_PARA, "True");
+            WordTools.clearAllContentControlTitles();
+
+            object saved = Path.Combine(m_dir, "saved.xml");
+            doc.SaveAs(ref saved);
+            doc.Close();
+            Assert.Null(WordTools.GetActiveDocument());
+            m_app.Documents.Open(ref saved);
+
+            section = Find(WordTools.ELEM_SECTION);
+            Assert.Equal(new string[] { "Allergies", "Problems" }, WordTools.GetFilter(section, false, false));
+            Assert.Equal("None \"known\" <yet>", WordTools.GetAttribute(section, WordTools.ATTR_DEFAULT_TEXT, ""));
+            Assert.Equal("False", WordTools.GetAttribute(section, WordTools.ATTR_CHILDSECTION_PARA, "False"));
+            Assert.Equal("True", WordTools.GetAttribute(Find(WordTools.ELEM_SUBSECTION), WordTools.ATTR_CHILDSECTION_PARA, "False"));
+
+            // Copy the section as a library entry would, and insert it at the end of the document.
+            Word.Range r = section.Range;
+            r.Start -= 1;
+            r.End += 1;
+            r.Select();
+            string wordML = WordTools.getSelectionXML();
+            Word.Range end = WordTools.GetActiveDocument().Content;
+            end.Start = end.End;
+            end.Select();
+            WordTools.InsertXML(wordML, false);
+
+            int copies = 0;
+            foreach (Word.ContentControl c in WordTools.GetActiveDocument().ContentControls)
+            {
+                if (c.Tag == WordTools.ELEM_SECTION)
+                {
+                    copies++;
+                    Assert.Equal(new string[] { "Allergies", "Problems" }, WordTools.GetFilter(c, false, false));
+                    Assert.Equal("True", WordTools.GetAttribute(WordTools.GetChild(c, WordTools.ELEM_SUBSECTION), WordTools.ATTR_CHILDSECTION_PARA, ""));
+                }
+            }
+            Assert.Equal(2, copies);
+        }
+
+        [Fact]
+        public void GetChildFindsADirectChildAndNotAGrandchild()
+        {
+            Open(Template, "template.xml");
+            Word.ContentControl section = Find(WordTools.ELEM_SECTION);
+            Word.ContentControl sub = WordTools.GetChild(section, WordTools.ELEM_SUBSECTION);
+            Word.ContentControl subsub = WordTools.GetChild(sub, WordTools.ELEM_SUBSUBSECTION);
+
+            Assert.Null(WordTools.GetChild(section, WordTools.ELEM_SUBSUBSECTION));
+            Assert.Null(WordTools.GetChild(subsub, WordTools.ELEM_TITLE_FORMAT));
+            Assert.Equal("Title of SubSection\r", WordTools.GetChild(sub, WordTools.ELEM_TITLE_FORMAT).Range.Text);
+
+            // Removing the section's title leaves the sub-section's title alone.
+            WordTools.RemoveChild(section, WordTools.ELEM_TITLE_FORMAT);
+            Assert.Null(WordTools.GetChild(section, WordTools.ELEM_TITLE_FORMAT));
+            Assert.DoesNotContain("Title of Section", section.Range.Text);
+            Assert.NotNull(WordTools.GetChild(sub, WordTools.ELEM_TITLE_FORMAT));
+            Assert.Null(WordTools.GetChild((Word.ContentControl)null, WordTools.ELEM_TITLE_FORMAT));
+        }
+
+        [Fact]
+        public void FiltersRoundTripAndAnEmptyFilterGivesOneEmptyEntry()
+        {
+            Open(Template + "<ns0:AMP xmlns:ns0=\"http://www.welrevan.com/AMP.xsd\">" + P("Old") + "</ns0:AMP>", "template.xml");
+            Word.ContentControl section = Find(WordTools.ELEM_SECTION);
+            Assert.Equal(new string[] { "" }, WordTools.GetFilter(section, false, false));
+
+            WordTools.SetFilter(section, true, new string[] { "11450-4", "10160-0" });
+            Assert.Equal(new string[] { "11450-4", "10160-0" }, WordTools.GetFilter(section, true, false));
+            WordTools.SetFilter(section, true, new string[0]);
+            Assert.Equal(new string[] { "" }, WordTools.GetFilter(section, true, false));
+
+            Word.XMLNode node = WordTools.getAMPNode();
+            Assert.Equal(new string[] { "" }, WordTools.GetFilter(node, false));
+            WordTools.SetFilter(node, false, new string[] { "Allergies", "Problems" });
+            WordTools.SetFilter(node, false, new string[] { "Allergies" });
+            Assert.Equal(new string[] { "Allergies" }, WordTools.GetFilter(node, false));
+            Assert.Equal(1, node.Attributes.Count);
+        }
+
+        [Fact]
+        public void ParentsAndRootAreFoundFromAnyDepth()
+        {
+            Open(Template, "template.xml");
+            Word.ContentControl amp = WordTools.getAMPControl();
+            Word.ContentControl subsub = Find(WordTools.ELEM_SUBSUBSECTION);
+
+            Assert.Equal(Find(WordTools.ELEM_SECTION).ID, WordTools.FindParentControl(subsub, WordTools.ELEM_SECTION).ID);
+            Assert.Null(WordTools.FindParentControl(subsub, WordTools.ELEM_SUBSUBSECTION));
+            Assert.Null(WordTools.FindParentControl(null, WordTools.ELEM_SECTION));
+            Assert.Equal(amp.ID, WordTools.FindRootContentParent(subsub).ID);
+            Assert.Equal(amp.ID, WordTools.FindRootContentParent(amp).ID);
+            Assert.Null(WordTools.FindRootContentParent(null));
+            Assert.True(WordTools.IsRootNodeIsAmpNode());
+        }
+
+        [Fact]
+        public void VariablesFallBackToTheDefaultAndHoldTheAttributesOnSave()
+        {
+            Assert.Equal("?", WordTools.GetVariable(WordTools.WORDVAR_DM_DISPNAME, "?"));
+            Open(Template, "template.xml");
+            Assert.Equal("?", WordTools.GetVariable(WordTools.WORDVAR_DM_DISPNAME, "?"));
+            WordTools.SetVariable(WordTools.WORDVAR_DM_DISPNAME, "Discharge summary");
+            WordTools.SetVariable(WordTools.WORDVAR_DM_DISPNAME, "Progress note");
+            Assert.Equal("Progress note", WordTools.GetVariable(WordTools.WORDVAR_DM_DISPNAME, "?"));
+
+            Word.ContentControl section = Find(WordTools.ELEM_SECTION);
+            WordTools.SetFilter(section, false, new string[] { "Allergies" });
+            WordTools.placeHolder2Var();
+            Assert.Contains("Allergies", WordTools.GetVariable(section.ID, ""));
+        }
+    }
+}
