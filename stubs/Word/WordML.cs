@@ -73,7 +73,7 @@ namespace Microsoft.Office.Interop.Word
 
         private static bool IsWord(string ns)
         {
-            return ns.StartsWith("http://schemas.openxmlformats.org/") || ns.StartsWith("http://schemas.microsoft.com/office/");
+            return ns.StartsWith("http://schemas.openxmlformats.org/") || ns.StartsWith("http://schemas.microsoft.com/") || ns.StartsWith("urn:schemas-microsoft-com:");
         }
 
         private static XElement Child(XElement e, string name)
