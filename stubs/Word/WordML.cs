@@ -15,7 +15,7 @@ using System.Xml.Linq;
 
 namespace Microsoft.Office.Interop.Word
 {
-    internal sealed class WordML
+    internal sealed partial class WordML
     {
         public const string W = "http://schemas.openxmlformats.org/wordprocessingml/2006/main";
 
