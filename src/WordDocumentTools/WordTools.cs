@@ -566,7 +566,9 @@ namespace AMP.WordDocumentTools
 
         public static string GetAmpDataDir()
         {
-            return Path.Combine(Path.GetDirectoryName(typeof(WordTools).Assembly.Location), "Data");
+            // CodeBase, not Location: the host may run a shadow copy of AMP.dll.
+            string dll = new Uri(typeof(WordTools).Assembly.CodeBase).LocalPath;
+            return Path.Combine(Path.GetDirectoryName(dll), "Data");
         }
 
         public static void AddSchema()
