@@ -10,7 +10,7 @@ namespace AMP.Controls
     /// </summary>
     public class ExpandableGroupBox : GroupBox
     {
-        private const int CAPTION_HEIGHT = 18;
+        private const int CAPTION_HEIGHT = 20;
 
         public Button addRemoveButton;
 
@@ -24,9 +24,10 @@ namespace AMP.Controls
         {
             addRemoveButton = new Button();
             addRemoveButton.FlatStyle = FlatStyle.Flat;
-            addRemoveButton.Size = new Size(16, 16);
+            addRemoveButton.Size = new Size(18, 18);
             addRemoveButton.Location = new Point(4, 0);
-            addRemoveButton.Font = new Font(FontFamily.GenericSansSerif, 7f, FontStyle.Bold);
+            addRemoveButton.Padding = Padding.Empty;
+            addRemoveButton.Font = new Font(FontFamily.GenericSansSerif, 8f, FontStyle.Bold);
             addRemoveButton.Text = "+";
             Controls.Add(addRemoveButton);
         }

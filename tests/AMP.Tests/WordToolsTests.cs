@@ -16,6 +16,7 @@ namespace AMP.Tests
         private const string W = "http://schemas.openxmlformats.org/wordprocessingml/2006/main";
 
         private readonly string m_dir;
+        private readonly string m_oldConfigHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
         private readonly Word.Application m_app = new Word.Application();
         private readonly ThisAddIn m_addIn = new ThisAddIn();
 
@@ -30,6 +31,7 @@ namespace AMP.Tests
         public void Dispose()
         {
             m_addIn.Unload();
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_oldConfigHome);
             Directory.Delete(m_dir, true);
         }
 
