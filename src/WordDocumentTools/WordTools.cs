@@ -492,9 +492,10 @@ namespace AMP.WordDocumentTools
             if (setFocus) GetActiveWindow().SetFocus();
         }
 
-        private static bool IsBreak(string text)
+        /// <summary>True when there is no character (start or end of the story) or it is a break.</summary>
+        private static bool IsBreak(string character)
         {
-            return string.IsNullOrEmpty(text) || text.EndsWith("\r") || text.EndsWith("\n");
+            return string.IsNullOrEmpty(character) || character == "\r" || character == "\n";
         }
 
         /// <summary>
@@ -517,7 +518,7 @@ namespace AMP.WordDocumentTools
             count = 1;
             Word.Range after = r.Duplicate;
             after.MoveEnd(ref unit, ref count);
-            if (!after.Text.StartsWith("\r") && !after.Text.StartsWith("\n") && after.Text.Length > 0)
+            if (!IsBreak(after.Text))
             {
                 r.InsertAfter("\n");
                 r.End = r.Start;
