@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using AMP;
@@ -51,10 +52,73 @@ namespace AMP.Tests
         {
             AddIn.Unload();
             WordTools.Ribbon.Dispose();
+            // The checker thread is static in ThisAddIn and bound to this add-in: stop it for the next one.
+            FieldInfo field = typeof(ThisAddIn).GetField("errorThread_", BindingFlags.NonPublic | BindingFlags.Static);
+            object checker = field.GetValue(null);
+            if (checker != null)
+            {
+                ((System.Windows.Forms.Timer)checker.GetType().GetField("startErrorCheckTimer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(checker)).Enabled = false;
+                field.SetValue(null, null);
+            }
             foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
             {
                 f.Dispose();
             }
+        }
+
+        /// <summary>
+        /// A document file's WordML with the given body
+        /// </summary>
+        public static string Document(string body)
+        {
+            return "<w:document xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\"><w:body>" + body + "</w:body></w:document>";
+        }
+
+        /// <summary>
+        /// A content control with the given tag around content
+        /// </summary>
+        public static string Cc(string tag, params string[] content)
+        {
+            return "<w:sdt><w:sdtPr><w:tag w:val=\"" + tag + "\"/></w:sdtPr><w:sdtContent>" + string.Concat(content) + "</w:sdtContent></w:sdt>";
+        }
+
+        /// <summary>
+        /// A paragraph of text
+        /// </summary>
+        public static string P(string text)
+        {
+            return "<w:p><w:r><w:t>" + text + "</w:t></w:r></w:p>";
+        }
+
+        /// <summary>
+        /// A template with an element of each kind: sections with titles, bodies and a subsection, a name and
+        /// an address block, a format element, a bookmark format and a condition
+        /// </summary>
+        public static readonly string Template = Document(P("Letter") + Cc("AMP",
+            Cc("Section", Cc("TitleFormat", P("Allergies")), Cc("BodyFormat", P("Allergy list")),
+                Cc("SubSection", Cc("TitleFormat", P("Drugs")), Cc("BodyFormat", P("Drug list")))),
+            Cc("Name", Cc("FirstNameFormat", P("First")), Cc("LastNameFormat", P("Last"))),
+            Cc("Address", Cc("CityFormat", P("City"))),
+            Cc("Section", Cc("TitleFormat", P("Plan"), Cc("Format", P("date"))), Cc("BookmarkFormat", P("bm")),
+                Cc("Conditional", P("if any")))));
+
+        /// <summary>
+        /// The n-th content control with the given tag
+        /// </summary>
+        public Word.ContentControl Control(string tag, int n = 0)
+        {
+            return Doc.ContentControls.Cast<Word.ContentControl>().Where(c => c.Tag == tag).ElementAt(n);
+        }
+
+        /// <summary>
+        /// Puts the cursor at the start of the control's text, as a click there would
+        /// </summary>
+        public void MoveTo(Word.ContentControl cc)
+        {
+            Word.Range r = cc.Range;
+            object start = Word.WdCollapseDirection.wdCollapseStart;
+            r.Collapse(ref start);
+            r.Select();
         }
 
         /// <summary>
