@@ -283,7 +283,7 @@ namespace AMP.TaskPanel.Templates
             {
                return;
             }
-            Boolean use_as_shared = (res == DialogResult.No);
+            Boolean use_as_shared = (res == DialogResult.Yes);
             TemplateLibrary tl = TemplateLibrary.ImportFromFile(openFileDialog1.FileName, use_as_shared);
             // Library names are unique in the collection. An existing name is replaced only after
             // confirmation, by removing it and then adding the import.
