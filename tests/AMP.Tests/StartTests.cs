@@ -114,5 +114,46 @@ namespace AMP.Tests
                 Assert.False(editor.Visible);
             }
         }
+
+        [Fact]
+        public void RibbonFollowsTheCheckerFromItsThread()
+        {
+            using (AddInFixture fx = new AddInFixture(AddInFixture.Template))
+            {
+                Control.CheckForIllegalCrossThreadCalls = true;
+                try
+                {
+                    fx.MoveTo(fx.Control("Conditional"));
+                    AddInFixture.Pump(3000);
+                }
+                finally
+                {
+                    Control.CheckForIllegalCrossThreadCalls = false;
+                }
+
+                Assert.True(fx.AddIn.HasErrorCheckerTaskPane());
+                CheckBox checker = AddInFixture.RibbonControl<CheckBox>("Quality checker");
+                Assert.True(checker.Checked);
+                Assert.Equal("Quality checker (" + fx.AddIn.ErrorCount() + ")", checker.Text);
+                Assert.NotEqual(0, fx.AddIn.ErrorCount());
+            }
+        }
+
+        [Fact]
+        public void OpeningAnAmp1DocumentAsksBeforeUpgrading()
+        {
+            using (AddInFixture fx = new AddInFixture(AddInFixture.Template))
+            {
+                string file = Path.Combine(AddInFixture.Profile, "amp1.xml");
+                File.WriteAllText(file, AddInFixture.Document(AddInFixture.P("old"))
+                    .Replace("</w:document>", "<w:docVars><w:docVar w:name=\"AMP_HideTitle\" w:val=\"1\"/></w:docVars></w:document>"));
+                object path = file;
+                Word.Document amp1 = null;
+
+                Assert.Equal("AMP", AddInFixture.Answer(DialogResult.No, delegate { amp1 = fx.App.Documents.Open(ref path); }));
+                Assert.Equal("1", amp1.Variables["AMP_HideTitle"].Value);
+                Assert.Equal(0, amp1.ContentControls.Count);
+            }
+        }
     }
 }
