@@ -174,12 +174,14 @@ namespace AMP.Upgrade
         /** Deletes the AMP 1 variables, so the document no longer reads as AMP 1. */
         private void RemoveVariables()
         {
-            for (int i = doc.Variables.Count; i >= 1; i--)
+            ArrayList amp1Variables = new ArrayList();
+            foreach (Variable v in doc.Variables)
             {
-                object index = i;
-                if (doc.Variables[ref index].Name.StartsWith(AMP1_VAR_PREFIX))
-                    doc.Variables[ref index].Delete();
+                if (v.Name.StartsWith(AMP1_VAR_PREFIX))
+                    amp1Variables.Add(v);
             }
+            foreach (Variable v in amp1Variables)
+                v.Delete();
         }
     }
 }
