@@ -5,6 +5,7 @@ using Microsoft.Office.Interop.Word;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop;
 using System.Runtime.InteropServices.ComTypes;
+using WordTools = AMP.WordDocumentTools.WordTools;
 
 namespace AMP.TaskPanel.Config.Elements
 {
@@ -971,6 +972,11 @@ namespace AMP.TaskPanel.Config.Elements
             // Search order matters. The new element goes after the body if there is one, otherwise
             // after the title, otherwise at the start of the section.
             AddRemoveNode(WordTools.ELEM_BOOKMARKFORMAT, new string[] { WordTools.ELEM_BODY_FORMAT, WordTools.ELEM_TITLE_FORMAT });
+        }
+
+        private void enumerationBox_CheckedChanged(object sender, EventArgs e)
+        {
+            AddRemoveNode(WordTools.ELEM_ENUMERATIONFORMAT, new string[] { WordTools.ELEM_BOOKMARKFORMAT, WordTools.ELEM_BODY_FORMAT, WordTools.ELEM_TITLE_FORMAT });
         }
 
         private void AddRemoveNode(string element, string[] searchElements)
