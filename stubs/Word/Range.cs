@@ -213,6 +213,7 @@ namespace Microsoft.Office.Interop.Word
                 }
             }
             Put(ml.Text.ToString(), ml.Marks);
+            ml.PlaceBookmarks(m_story, m_start);
         }
 
         public void InsertXML(string XML)

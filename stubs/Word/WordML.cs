@@ -142,6 +142,10 @@ namespace Microsoft.Office.Interop.Word
                         }
                         Add("\u0003", span);
                         return;
+                    case "bookmarkStart":
+                    case "bookmarkEnd":
+                        ReadBookmark(e);
+                        return;
                     case "tbl":
                     case "tr":
                     case "tc":

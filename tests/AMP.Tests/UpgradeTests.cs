@@ -1,0 +1,204 @@
+using System;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using AMP.WordDocumentTools;
+using Xunit;
+using Word = Microsoft.Office.Interop.Word;
+
+namespace AMP.Tests
+{
+    /// <summary>
+    /// Upgrades of old documents on open: AMP 1 documents, XML-tagged documents and the old '#'
+    /// filter separator, with the add-in started on the Word stand-in.
+    /// </summary>
+    [Collection("AddIn")]
+    public class UpgradeTests : IDisposable
+    {
+        private const string W = "http://schemas.openxmlformats.org/wordprocessingml/2006/main";
+        private const string NS = "http://www.welrevan.com/AMP.xsd";
+        private const string AskUpgrade = "Old Template Version detected";
+
+        private readonly string m_dir;
+        private readonly Word.Application m_app = new Word.Application();
+        private readonly ThisAddIn m_addIn = new ThisAddIn();
+
+        public UpgradeTests()
+        {
+            m_dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(m_dir);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_dir);
+            m_addIn.Load(m_app);
+        }
+
+        public void Dispose()
+        {
+            m_addIn.Unload();
+            Directory.Delete(m_dir, true);
+        }
+
+        private static string P(string content)
+        {
+            return "<w:p>" + content + "</w:p>";
+        }
+
+        private static string R(string text)
+        {
+            return "<w:r><w:t xml:space=\"preserve\">" + System.Security.SecurityElement.Escape(text) + "</w:t></w:r>";
+        }
+
+        // An AMP 1 element: a bookmark over its start tag in hidden text and its content.
+        private static string Amp1(int id, string tag, string content)
+        {
+            return "<w:bookmarkStart w:id=\"" + id + "\" w:name=\"amp" + id + "\"/><w:r><w:rPr><w:vanish/></w:rPr><w:t>"
+                + System.Security.SecurityElement.Escape(tag) + "</w:t></w:r>" + content + "<w:bookmarkEnd w:id=\"" + id + "\"/>";
+        }
+
+        private static readonly string Amp1Body =
+            P(Amp1(1, "<AMP>", Amp1(2, "<Section filter=\"Allergies#Alerts\" list=\"list number 2\">",
+                Amp1(3, "<Title>", R("Allergies")) + "</w:p><w:p>" + Amp1(4, "<Body>", R("Seen on ") +
+                "<w:fldSimple w:instr=\"DATE\">" + R("3/14/2001") + "</w:fldSimple>"))));
+
+        private static readonly string Amp1Vars = "<w:docVars><w:docVar w:name=\"AMP_HideTitle\" w:val=\"yes\"/>"
+            + "<w:docVar w:name=\"AMP_ParaAsLinebreak\" w:val=\"0\"/><w:docVar w:name=\"AMP_DateFormat\" w:val=\"3/14/01 13:30\"/>"
+            + "<w:docVar w:name=\"mm_askLogin\" w:val=\"True\"/></w:docVars>";
+
+        private Word.Document Open(string body, string rest)
+        {
+            object path = Path.Combine(m_dir, "doc" + Path.GetRandomFileName() + ".xml");
+            File.WriteAllText((string)path, "<w:document xmlns:w=\"" + W + "\" xmlns:ns0=\"" + NS + "\"><w:body>"
+                + body + "</w:body>" + rest + "</w:document>");
+            return m_app.Documents.Open(ref path);
+        }
+
+        // Waits (on another thread, at most 20 s) for the message box with the caption and clicks the button.
+        private static Thread Answer(string caption, string button)
+        {
+            Thread t = new Thread(delegate()
+            {
+                for (int i = 0; i < 400; i++)
+                {
+                    Thread.Sleep(50);
+                    foreach (Form f in Application.OpenForms)
+                    {
+                        if (f.Text == caption)
+                        {
+                            f.BeginInvoke((MethodInvoker)delegate
+                            {
+                                foreach (Control c in f.Controls)
+                                {
+                                    if (c is Button && c.Text.Replace("&", "") == button)
+                                        ((Button)c).PerformClick();
+                                }
+                            });
+                            return;
+                        }
+                    }
+                }
+            });
+            t.IsBackground = true;
+            t.Start();
+            return t;
+        }
+
+        private static Word.ContentControl Find(string tag)
+        {
+            foreach (Word.ContentControl c in WordTools.GetActiveDocument().ContentControls)
+            {
+                if (c.Tag == tag) return c;
+            }
+            return null;
+        }
+
+        private static bool HasVariable(Word.Document doc, string name)
+        {
+            foreach (Word.Variable v in doc.Variables)
+            {
+                if (v.Name == name) return true;
+            }
+            return false;
+        }
+
+        [Fact]
+        public void OpeningAnAmp1DocumentAndAnsweringYesUpgradesIt()
+        {
+            Thread answer = Answer(AskUpgrade, "Yes");
+            Word.Document doc = Open(Amp1Body, Amp1Vars);
+            Assert.True(answer.Join(20000));
+
+            Word.ContentControl amp = WordTools.GetMainDocumentAmpControl();
+            Word.ContentControl section = WordTools.GetChild(amp, WordTools.ELEM_SECTION);
+            Assert.Equal("Allergies|Alerts", WordTools.GetAttribute(section, WordTools.ATTR_FILTER, ""));
+            Assert.Equal("Allergies; Alerts", WordTools.GetChild(section, WordTools.ELEM_TITLE_FORMAT).Range.Text);
+            Assert.Equal("Content of Allergies; Alerts", WordTools.GetChild(section, WordTools.ELEM_BODY_FORMAT).Range.Text);
+            Assert.NotNull(WordTools.GetChild(section, WordTools.ELEM_ENUMERATIONFORMAT));
+            Assert.Equal("True", WordTools.GetAttribute(amp, WordTools.ATTR_HIDETITLE, ""));
+            Assert.Equal("False", WordTools.GetAttribute(amp, WordTools.ATTR_PARA_AS_LINEBREAK, ""));
+            // The 24-hour sample maps to a 24-hour format.
+            Assert.Equal("d/M/yyyy H:mm", WordTools.GetAttribute(amp, "DateFormat", ""));
+            Assert.DoesNotContain("<", doc.Content.Text);
+            Assert.Equal(0, doc.Content.Fields.Count);
+            Assert.Equal(0, doc.Content.XMLNodes.Count);
+            Assert.Equal(0, doc.Content.Bookmarks.Count);
+            Assert.False(HasVariable(doc, "AMP_HideTitle"));
+            Assert.True(HasVariable(doc, "mm_askLogin"));
+            Assert.False(AMP.Upgrade.Amp1ToAmp2b.isAMP1(doc));
+            foreach (Form f in Application.OpenForms)
+                Assert.IsNotType<AMP.Upgrade.ProgressDlg>(f);
+        }
+
+        [Fact]
+        public void OpeningAnAmp1DocumentAndAnsweringNoLeavesItAsItWas()
+        {
+            Thread answer = Answer(AskUpgrade, "No");
+            Word.Document doc = Open(Amp1Body, Amp1Vars);
+            Assert.True(answer.Join(20000));
+
+            Assert.Equal(0, doc.ContentControls.Count);
+            Assert.Equal(4, doc.Content.Bookmarks.Count);
+            Assert.Equal(1, doc.Content.Fields.Count);
+            Assert.StartsWith("<AMP><Section filter=\"Allergies#Alerts\"", doc.Content.Text);
+            Assert.True(AMP.Upgrade.Amp1ToAmp2b.isAMP1(doc));
+        }
+
+        // A header holding only whitespace is skipped, so its field is not unlinked.
+        [Fact]
+        public void AStoryOfOnlyWhitespaceIsSkipped()
+        {
+            Thread answer = Answer(AskUpgrade, "Yes");
+            Word.Document doc = Open(Amp1Body, "<w:hdr w:type=\"wdPrimaryHeaderStory\">"
+                + P("<w:fldSimple w:instr=\"PAGE\">" + R(" ") + "</w:fldSimple>") + "</w:hdr>" + Amp1Vars);
+            Assert.True(answer.Join(20000));
+
+            Assert.Equal(0, doc.Content.Fields.Count);
+            Assert.Equal(1, doc.Sections[1].Headers[Word.WdHeaderFooterIndex.wdHeaderFooterPrimary].Range.Fields.Count);
+        }
+
+        [Fact]
+        public void OpeningAnXmlTaggedDocumentReplacesTheOldFilterSeparator()
+        {
+            Word.Document doc = Open("<ns0:AMP><ns0:Section ns0:Filter=\"A#B#C\">" + P(R("x"))
+                + "<ns0:SubSection Filter=\"D#E\">" + P(R("y")) + "</ns0:SubSection></ns0:Section></ns0:AMP>", "");
+
+            Assert.Equal("A|B|C", WordTools.GetAttribute(doc.XMLNodes[2], WordTools.ATTR_FILTER, ""));
+            Assert.Equal("D|E", WordTools.GetAttribute(doc.XMLNodes[3], WordTools.ATTR_FILTER, ""));
+        }
+
+        [Fact]
+        public void UpgradeAmp2TurnsEveryXmlTagIntoAContentControl()
+        {
+            Word.Document doc = Open("<ns0:AMP HideBody=\"True\"><ns0:Section Filter=\"A\" DefaultText=\"none\">"
+                + "<ns0:TitleFormat>" + P(R("Title of A")) + "</ns0:TitleFormat></ns0:Section></ns0:AMP>", "");
+
+            Assert.True(ThisAddIn.upgradeAMP2());
+
+            Assert.Equal(0, doc.XMLNodes.Count);
+            Word.ContentControl amp = Find("AMP");
+            Word.ContentControl section = WordTools.GetChild(amp, WordTools.ELEM_SECTION);
+            Assert.Equal("True", WordTools.GetAttribute(amp, WordTools.ATTR_HIDEBODY, ""));
+            Assert.Equal("A", WordTools.GetAttribute(section, WordTools.ATTR_FILTER, ""));
+            Assert.Equal("none", WordTools.GetAttribute(section, WordTools.ATTR_DEFAULT_TEXT, ""));
+            Assert.Equal("Title of A\r", WordTools.GetChild(section, WordTools.ELEM_TITLE_FORMAT).Range.Text);
+        }
+    }
+}
