@@ -298,11 +298,6 @@ namespace AMP.Upgrade
                         try
                         {
                             //insert and bind to tags
-                            object unit = WdUnits.wdCharacter;
-                            object count = -1;
-                            // The insert point is moved back one character before the snippet is
-                            // inserted.
-                            cursorPos.MoveEnd(ref unit, ref count);
                             string wordML = WordTools.GetTemplate(WordTools.WELREVAN_LIB,
                                 WordTools.WELREVAN_LIB_NUMBERING,
                                 enumStyle).WordML;

@@ -125,6 +125,8 @@ namespace AMP.Upgrade
             }
             RemoveHiddenCharacters(storyRange);
 
+            // A tag put at the very start of the story lies before the range's start.
+            storyRange.WholeStory();
             if (!ThisAddIn.upgradeAMP2(storyRange))
                 return false;
 

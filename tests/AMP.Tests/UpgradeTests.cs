@@ -1,6 +1,6 @@
 using System;
-using System.IO;
-using System.Threading;
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using AMP.WordDocumentTools;
 using Xunit;
@@ -17,24 +17,12 @@ namespace AMP.Tests
     {
         private const string W = "http://schemas.openxmlformats.org/wordprocessingml/2006/main";
         private const string NS = "http://www.welrevan.com/AMP.xsd";
-        private const string AskUpgrade = "Old Template Version detected";
-
-        private readonly string m_dir;
-        private readonly Word.Application m_app = new Word.Application();
-        private readonly ThisAddIn m_addIn = new ThisAddIn();
-
-        public UpgradeTests()
-        {
-            m_dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            Directory.CreateDirectory(m_dir);
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_dir);
-            m_addIn.Load(m_app);
-        }
+        private AddInFixture m_fixture;
 
         public void Dispose()
         {
-            m_addIn.Unload();
-            Directory.Delete(m_dir, true);
+            if (m_fixture != null)
+                m_fixture.Dispose();
         }
 
         private static string P(string content)
@@ -63,42 +51,34 @@ namespace AMP.Tests
             + "<w:docVar w:name=\"AMP_ParaAsLinebreak\" w:val=\"0\"/><w:docVar w:name=\"AMP_DateFormat\" w:val=\"3/14/01 13:30\"/>"
             + "<w:docVar w:name=\"mm_askLogin\" w:val=\"True\"/></w:docVars>";
 
-        private Word.Document Open(string body, string rest)
+        // Starts the add-in on the document, answering every dialog on the way; returns their titles.
+        private List<string> Open(string body, string rest, DialogResult answer)
         {
-            object path = Path.Combine(m_dir, "doc" + Path.GetRandomFileName() + ".xml");
-            File.WriteAllText((string)path, "<w:document xmlns:w=\"" + W + "\" xmlns:ns0=\"" + NS + "\"><w:body>"
-                + body + "</w:body>" + rest + "</w:document>");
-            return m_app.Documents.Open(ref path);
-        }
-
-        // Waits (on another thread, at most 20 s) for the message box with the caption and clicks the button.
-        private static Thread Answer(string caption, string button)
-        {
-            Thread t = new Thread(delegate()
+            List<string> titles = new List<string>();
+            System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
+            t.Interval = 50;
+            t.Tick += delegate
             {
-                for (int i = 0; i < 400; i++)
+                foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
                 {
-                    Thread.Sleep(50);
-                    foreach (Form f in Application.OpenForms)
+                    if (f.Modal && f.DialogResult == DialogResult.None)
                     {
-                        if (f.Text == caption)
-                        {
-                            f.BeginInvoke((MethodInvoker)delegate
-                            {
-                                foreach (Control c in f.Controls)
-                                {
-                                    if (c is Button && c.Text.Replace("&", "") == button)
-                                        ((Button)c).PerformClick();
-                                }
-                            });
-                            return;
-                        }
+                        titles.Add(f.Text);
+                        f.DialogResult = titles.Count > 10 ? DialogResult.Cancel : answer;
                     }
                 }
-            });
-            t.IsBackground = true;
+            };
             t.Start();
-            return t;
+            try
+            {
+                m_fixture = new AddInFixture("<w:document xmlns:w=\"" + W + "\" xmlns:ns0=\"" + NS + "\"><w:body>"
+                    + body + "</w:body>" + rest + "</w:document>");
+            }
+            finally
+            {
+                t.Dispose();
+            }
+            return titles;
         }
 
         private static Word.ContentControl Find(string tag)
@@ -110,21 +90,12 @@ namespace AMP.Tests
             return null;
         }
 
-        private static bool HasVariable(Word.Document doc, string name)
-        {
-            foreach (Word.Variable v in doc.Variables)
-            {
-                if (v.Name == name) return true;
-            }
-            return false;
-        }
-
         [Fact]
         public void OpeningAnAmp1DocumentAndAnsweringYesUpgradesIt()
         {
-            Thread answer = Answer(AskUpgrade, "Yes");
-            Word.Document doc = Open(Amp1Body, Amp1Vars);
-            Assert.True(answer.Join(20000));
+            List<string> asked = Open(Amp1Body, Amp1Vars, DialogResult.Yes);
+            Word.Document doc = m_fixture.Doc;
+            Assert.Equal(new string[] { "Old Template Version detected" }, asked.Where(t => t != "AMP"));
 
             Word.ContentControl amp = WordTools.GetMainDocumentAmpControl();
             Word.ContentControl section = WordTools.GetChild(amp, WordTools.ELEM_SECTION);
@@ -140,9 +111,7 @@ namespace AMP.Tests
             Assert.Equal(0, doc.Content.Fields.Count);
             Assert.Equal(0, doc.Content.XMLNodes.Count);
             Assert.Equal(0, doc.Content.Bookmarks.Count);
-            Assert.False(HasVariable(doc, "AMP_HideTitle"));
-            Assert.True(HasVariable(doc, "mm_askLogin"));
-            Assert.False(AMP.Upgrade.Amp1ToAmp2b.isAMP1(doc));
+            Assert.Equal(new string[] { "mm_askLogin" }, doc.Variables.Cast<Word.Variable>().Select(v => v.Name));
             foreach (Form f in Application.OpenForms)
                 Assert.IsNotType<AMP.Upgrade.ProgressDlg>(f);
         }
@@ -150,25 +119,23 @@ namespace AMP.Tests
         [Fact]
         public void OpeningAnAmp1DocumentAndAnsweringNoLeavesItAsItWas()
         {
-            Thread answer = Answer(AskUpgrade, "No");
-            Word.Document doc = Open(Amp1Body, Amp1Vars);
-            Assert.True(answer.Join(20000));
+            Open(Amp1Body, Amp1Vars, DialogResult.No);
+            Word.Document doc = m_fixture.Doc;
 
             Assert.Equal(0, doc.ContentControls.Count);
             Assert.Equal(4, doc.Content.Bookmarks.Count);
             Assert.Equal(1, doc.Content.Fields.Count);
             Assert.StartsWith("<AMP><Section filter=\"Allergies#Alerts\"", doc.Content.Text);
-            Assert.True(AMP.Upgrade.Amp1ToAmp2b.isAMP1(doc));
+            Assert.Equal(4, doc.Variables.Count);
         }
 
         // A header holding only whitespace is skipped, so its field is not unlinked.
         [Fact]
         public void AStoryOfOnlyWhitespaceIsSkipped()
         {
-            Thread answer = Answer(AskUpgrade, "Yes");
-            Word.Document doc = Open(Amp1Body, "<w:hdr w:type=\"wdPrimaryHeaderStory\">"
-                + P("<w:fldSimple w:instr=\"PAGE\">" + R(" ") + "</w:fldSimple>") + "</w:hdr>" + Amp1Vars);
-            Assert.True(answer.Join(20000));
+            Open(Amp1Body, "<w:hdr w:type=\"wdPrimaryHeaderStory\">"
+                + P("<w:fldSimple w:instr=\"PAGE\">" + R(" ") + "</w:fldSimple>") + "</w:hdr>" + Amp1Vars, DialogResult.Yes);
+            Word.Document doc = m_fixture.Doc;
 
             Assert.Equal(0, doc.Content.Fields.Count);
             Assert.Equal(1, doc.Sections[1].Headers[Word.WdHeaderFooterIndex.wdHeaderFooterPrimary].Range.Fields.Count);
@@ -177,8 +144,9 @@ namespace AMP.Tests
         [Fact]
         public void OpeningAnXmlTaggedDocumentReplacesTheOldFilterSeparator()
         {
-            Word.Document doc = Open("<ns0:AMP><ns0:Section ns0:Filter=\"A#B#C\">" + P(R("x"))
-                + "<ns0:SubSection Filter=\"D#E\">" + P(R("y")) + "</ns0:SubSection></ns0:Section></ns0:AMP>", "");
+            Open("<ns0:AMP><ns0:Section Filter=\"A#B#C\">" + P(R("x"))
+                + "<ns0:SubSection Filter=\"D#E\">" + P(R("y")) + "</ns0:SubSection></ns0:Section></ns0:AMP>", "", DialogResult.None);
+            Word.Document doc = m_fixture.Doc;
 
             Assert.Equal("A|B|C", WordTools.GetAttribute(doc.XMLNodes[2], WordTools.ATTR_FILTER, ""));
             Assert.Equal("D|E", WordTools.GetAttribute(doc.XMLNodes[3], WordTools.ATTR_FILTER, ""));
@@ -187,8 +155,9 @@ namespace AMP.Tests
         [Fact]
         public void UpgradeAmp2TurnsEveryXmlTagIntoAContentControl()
         {
-            Word.Document doc = Open("<ns0:AMP HideBody=\"True\"><ns0:Section Filter=\"A\" DefaultText=\"none\">"
-                + "<ns0:TitleFormat>" + P(R("Title of A")) + "</ns0:TitleFormat></ns0:Section></ns0:AMP>", "");
+            Open("<ns0:AMP HideBody=\"True\"><ns0:Section Filter=\"A\" DefaultText=\"none\">"
+                + "<ns0:TitleFormat>" + P(R("Title of A")) + "</ns0:TitleFormat></ns0:Section></ns0:AMP>", "", DialogResult.None);
+            Word.Document doc = m_fixture.Doc;
 
             Assert.True(ThisAddIn.upgradeAMP2());
 
