@@ -11,11 +11,12 @@ namespace AMP.Upgrade
         /* The AMP 1 format, as this upgrade reads it (all its markers are here):
          * - Document settings are document variables named "AMP_...": AMP_HideTitle, AMP_HideBody and
          *   AMP_ParaAsLinebreak hold booleans ("1", "true", "yes"); AMP_DateFormat holds one of the date
-         *   samples convertDateFormat knows. A document with any "AMP_" variable is an AMP 1 document.
+         *   samples convertDateFormat knows (it goes to the AMP control's DateFormat). A document with
+         *   any "AMP_" variable is an AMP 1 document; the upgrade deletes them all.
          * - Each element is a bookmark whose range begins with its start tag in hidden text:
-         *   <AMP>, <Section>, <SubSection>, <SubSubSection>, <Title>, <Body>; a section tag may carry
-         *   filter="A#B" (names joined by '#') and list="list number 2" (a list style of the built-in
-         *   library's numbering group). Bookmarks without such a tag are the user's own and stay.
+         *   <AMP>, <Section>, <SubSection>, <SubSubSection>, <Title>, <Body>; a section tag of any
+         *   level may carry filter="A#B" (names joined by '#') and list="list number 2" (a list style
+         *   of the built-in library's numbering group). These bookmarks go; those without such a tag are the user's own.
          * - Fields are unlinked to their results, and all hidden text is shown.
          */
         private const string AMP1_VAR_PREFIX = "AMP_";
