@@ -81,6 +81,8 @@ namespace Microsoft.Office.Tools
         {
             m_form = new Form();
             m_form.Text = title;
+            // Shaped as Word's default pane, docked at the right: narrow and tall.
+            m_form.Size = new System.Drawing.Size(300, 600);
             control.Dock = DockStyle.Fill;
             m_form.Controls.Add(control);
             m_form.FormClosing += new FormClosingEventHandler(m_form_FormClosing);
