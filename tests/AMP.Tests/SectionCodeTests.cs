@@ -1,0 +1,186 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using AMP.DocumentModel;
+using Xunit;
+using ConfigReader = AnyModal.ConfigurationManager.ConfigReader;
+using Word = Microsoft.Office.Interop.Word;
+using WordTools = AMP.WordDocumentTools.WordTools;
+
+namespace AMP.Tests
+{
+    /// <summary>
+    /// Section filters by code, with the vocabulary of ServerData served by the server replacement
+    /// (its customer's own scope has none, so the group scope one level up is downloaded).
+    /// </summary>
+    [Collection("AddIn")]
+    public class SectionCodeTests : IDisposable
+    {
+        private const string W = "http://schemas.openxmlformats.org/wordprocessingml/2006/main";
+        private static readonly string Common = Path.Combine(AddInFixture.Profile, "vocab") + Path.DirectorySeparatorChar;
+
+        private readonly AddInFixture m_addIn;
+
+        public SectionCodeTests()
+        {
+            string dir = Path.GetDirectoryName(new Uri(typeof(SectionCodeTests).Assembly.CodeBase).LocalPath);
+            ConfigReader.SetValue("ServerDataDir", Path.Combine(dir, "ServerData"));
+            ConfigReader.SetValue("CommonDirectory", Common);
+            m_addIn = new AddInFixture("<w:document xmlns:w=\"" + W + "\"><w:body>" + Sdt("AMP",
+                Section(WordTools.ELEM_SECTION, Section(WordTools.ELEM_SUBSECTION, ""))) + "</w:body></w:document>");
+            // The start downloads the vocabulary in the background.
+            Stopwatch w = Stopwatch.StartNew();
+            while (!File.Exists(Common + "SurfaceForms.1.xml") && w.ElapsedMilliseconds < 10000)
+            {
+                AddInFixture.Pump(50);
+            }
+            AddInFixture.ClickRibbon("Configuration");
+        }
+
+        public void Dispose()
+        {
+            m_addIn.Dispose();
+            ConfigReader.Reset("ServerDataDir");
+            ConfigReader.Reset("CommonDirectory");
+        }
+
+        private static string Sdt(string tag, string content)
+        {
+            return "<w:sdt><w:sdtPr><w:tag w:val=\"" + tag + "\"/></w:sdtPr><w:sdtContent>" + content + "</w:sdtContent></w:sdt>";
+        }
+
+        private static string Section(string tag, string content)
+        {
+            return Sdt(tag, Sdt(WordTools.ELEM_TITLE_FORMAT, "<w:p><w:r><w:t>Title</w:t></w:r></w:p>")
+                + Sdt(WordTools.ELEM_BODY_FORMAT, "<w:p><w:r><w:t>Body</w:t></w:r></w:p>") + content);
+        }
+
+        private Word.ContentControl Control(string tag)
+        {
+            return m_addIn.Doc.ContentControls.Cast<Word.ContentControl>().First(c => c.Tag == tag);
+        }
+
+        /// <summary>
+        /// Puts the cursor into the section's title and returns the section.
+        /// </summary>
+        private Word.ContentControl Enter(string tag)
+        {
+            Word.ContentControl section = Control(tag);
+            WordTools.GetChild(section, WordTools.ELEM_TITLE_FORMAT).Range.Select();
+            AddInFixture.Pump(100);
+            return section;
+        }
+
+        private static T Pane<T>(string name) where T : Control
+        {
+            return Application.OpenForms.Cast<Form>().Select(f => AddInFixture.Find<T>(f, c => c.Name == name && c.Visible)).First(c => c != null);
+        }
+
+        /// <summary>
+        /// Clicks "+" of the filter, ticks the codes in the picker and answers it; returns the codes it
+        /// offered (null when it did not open).
+        /// </summary>
+        private static List<string> Pick(DialogResult answer, params string[] codes)
+        {
+            List<string> offered = null;
+            Timer t = new Timer();
+            t.Interval = 50;
+            t.Tick += delegate
+            {
+                SectionSelectorDlg dlg = Application.OpenForms.OfType<SectionSelectorDlg>().FirstOrDefault(f => f.Modal);
+                if (dlg != null)
+                {
+                    t.Stop();
+                    TreeView tree = AddInFixture.Find<TreeView>(dlg, v => true);
+                    offered = new List<string>();
+                    Collect(tree.Nodes, offered);
+                    foreach (string code in codes)
+                    {
+                        tree.Nodes.Find(code, true)[0].Checked = true;
+                    }
+                    dlg.DialogResult = answer;
+                }
+            };
+            t.Start();
+            try
+            {
+                Pane<Button>("addButton").PerformClick();
+            }
+            finally
+            {
+                t.Dispose();
+            }
+            return offered;
+        }
+
+        private static void Collect(TreeNodeCollection nodes, List<string> codes)
+        {
+            foreach (TreeNode node in nodes)
+            {
+                codes.Add(node.Name);
+                Collect(node.Nodes, codes);
+            }
+        }
+
+        [Fact]
+        public void PickedCodesAreStoredAndShownByTheirTitles()
+        {
+            Word.ContentControl section = Enter(WordTools.ELEM_SECTION);
+            Pane<CheckBox>("filterTypeCheckbox").Checked = true;
+
+            List<string> offered = Pick(DialogResult.OK, "10164-2", "29545-1");
+
+            Assert.Contains("22029-3", offered);
+            Assert.Equal(new[] { "10164-2", "29545-1" }, WordTools.GetFilter(section, true, false).OrderBy(c => c));
+            Assert.Equal("True", WordTools.GetAttribute(section, WordTools.ATTR_FILTER_IS_CODE, ""));
+            Assert.Equal(new[] { "10164-2 : History of present illness", "29545-1 : Physical examination" },
+                Pane<ListBox>("filterList").Items.Cast<string>().OrderBy(s => s));
+            string title = WordTools.GetChild(section, WordTools.ELEM_TITLE_FORMAT).Range.Text;
+            string body = WordTools.GetChild(section, WordTools.ELEM_BODY_FORMAT).Range.Text;
+            Assert.StartsWith("Title of ", title);
+            Assert.StartsWith("Content of ", body);
+            Assert.Contains("History of present illness", title);
+            Assert.Contains("Physical examination", body);
+        }
+
+        [Fact]
+        public void SubsectionPickerOffersTheCodedParentsChildrenAndCancelAddsNothing()
+        {
+            Word.ContentControl section = Control(WordTools.ELEM_SECTION);
+            WordTools.SetAttribute(section, WordTools.ATTR_FILTER_IS_CODE, "True");
+            WordTools.SetFilter(section, true, new[] { "29545-1" });
+            Word.ContentControl sub = Enter(WordTools.ELEM_SUBSECTION);
+            Pane<CheckBox>("filterTypeCheckbox").Checked = true;
+
+            List<string> offered = Pick(DialogResult.Cancel, "8716-3");
+
+            Assert.Equal(new[] { "22029-3", "8716-3" }, offered.OrderBy(c => c));
+            Assert.Empty(Pane<ListBox>("filterList").Items);
+            Assert.Empty(WordTools.GetFilter(sub, true, false).Where(f => f.Length > 0));
+        }
+
+        [Fact]
+        public void TickingCodesTurnsKnownTitlesIntoCodes()
+        {
+            Word.ContentControl section = Control(WordTools.ELEM_SECTION);
+            WordTools.SetFilter(section, false, new[] { "vital signs", "Misc notes" });
+            Enter(WordTools.ELEM_SECTION);
+
+            Pane<CheckBox>("filterTypeCheckbox").Checked = true;
+
+            Assert.Equal(new[] { "8716-3", "Misc notes" }, WordTools.GetFilter(section, true, false));
+            Assert.Equal("8716-3 : Vital signs", Pane<ListBox>("filterList").Items[0]);
+        }
+
+        [Fact]
+        public void AScopeWithoutVocabularyLoadsNothingAndDoesNotFail()
+        {
+            WrittenFormCache.loadData("EMPTY", "2.16.840.1.113883.3.21.9.9");
+
+            Assert.Empty(WrittenFormCache.getCodes("EMPTY"));
+        }
+    }
+}
