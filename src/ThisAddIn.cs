@@ -1143,6 +1143,15 @@ namespace AMP
                 AnyModalCds.ErrorReporting.ErrorUtil.ReportSilentException(ex);
             }
 
+            // The section vocabularies come into the common directory in the background; the
+            // written-form cache waits for them when it loads meanwhile.
+            if (WordTools.IsConnected())
+            {
+                System.Threading.Thread vocab = new System.Threading.Thread(AMP.DocumentModel.WrittenFormCache.GetWebSectionVocab);
+                vocab.IsBackground = true;
+                vocab.Start(AnyModalCds.ObjectIdTools.construct(AnyModalCds.ServerAccess.ServerAccessConfigDialog.getSingleton().Customer));
+            }
+
             // The handlers call the ribbon without a check, so it is there before they are hooked.
             WordTools.Ribbon = new AmpRibbon();
 

@@ -99,7 +99,10 @@ namespace AMP.Tests
                     Collect(tree.Nodes, offered);
                     foreach (string code in codes)
                     {
-                        tree.Nodes.Find(code, true)[0].Checked = true;
+                        foreach (TreeNode node in tree.Nodes.Find(code, true))
+                        {
+                            node.Checked = true;
+                        }
                     }
                     dlg.DialogResult = answer;
                 }
