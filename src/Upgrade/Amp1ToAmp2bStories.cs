@@ -125,6 +125,8 @@ namespace AMP.Upgrade
             }
             RemoveHiddenCharacters(storyRange);
 
+            // A tag put at the very start of the story lies before the range's start.
+            storyRange.WholeStory();
             if (!ThisAddIn.upgradeAMP2(storyRange))
                 return false;
 
@@ -174,12 +176,14 @@ namespace AMP.Upgrade
         /** Deletes the AMP 1 variables, so the document no longer reads as AMP 1. */
         private void RemoveVariables()
         {
-            for (int i = doc.Variables.Count; i >= 1; i--)
+            ArrayList amp1Variables = new ArrayList();
+            foreach (Variable v in doc.Variables)
             {
-                object index = i;
-                if (doc.Variables[ref index].Name.StartsWith(AMP1_VAR_PREFIX))
-                    doc.Variables[ref index].Delete();
+                if (v.Name.StartsWith(AMP1_VAR_PREFIX))
+                    amp1Variables.Add(v);
             }
+            foreach (Variable v in amp1Variables)
+                v.Delete();
         }
     }
 }
