@@ -11,29 +11,9 @@ namespace AMP.Tests
     /// stand-in with the add-in started.
     /// </summary>
     [Collection("AddIn")]
-    public class WordToolsTests : IDisposable
+    public class WordToolsTests
     {
         private const string W = "http://schemas.openxmlformats.org/wordprocessingml/2006/main";
-
-        private readonly string m_dir;
-        private readonly string m_oldConfigHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
-        private readonly Word.Application m_app = new Word.Application();
-        private readonly ThisAddIn m_addIn = new ThisAddIn();
-
-        public WordToolsTests()
-        {
-            m_dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            Directory.CreateDirectory(m_dir);
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_dir);
-            m_addIn.Load(m_app);
-        }
-
-        public void Dispose()
-        {
-            m_addIn.Unload();
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_oldConfigHome);
-            Directory.Delete(m_dir, true);
-        }
 
         private static string Sdt(string tag, string content)
         {
@@ -56,11 +36,9 @@ namespace AMP.Tests
                 Section(WordTools.ELEM_SUBSECTION,
                     Sdt(WordTools.ELEM_SUBSUBSECTION, P("Content of SubSubSection")))));
 
-        private Word.Document Open(string body, string name)
+        private static AddInFixture Start(string body)
         {
-            object path = Path.Combine(m_dir, name);
-            File.WriteAllText((string)path, "<w:document xmlns:w=\"" + W + "\"><w:body>" + body + "</w:body></w:document>");
-            return m_app.Documents.Open(ref path);
+            return new AddInFixture("<w:document xmlns:w=\"" + W + "\"><w:body>" + body + "</w:body></w:document>");
         }
 
         private static Word.ContentControl Find(string tag)
@@ -75,120 +53,126 @@ namespace AMP.Tests
         [Fact]
         public void AttributesSurviveSaveAndReopenAndTravelWithTheControl()
         {
-            Word.Document doc = Open(Template, "template.xml");
-            Word.ContentControl section = WordTools.GetChild(WordTools.GetMainDocumentAmpControl(), WordTools.ELEM_SECTION);
-            WordTools.SetFilter(section, false, new string[] { "Allergies", "Problems" });
-            WordTools.SetAttribute(section, WordTools.ATTR_DEFAULT_TEXT, "None \"known\" <yet>");
-            WordTools.SetAttribute(section, WordTools.ATTR_DEFAULT_TEXT, "None \"known\" <yet>");
-            WordTools.SetAttribute(Find(WordTools.ELEM_SUBSECTION), WordTools.ATTR_CHILDSECTION_PARA, "True");
-            WordTools.clearAllContentControlTitles();
-
-            object saved = Path.Combine(m_dir, "saved.xml");
-            doc.SaveAs(ref saved);
-            doc.Close();
-            Assert.Null(WordTools.GetActiveDocument());
-            m_app.Documents.Open(ref saved);
-
-            section = Find(WordTools.ELEM_SECTION);
-            Assert.Equal(new string[] { "Allergies", "Problems" }, WordTools.GetFilter(section, false, false));
-            Assert.Equal("None \"known\" <yet>", WordTools.GetAttribute(section, WordTools.ATTR_DEFAULT_TEXT, ""));
-            Assert.Equal("False", WordTools.GetAttribute(section, WordTools.ATTR_CHILDSECTION_PARA, "False"));
-            Assert.Equal("True", WordTools.GetAttribute(Find(WordTools.ELEM_SUBSECTION), WordTools.ATTR_CHILDSECTION_PARA, "False"));
-
-            // Copy the section as a library entry would, and insert it at the end of the document.
-            Word.Range r = section.Range;
-            r.Start -= 1;
-            r.End += 1;
-            r.Select();
-            string wordML = WordTools.getSelectionXML();
-            Word.Range end = WordTools.GetActiveDocument().Content;
-            end.Start = end.End;
-            end.Select();
-            WordTools.InsertXML(wordML, false);
-
-            int copies = 0;
-            foreach (Word.ContentControl c in WordTools.GetActiveDocument().ContentControls)
+            using (AddInFixture f = Start(Template))
             {
-                if (c.Tag == WordTools.ELEM_SECTION)
+                Word.ContentControl section = WordTools.GetChild(WordTools.GetMainDocumentAmpControl(), WordTools.ELEM_SECTION);
+                WordTools.SetFilter(section, false, new string[] { "Allergies", "Problems" });
+                WordTools.SetAttribute(section, WordTools.ATTR_DEFAULT_TEXT, "None \"known\" <yet>");
+                WordTools.SetAttribute(section, WordTools.ATTR_DEFAULT_TEXT, "None \"known\" <yet>");
+                WordTools.SetAttribute(Find(WordTools.ELEM_SUBSECTION), WordTools.ATTR_CHILDSECTION_PARA, "True");
+                WordTools.clearAllContentControlTitles();
+
+                // Saving copies each control's attributes into a variable named after its ID.
+                object saved = Path.Combine(AddInFixture.Profile, "saved" + Guid.NewGuid().ToString("N") + ".xml");
+                f.Doc.SaveAs(ref saved);
+                Assert.Contains("Allergies|Problems", WordTools.GetVariable(section.ID, ""));
+                f.Doc.Close();
+                Assert.Null(WordTools.GetActiveDocument());
+                f.App.Documents.Open(ref saved);
+
+                section = Find(WordTools.ELEM_SECTION);
+                Assert.Equal(new string[] { "Allergies", "Problems" }, WordTools.GetFilter(section, false, false));
+                Assert.Equal("None \"known\" <yet>", WordTools.GetAttribute(section, WordTools.ATTR_DEFAULT_TEXT, ""));
+                Assert.Equal("False", WordTools.GetAttribute(section, WordTools.ATTR_CHILDSECTION_PARA, "False"));
+                Assert.Equal("True", WordTools.GetAttribute(Find(WordTools.ELEM_SUBSECTION), WordTools.ATTR_CHILDSECTION_PARA, "False"));
+
+                // Copy the section as a library entry would, and insert it at the end of the document.
+                Word.Range r = section.Range;
+                r.Start -= 1;
+                r.End += 1;
+                r.Select();
+                string wordML = WordTools.getSelectionXML();
+                Word.Range end = WordTools.GetActiveDocument().Content;
+                end.Start = end.End;
+                end.Select();
+                WordTools.InsertXML(wordML, false);
+
+                int copies = 0;
+                foreach (Word.ContentControl c in WordTools.GetActiveDocument().ContentControls)
                 {
-                    copies++;
-                    Assert.Equal(new string[] { "Allergies", "Problems" }, WordTools.GetFilter(c, false, false));
-                    Assert.Equal("True", WordTools.GetAttribute(WordTools.GetChild(c, WordTools.ELEM_SUBSECTION), WordTools.ATTR_CHILDSECTION_PARA, ""));
+                    if (c.Tag == WordTools.ELEM_SECTION)
+                    {
+                        copies++;
+                        Assert.Equal(new string[] { "Allergies", "Problems" }, WordTools.GetFilter(c, false, false));
+                        Assert.Equal("True", WordTools.GetAttribute(WordTools.GetChild(c, WordTools.ELEM_SUBSECTION), WordTools.ATTR_CHILDSECTION_PARA, ""));
+                    }
                 }
+                Assert.Equal(2, copies);
             }
-            Assert.Equal(2, copies);
         }
 
         [Fact]
         public void GetChildFindsADirectChildAndNotAGrandchild()
         {
-            Open(Template, "template.xml");
-            Word.ContentControl section = Find(WordTools.ELEM_SECTION);
-            Word.ContentControl sub = WordTools.GetChild(section, WordTools.ELEM_SUBSECTION);
-            Word.ContentControl subsub = WordTools.GetChild(sub, WordTools.ELEM_SUBSUBSECTION);
+            using (Start(Template))
+            {
+                Word.ContentControl section = Find(WordTools.ELEM_SECTION);
+                Word.ContentControl sub = WordTools.GetChild(section, WordTools.ELEM_SUBSECTION);
+                Word.ContentControl subsub = WordTools.GetChild(sub, WordTools.ELEM_SUBSUBSECTION);
 
-            Assert.Null(WordTools.GetChild(section, WordTools.ELEM_SUBSUBSECTION));
-            Assert.Null(WordTools.GetChild(subsub, WordTools.ELEM_TITLE_FORMAT));
-            Assert.Equal("Title of SubSection\r", WordTools.GetChild(sub, WordTools.ELEM_TITLE_FORMAT).Range.Text);
+                Assert.Null(WordTools.GetChild(section, WordTools.ELEM_SUBSUBSECTION));
+                Assert.Null(WordTools.GetChild(subsub, WordTools.ELEM_TITLE_FORMAT));
+                Assert.Equal("Title of SubSection\r", WordTools.GetChild(sub, WordTools.ELEM_TITLE_FORMAT).Range.Text);
 
-            // Removing the section's title leaves the sub-section's title alone.
-            WordTools.RemoveChild(section, WordTools.ELEM_TITLE_FORMAT);
-            Assert.Null(WordTools.GetChild(section, WordTools.ELEM_TITLE_FORMAT));
-            Assert.DoesNotContain("Title of Section", section.Range.Text);
-            Assert.NotNull(WordTools.GetChild(sub, WordTools.ELEM_TITLE_FORMAT));
-            Assert.Null(WordTools.GetChild((Word.ContentControl)null, WordTools.ELEM_TITLE_FORMAT));
+                // Removing the section's title leaves the sub-section's title alone.
+                WordTools.RemoveChild(section, WordTools.ELEM_TITLE_FORMAT);
+                Assert.Null(WordTools.GetChild(section, WordTools.ELEM_TITLE_FORMAT));
+                Assert.DoesNotContain("Title of Section", section.Range.Text);
+                Assert.NotNull(WordTools.GetChild(sub, WordTools.ELEM_TITLE_FORMAT));
+                Assert.Null(WordTools.GetChild((Word.ContentControl)null, WordTools.ELEM_TITLE_FORMAT));
+            }
         }
 
         [Fact]
         public void FiltersRoundTripAndAnEmptyFilterGivesOneEmptyEntry()
         {
-            Open(Template + "<ns0:AMP xmlns:ns0=\"http://www.welrevan.com/AMP.xsd\">" + P("Old") + "</ns0:AMP>", "template.xml");
-            Word.ContentControl section = Find(WordTools.ELEM_SECTION);
-            Assert.Equal(new string[] { "" }, WordTools.GetFilter(section, false, false));
+            using (Start(Template + "<ns0:AMP xmlns:ns0=\"http://www.welrevan.com/AMP.xsd\">" + P("Old") + "</ns0:AMP>"))
+            {
+                Word.ContentControl section = Find(WordTools.ELEM_SECTION);
+                Assert.Equal(new string[] { "" }, WordTools.GetFilter(section, false, false));
 
-            WordTools.SetFilter(section, true, new string[] { "11450-4", "10160-0" });
-            Assert.Equal(new string[] { "11450-4", "10160-0" }, WordTools.GetFilter(section, true, false));
-            WordTools.SetFilter(section, true, new string[0]);
-            Assert.Equal(new string[] { "" }, WordTools.GetFilter(section, true, false));
+                WordTools.SetFilter(section, true, new string[] { "11450-4", "10160-0" });
+                Assert.Equal(new string[] { "11450-4", "10160-0" }, WordTools.GetFilter(section, true, false));
+                WordTools.SetFilter(section, true, new string[0]);
+                Assert.Equal(new string[] { "" }, WordTools.GetFilter(section, true, false));
 
-            Word.XMLNode node = WordTools.getAMPNode();
-            Assert.Equal(new string[] { "" }, WordTools.GetFilter(node, false));
-            WordTools.SetFilter(node, false, new string[] { "Allergies", "Problems" });
-            WordTools.SetFilter(node, false, new string[] { "Allergies" });
-            Assert.Equal(new string[] { "Allergies" }, WordTools.GetFilter(node, false));
-            Assert.Equal(1, node.Attributes.Count);
+                Word.XMLNode node = WordTools.getAMPNode();
+                Assert.Equal(new string[] { "" }, WordTools.GetFilter(node, false));
+                WordTools.SetFilter(node, false, new string[] { "Allergies", "Problems" });
+                WordTools.SetFilter(node, false, new string[] { "Allergies" });
+                Assert.Equal(new string[] { "Allergies" }, WordTools.GetFilter(node, false));
+                Assert.Equal(1, node.Attributes.Count);
+            }
         }
 
         [Fact]
         public void ParentsAndRootAreFoundFromAnyDepth()
         {
-            Open(Template, "template.xml");
-            Word.ContentControl amp = WordTools.getAMPControl();
-            Word.ContentControl subsub = Find(WordTools.ELEM_SUBSUBSECTION);
+            using (Start(Template))
+            {
+                Word.ContentControl amp = WordTools.getAMPControl();
+                Word.ContentControl subsub = Find(WordTools.ELEM_SUBSUBSECTION);
 
-            Assert.Equal(Find(WordTools.ELEM_SECTION).ID, WordTools.FindParentControl(subsub, WordTools.ELEM_SECTION).ID);
-            Assert.Null(WordTools.FindParentControl(subsub, WordTools.ELEM_SUBSUBSECTION));
-            Assert.Null(WordTools.FindParentControl(null, WordTools.ELEM_SECTION));
-            Assert.Equal(amp.ID, WordTools.FindRootContentParent(subsub).ID);
-            Assert.Equal(amp.ID, WordTools.FindRootContentParent(amp).ID);
-            Assert.Null(WordTools.FindRootContentParent(null));
-            Assert.True(WordTools.IsRootNodeIsAmpNode());
+                Assert.Equal(Find(WordTools.ELEM_SECTION).ID, WordTools.FindParentControl(subsub, WordTools.ELEM_SECTION).ID);
+                Assert.Null(WordTools.FindParentControl(subsub, WordTools.ELEM_SUBSUBSECTION));
+                Assert.Null(WordTools.FindParentControl(null, WordTools.ELEM_SECTION));
+                Assert.Equal(amp.ID, WordTools.FindRootContentParent(subsub).ID);
+                Assert.Equal(amp.ID, WordTools.FindRootContentParent(amp).ID);
+                Assert.Null(WordTools.FindRootContentParent(null));
+                Assert.True(WordTools.IsRootNodeIsAmpNode());
+            }
         }
 
         [Fact]
-        public void VariablesFallBackToTheDefaultAndHoldTheAttributesOnSave()
+        public void VariablesFallBackToTheDefault()
         {
-            Assert.Equal("?", WordTools.GetVariable(WordTools.WORDVAR_DM_DISPNAME, "?"));
-            Open(Template, "template.xml");
-            Assert.Equal("?", WordTools.GetVariable(WordTools.WORDVAR_DM_DISPNAME, "?"));
-            WordTools.SetVariable(WordTools.WORDVAR_DM_DISPNAME, "Discharge summary");
-            WordTools.SetVariable(WordTools.WORDVAR_DM_DISPNAME, "Progress note");
-            Assert.Equal("Progress note", WordTools.GetVariable(WordTools.WORDVAR_DM_DISPNAME, "?"));
-
-            Word.ContentControl section = Find(WordTools.ELEM_SECTION);
-            WordTools.SetFilter(section, false, new string[] { "Allergies" });
-            WordTools.placeHolder2Var();
-            Assert.Contains("Allergies", WordTools.GetVariable(section.ID, ""));
+            using (Start(Template))
+            {
+                Assert.Equal("?", WordTools.GetVariable(WordTools.WORDVAR_DM_DISPNAME, "?"));
+                WordTools.SetVariable(WordTools.WORDVAR_DM_DISPNAME, "Discharge summary");
+                WordTools.SetVariable(WordTools.WORDVAR_DM_DISPNAME, "Progress note");
+                Assert.Equal("Progress note", WordTools.GetVariable(WordTools.WORDVAR_DM_DISPNAME, "?"));
+            }
         }
     }
 }
