@@ -5,8 +5,8 @@ namespace AMP.DocumentModel
 {
     /// <summary>
     /// The Document Model attached to the active document. It is kept in a document variable beside
-    /// WORDVAR_DM_DISPNAME: one allowed code path a line, section, subsection and subsubsection codes
-    /// joined by FILTER_DELIMITER.
+    /// WORDVAR_DM_DISPNAME: the allowed code paths separated by white space, each one the section,
+    /// subsection and subsubsection codes joined by FILTER_DELIMITER.
     /// </summary>
     public static class DMTools
     {
@@ -36,9 +36,9 @@ namespace AMP.DocumentModel
                     path += WordTools.FILTER_DELIMITER + subSubSectionCode;
                 }
             }
-            foreach (string allowed in WordTools.GetVariable(WORDVAR_DM, "").Split('\r', '\n'))
+            foreach (string allowed in WordTools.GetVariable(WORDVAR_DM, "").Split())
             {
-                if (string.Equals(allowed.Trim(), path, StringComparison.OrdinalIgnoreCase))
+                if (string.Equals(allowed, path, StringComparison.OrdinalIgnoreCase))
                 {
                     return true;
                 }

@@ -68,8 +68,8 @@ namespace AMP.TaskPanel.Error
 
         private void errorGrid_SelectionChanged(object sender, EventArgs e)
         {
-            if (loading_ || errorGrid.CurrentRow == null) return;
-            object node = nodes_[errorGrid.CurrentRow.Index];
+            if (loading_ || errorGrid.SelectedRows.Count == 0) return;
+            object node = nodes_[errorGrid.SelectedRows[0].Index];
             if (node is Word.ContentControl)
             {
                 ((Word.ContentControl)node).Range.Select();

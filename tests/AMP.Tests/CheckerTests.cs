@@ -1,0 +1,250 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using AMP.DocumentModel;
+using AMP.WordDocumentTools;
+using Xunit;
+using ConfigReader = AnyModal.ConfigurationManager.ConfigReader;
+using Word = Microsoft.Office.Interop.Word;
+
+namespace AMP.Tests
+{
+    /// <summary>
+    /// The quality checker: ThisAddIn.runErrorChecker on a template the test builds, read back from the
+    /// Quality checker pane.
+    /// </summary>
+    [Collection("AddIn")]
+    public class CheckerTests : IDisposable
+    {
+        private const string W = "http://schemas.openxmlformats.org/wordprocessingml/2006/main";
+        private AddInFixture m_fixture;
+
+        public void Dispose()
+        {
+            if (m_fixture != null)
+                m_fixture.Dispose();
+            m_fixture = null;
+        }
+
+        // A content control with its attribute set
+        private static string C(string tag, string attributes, string content)
+        {
+            return "<w:sdt><w:sdtPr><w:tag w:val=\"" + tag + "\"/><w:placeholder><w:docPart w:val='" + attributes
+                + "'/></w:placeholder></w:sdtPr><w:sdtContent>" + content + "</w:sdtContent></w:sdt>";
+        }
+
+        private static string P(string text)
+        {
+            return "<w:p><w:r><w:t xml:space=\"preserve\">" + text + "</w:t></w:r></w:p>";
+        }
+
+        private static string Section(string tag, string filter, bool isCode, string content)
+        {
+            return C(tag, "Filter=\"" + filter + "\" FilterIsCode=\"" + isCode + "\"",
+                C("TitleFormat", "", P("Title")) + content);
+        }
+
+        private static string Unfiltered()
+        {
+            return Section("Section", "", false, "");
+        }
+
+        private void Open(string ampAttributes, string content, string variables = "")
+        {
+            Dispose();
+            m_fixture = new AddInFixture("<w:document xmlns:w=\"" + W + "\"><w:body>" + C("AMP", ampAttributes, content)
+                + "</w:body><w:docVars>" + variables + "</w:docVars></w:document>");
+        }
+
+        private static void Until(Func<bool> done)
+        {
+            Stopwatch w = Stopwatch.StartNew();
+            while (!done() && w.ElapsedMilliseconds < 4000)
+            {
+                AddInFixture.Pump(20);
+            }
+        }
+
+        private static Label StatusLabel(Control pane)
+        {
+            return pane == null ? new Label() : AddInFixture.Find<Label>(pane, l => true);
+        }
+
+        private DataGridView Grid()
+        {
+            return AddInFixture.Find<DataGridView>(m_fixture.AddIn.getErrorControl(), g => true);
+        }
+
+        // Runs the check and returns the listed messages, none when the pane stays hidden.
+        private List<string> Check()
+        {
+            m_fixture.AddIn.runErrorChecker();
+            Until(() => StatusLabel(m_fixture.AddIn.getErrorControl()).Text.StartsWith("Found"));
+            if (m_fixture.AddIn.getErrorControl() == null)
+                return new List<string>();
+            return Grid().Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[1].Value).ToList();
+        }
+
+        private static Word.ContentControl Find(string tag, int index = 0)
+        {
+            return WordTools.GetActiveDocument().ContentControls.Cast<Word.ContentControl>().Where(c => c.Tag == tag).ElementAt(index);
+        }
+
+        private bool ChoosingRowSelects(string message, Word.ContentControl ctrl)
+        {
+            DataGridView grid = Grid();
+            DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().First(r => ((string)r.Cells[1].Value).StartsWith(message));
+            grid.CurrentCell = row.Cells[1];
+            Word.Range sel = WordTools.GetActiveWindow().Selection.Range;
+            return sel.Start >= ctrl.Range.Start && sel.End <= ctrl.Range.End;
+        }
+
+        [Fact]
+        public void TheCheckerListsTheMistakesSelectsTheirControlsAndHidesWhenMended()
+        {
+            Open("SectionOrdering=\"Template\" HideBody=\"False\"", Unfiltered()
+                + C("Section", "Filter=\"Allergies\" FilterIsCode=\"False\"", P("no title"))
+                + C("XPath", "XPath=\"\"", P("value")));
+
+            List<string> messages = Check();
+
+            Assert.Equal(new string[] {
+                "Section must have Body or Title defined",
+                "You have a section filter that is based on the written text (allergies) and not the section code - it is recommended to use section filter based on the code system",
+                "XPath is not defined" },
+                messages);
+            Assert.True(m_fixture.AddIn.HasErrorCheckerTaskPane());
+            Assert.Equal("Found 2 errors and 1 potential problems", StatusLabel(m_fixture.AddIn.getErrorControl()).Text);
+            Assert.True(ChoosingRowSelects("XPath is not", Find("XPath")));
+            Assert.True(ChoosingRowSelects("Section must", Find("Section", 1)));
+
+            WordTools.SetAttribute(Find("XPath"), WordTools.ATTR_XPATH, "/ClinicalDocument/title");
+            Find("Section", 1).Delete(true);
+            Assert.Empty(Check());
+            Assert.False(m_fixture.AddIn.HasErrorCheckerTaskPane());
+        }
+
+        [Fact]
+        public void ASchemaErrorNamesItsElementAndChoosingItSelectsTheControl()
+        {
+            Open("SectionOrdering=\"Grouping\" HideBody=\"True\" HideTitle=\"False\"", Unfiltered()
+                + Section("Section", "Allergies", false, C("SubSubSection", "", C("BodyFormat", "", P("Content")))));
+
+            List<string> messages = Check();
+
+            Assert.Single(messages, m => m.StartsWith("element "));
+            Assert.StartsWith("element SubSubSection: ", messages[0]);
+            Assert.True(ChoosingRowSelects("element SubSubSection", Find("SubSubSection")));
+        }
+
+        [Fact]
+        public void SectionsNeedTitleOrBodyAndDistinctFilters()
+        {
+            Open("", Unfiltered()
+                + C("Section", "Filter=\"\" FilterIsCode=\"False\"", P("nothing"))
+                + Section("Section", "Allergies|Problems", false, "")
+                + Section("Section", "allergies", false, Section("SubSection", "", false, "") + Section("SubSection", "", false, "")
+                    + C("SubSection", "Filter=\"Notes\" FilterIsCode=\"False\"", C("Name", "", C("FirstNameFormat", "", P("First"))))));
+
+            List<string> messages = Check();
+
+            Assert.Contains("Section must have Body or Title defined", messages);
+            Assert.Contains("Found duplicate section filter ()", messages);
+            Assert.Contains("Found duplicate section filter (allergies)", messages);
+            Assert.Contains("Duplicate filter () found in subsection", messages);
+            Assert.Contains("Subsection must have Title or Body defined", messages);
+            Assert.Contains("If no title and not body is defined, no other content is allowed since it will hide the content of that section (allergies)", messages);
+        }
+
+        [Fact]
+        public void AFilterByTextIsAWarningAndAnApostropheInItAnError()
+        {
+            Open("", Unfiltered() + Section("Section", "Patient&apos;s history", false, ""));
+
+            List<string> messages = Check();
+
+            Assert.Equal(new string[] {
+                "You have a section filter that is based on the written text (patient's history) and not the section code - it is recommended to use section filter based on the code system",
+                "Use of apostrophes in section title filters is illegal. Please use a section code if the title contains an apostrophe." },
+                messages);
+            Assert.Equal("Found 1 errors and 1 potential problems", StatusLabel(m_fixture.AddIn.getErrorControl()).Text);
+        }
+
+        [Fact]
+        public void GroupingNeedsFilteredAndUnfilteredRootSections()
+        {
+            string grouping = "SectionOrdering=\"Grouping\"";
+            Open(grouping, Section("Section", "Allergies", false, ""));
+            Assert.Contains("You have no section and/or subsections without filters defined - this is required if section grouping is selected", Check());
+
+            Open(grouping, Unfiltered());
+            Assert.Equal(new string[] { "section grouping requires that you have filtered and unfiltered sections at the root level." }, Check());
+
+            Open("SectionOrdering=\"Template\"", Section("Section", "Allergies", false, ""));
+            Assert.Contains("You have no section and/or subsections without filters defined - this might result in the omission of sections in the final document", Check());
+        }
+
+        [Fact]
+        public void ACodedFilterTheAttachedDocumentModelDoesNotAllowIsAWarning()
+        {
+            Open("", Unfiltered()
+                + Section("Section", "11450-4", true, Section("SubSection", "", false, "")
+                    + Section("SubSection", "10160-0", true, Section("SubSubSection", "8716-3", true, "") + Section("SubSubSection", "", false, ""))
+                + Section("Section", "29545-1", true, "")),
+                "<w:docVar w:name=\"mm_documentModel\" w:val=\"11450-4 11450-4|10160-0\"/><w:docVar w:name=\"" + WordTools.WORDVAR_DM_DISPNAME + "\" w:val=\"Discharge\"/>");
+
+            List<string> messages = Check();
+
+            Assert.Contains("The filter (29545-1) is not allowed based on the Document Model (Discharge) you selected.", messages);
+            Assert.Contains("The filter (8716-3) is not allowed based on the Document Model (Discharge) you selected.", messages);
+            Assert.DoesNotContain(messages, m => m.Contains("(11450-4) is not allowed") || m.Contains("(10160-0) is not allowed"));
+            Assert.DoesNotContain(messages, m => m.StartsWith("You are using the filters with codes"));
+        }
+
+        [Fact]
+        public void AnUnknownCodeIsAWarningAndCodesWithoutDocumentModelOneMore()
+        {
+            string common = Path.Combine(AddInFixture.Profile, "vocab") + Path.DirectorySeparatorChar;
+            ConfigReader.SetValue("ServerDataDir", Path.Combine(Path.GetDirectoryName(new Uri(typeof(CheckerTests).Assembly.CodeBase).LocalPath), "ServerData"));
+            ConfigReader.SetValue("CommonDirectory", common);
+            try
+            {
+                Open("", Unfiltered() + Section("Section", "10164-2", true, "") + Section("Section", "99999-9", true, ""));
+                // The start downloads the vocabulary in the background.
+                Until(() => File.Exists(common + "SurfaceForms.1.xml"));
+                WrittenFormCache.loadData("LOCAL", AnyModalCds.ServerAccess.ServerAccessConfigDialog.getSingleton().Customer);
+
+                List<string> messages = Check();
+
+                Assert.Equal(new string[] {
+                    "The code for the filter (99999-9) couldn't be found in the list of known codes.",
+                    "You are using the filters with codes but don't have a DocumentModel attached to the Document. This is legal, but it can't be verified if that code is in the allowable sections." },
+                    messages);
+            }
+            finally
+            {
+                ConfigReader.Reset("ServerDataDir");
+                ConfigReader.Reset("CommonDirectory");
+            }
+        }
+
+        [Fact]
+        public void AnXPathMustBeGivenWithoutQuotesAndValid()
+        {
+            Open("", Unfiltered() + C("XPath", "", P("a")) + C("Conditional", "", P("b")) + C("XPath", "", P("c")) + C("Conditional", "", P("d")));
+            WordTools.SetAttribute(Find("XPath", 1), WordTools.ATTR_XPATH, "/a[@b=\"c\"]");
+            WordTools.SetAttribute(Find("Conditional"), WordTools.ATTR_XPATH, "/a[");
+            WordTools.SetAttribute(Find("Conditional", 1), WordTools.ATTR_XPATH, "/a[@b='c']");
+
+            List<string> messages = Check();
+
+            Assert.Equal(3, messages.Count);
+            Assert.Equal("XPath is not defined", messages[0]);
+            Assert.StartsWith("XPath illegal:", messages[1]);
+            Assert.Equal("the \" is not supported for XPath.", messages[2]);
+        }
+    }
+}
