@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using AMP.TaskPanel.Config.Elements;
+using AMP.TaskPanel.Templates;
 using Xunit;
 using Word = Microsoft.Office.Interop.Word;
 using WordTools = AMP.WordDocumentTools.WordTools;
@@ -153,6 +154,26 @@ namespace AMP.Tests
                 Assert.Equal("AMP", AddInFixture.Answer(DialogResult.No, delegate { amp1 = fx.App.Documents.Open(ref path); }));
                 Assert.Equal("1", amp1.Variables["AMP_HideTitle"].Value);
                 Assert.Equal(0, amp1.ContentControls.Count);
+            }
+        }
+
+        [Fact]
+        public void LibraryPaneFollowsTheRibbonChoice()
+        {
+            using (AddInFixture fx = new AddInFixture(AddInFixture.Template))
+            {
+                Assert.False(AddInFixture.RibbonControl<ComboBox>("Group").Enabled);
+                fx.MoveTo(fx.Control("Section"));
+                AddInFixture.ClickRibbon("Library");
+                ComboBox groups = AddInFixture.RibbonControl<ComboBox>("Group");
+                Assert.True(groups.Enabled);
+
+                groups.SelectedItem = groups.Items.Cast<object>().Single(g => g.ToString() == WordTools.WELREVAN_LIB_GENERIC);
+
+                LibrarySelector selector = AddInFixture.Find<LibrarySelector>(fx.AddIn.LibraryPanel, c => true);
+                Assert.Equal(WordTools.WELREVAN_LIB, selector.getCurrentTemplateLibrary().LibName);
+                Assert.Equal(WordTools.WELREVAN_LIB_GENERIC, selector.getCurrentTemplateLibraryGroup().GroupName);
+                Assert.Equal(WordTools.WELREVAN_LIB_GENERIC, WordTools.Ribbon.selectedGroupName());
             }
         }
     }
