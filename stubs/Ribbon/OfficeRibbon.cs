@@ -56,9 +56,8 @@ namespace Microsoft.Office.Tools.Ribbon
         public OfficeRibbon()
         {
             m_window.Text = "Ribbon";
-            m_window.Height = 130;
-            m_window.Width = 600;
-            m_panel.Dock = DockStyle.Fill;
+            m_window.AutoSize = true;
+            m_panel.AutoSize = true;
             m_window.Controls.Add(m_panel);
             m_tabs = new RibbonList<RibbonTab>(TabsChanged);
         }
@@ -123,6 +122,7 @@ namespace Microsoft.Office.Tools.Ribbon
             : base(new FlowLayoutPanel())
         {
             m_control.AutoSize = true;
+            ((FlowLayoutPanel)m_control).WrapContents = false;
             m_groups = new RibbonList<RibbonGroup>(GroupsChanged);
         }
 
@@ -151,7 +151,8 @@ namespace Microsoft.Office.Tools.Ribbon
         {
             m_control.AutoSize = true;
             m_items.AutoSize = true;
-            m_items.Dock = DockStyle.Fill;
+            m_items.WrapContents = false;
+            m_items.Location = new System.Drawing.Point(3, 16);
             m_control.Controls.Add(m_items);
             m_list = new RibbonList<RibbonComponent>(ItemsChanged);
         }
