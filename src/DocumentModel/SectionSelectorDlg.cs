@@ -37,7 +37,6 @@ namespace AMP.DocumentModel
             AcceptButton = okButton;
             CancelButton = cancelButton;
 
-            Controls.Add(selector_);
             Controls.Add(buttons);
         }
 
@@ -47,6 +46,9 @@ namespace AMP.DocumentModel
         /// </summary>
         public void reset(WordTools.SECTIONTYPES sectionType, string parentFilter, string selectedCode)
         {
+            // The selector is shared by the dialogs of one id, so each reset takes it in (docked last).
+            Controls.Add(selector_);
+            selector_.BringToFront();
             selector_.fill(sectionType == WordTools.SECTIONTYPES.SUBSECTION ? parentFilter : null);
             selector_.select(selectedCode);
         }
