@@ -1183,8 +1183,8 @@ namespace AMP
             Doc.XMLBeforeDelete += new Word.DocumentEvents2_XMLBeforeDeleteEventHandler(ThisAddIn_XMLBeforeDelete);
 
             upgradeFilterSeperator();
-            if (Amp1ToAmp2b.isAMP1(Doc)
-                && MessageBox.Show("This document was made with AMP 1. Upgrade it now?", "AMP", MessageBoxButtons.YesNo) == DialogResult.Yes)
+            // upgrade() asks the user first
+            if (Amp1ToAmp2b.isAMP1(Doc))
             {
                 new Amp1ToAmp2b(Doc).upgrade();
             }

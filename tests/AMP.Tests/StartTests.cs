@@ -141,23 +141,6 @@ namespace AMP.Tests
         }
 
         [Fact]
-        public void OpeningAnAmp1DocumentAsksBeforeUpgrading()
-        {
-            using (AddInFixture fx = new AddInFixture(AddInFixture.Template))
-            {
-                string file = Path.Combine(AddInFixture.Profile, "amp1.xml");
-                File.WriteAllText(file, AddInFixture.Document(AddInFixture.P("old"))
-                    .Replace("</w:document>", "<w:docVars><w:docVar w:name=\"AMP_HideTitle\" w:val=\"1\"/></w:docVars></w:document>"));
-                object path = file;
-                Word.Document amp1 = null;
-
-                Assert.Equal("AMP", AddInFixture.Answer(DialogResult.No, delegate { amp1 = fx.App.Documents.Open(ref path); }));
-                Assert.Equal("1", amp1.Variables["AMP_HideTitle"].Value);
-                Assert.Equal(0, amp1.ContentControls.Count);
-            }
-        }
-
-        [Fact]
         public void LibraryPaneFollowsTheRibbonChoice()
         {
             using (AddInFixture fx = new AddInFixture(AddInFixture.Template))

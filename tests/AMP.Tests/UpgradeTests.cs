@@ -95,7 +95,7 @@ namespace AMP.Tests
         {
             List<string> asked = Open(Amp1Body, Amp1Vars, DialogResult.Yes);
             Word.Document doc = m_fixture.Doc;
-            Assert.Equal(new string[] { "Old Template Version detected" }, asked.Where(t => t != "AMP"));
+            Assert.Equal(new string[] { "Old Template Version detected" }, asked);
 
             Word.ContentControl amp = WordTools.GetMainDocumentAmpControl();
             Word.ContentControl section = WordTools.GetChild(amp, WordTools.ELEM_SECTION);
