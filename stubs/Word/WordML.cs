@@ -15,7 +15,7 @@ using System.Xml.Linq;
 
 namespace Microsoft.Office.Interop.Word
 {
-    internal sealed class WordML
+    internal sealed partial class WordML
     {
         public const string W = "http://schemas.openxmlformats.org/wordprocessingml/2006/main";
 
@@ -73,7 +73,7 @@ namespace Microsoft.Office.Interop.Word
 
         private static bool IsWord(string ns)
         {
-            return ns.StartsWith("http://schemas.openxmlformats.org/") || ns.StartsWith("http://schemas.microsoft.com/office/");
+            return ns.StartsWith("http://schemas.openxmlformats.org/") || ns.StartsWith("http://schemas.microsoft.com/") || ns.StartsWith("urn:schemas-microsoft-com:");
         }
 
         private static XElement Child(XElement e, string name)
@@ -141,6 +141,10 @@ namespace Microsoft.Office.Interop.Word
                             Children(content);
                         }
                         Add("\u0003", span);
+                        return;
+                    case "bookmarkStart":
+                    case "bookmarkEnd":
+                        ReadBookmark(e);
                         return;
                     case "tbl":
                     case "tr":
