@@ -1,0 +1,379 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Security;
+using System.Windows.Forms;
+using AMP.Controls;
+using AMP.TaskPanel.Config.Elements;
+using Xunit;
+using Word = Microsoft.Office.Interop.Word;
+using WordTools = AMP.WordDocumentTools.WordTools;
+
+namespace AMP.Tests
+{
+    /// <summary>
+    /// The element editors of the Configuration pane, reached as the user reaches them: the add-in is started on
+    /// a template, the pane opened from the ribbon, the cursor moved into an element, the editor's controls used.
+    /// </summary>
+    [Collection("AddIn")]
+    public class EditorTests
+    {
+        private static string Cc(string tag, string attrs, string content)
+        {
+            string placeholder = attrs == null ? "" : "<w:placeholder><w:docPart w:val=\"" + SecurityElement.Escape(attrs) + "\"/></w:placeholder>";
+            return "<w:sdt><w:sdtPr><w:tag w:val=\"" + tag + "\"/>" + placeholder + "</w:sdtPr><w:sdtContent>" + content + "</w:sdtContent></w:sdt>";
+        }
+
+        private static string P(string content)
+        {
+            return "<w:p>" + content + "</w:p>";
+        }
+
+        private static string R(string text)
+        {
+            return "<w:r><w:t xml:space=\"preserve\">" + text + "</w:t></w:r>";
+        }
+
+        private static string Leaf(string tag, string text)
+        {
+            return P(Cc(tag, null, R(text)));
+        }
+
+        /// <summary>
+        /// A template: two sections (titles, bodies, a sub-section, a condition, a format element, a bookmark
+        /// format), a name and an address block.
+        /// </summary>
+        private static readonly string Template = "<w:document xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\"><w:body>"
+            + Cc("AMP", null,
+                P(R("Report"))
+                + Cc(WordTools.ELEM_SECTION, "Filter=\"Intro\"",
+                    Leaf(WordTools.ELEM_TITLE_FORMAT, "Title of Intro")
+                    + Leaf(WordTools.ELEM_BODY_FORMAT, "Content of Intro")
+                    + Cc(WordTools.ELEM_SUBSECTION, null, Leaf(WordTools.ELEM_TITLE_FORMAT, "Sub"))
+                    + P(Cc(WordTools.ELEM_CONDITIONAL, "XPath=\"/a\"", R("If"))))
+                + Cc(WordTools.ELEM_SECTION, "Filter=\"Plan\"",
+                    Leaf(WordTools.ELEM_TITLE_FORMAT, "Title of Plan")
+                    + P(Cc(WordTools.ELEM_BODY_FORMAT, null, R("Text ") + Cc(WordTools.ELEM_FORMAT, null, R("F"))))
+                    + Leaf(WordTools.ELEM_BOOKMARKFORMAT, "BM"))
+                + Cc(WordTools.ELEM_NAME, null, Leaf(WordTools.ELEM_FNAME_FORMAT, "First") + Leaf(WordTools.ELEM_LNAME_FORMAT, "Last"))
+                + Cc(WordTools.ELEM_ADDRESS, null, Leaf(WordTools.ELEM_ADDRLINE1_FORMAT, "Line") + Leaf(WordTools.ELEM_CITY_FORMAT, "City")))
+            + "</w:body></w:document>";
+
+        /// <summary>
+        /// Starts the add-in on the template and opens the Configuration pane from the ribbon
+        /// </summary>
+        private static AddInFixture Start()
+        {
+            AddInFixture f = new AddInFixture(Template);
+            AddInFixture.ClickRibbon("Configuration");
+            return f;
+        }
+
+        /// <summary>
+        /// The n-th control with the tag in the document
+        /// </summary>
+        private static Word.ContentControl Ctrl(AddInFixture f, string tag, int n)
+        {
+            return f.Doc.ContentControls.Cast<Word.ContentControl>().Where(c => c.Tag == tag).ElementAt(n);
+        }
+
+        private static int Count(AddInFixture f, string tag)
+        {
+            return f.Doc.ContentControls.Cast<Word.ContentControl>().Count(c => c.Tag == tag);
+        }
+
+        /// <summary>
+        /// Puts the cursor at the start of the control's content and returns the editor the pane shows
+        /// </summary>
+        private static T MoveTo<T>(AddInFixture f, Word.ContentControl c) where T : Control
+        {
+            Word.Range r = c.Range;
+            r.End = r.Start;
+            r.Select();
+            T editor = AddInFixture.Find<T>(f.AddIn.ConfigPanel, e => e.Visible);
+            Assert.NotNull(editor);
+            return editor;
+        }
+
+        private static T Get<T>(Control parent, string name) where T : Control
+        {
+            return AddInFixture.Find<T>(parent, c => c.Name == name);
+        }
+
+        private static string Attr(Word.ContentControl c, string name)
+        {
+            return WordTools.GetAttribute(c, name, null);
+        }
+
+        private static void Raise(Control c, string method, EventArgs e)
+        {
+            typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { e });
+        }
+
+        /// <summary>
+        /// Types the text key by key: a key the box's KeyPress handler takes is not inserted
+        /// </summary>
+        private static void Type(TextBox box, string text)
+        {
+            foreach (char ch in text)
+            {
+                KeyPressEventArgs e = new KeyPressEventArgs(ch);
+                Raise(box, "OnKeyPress", e);
+                if (!e.Handled)
+                {
+                    box.SelectedText = ch.ToString();
+                }
+            }
+        }
+
+        private static void AddRemove(Control parent, string groupName)
+        {
+            Get<ExpandableGroupBox>(parent, groupName).addRemoveButton.PerformClick();
+        }
+
+        [Fact]
+        public void DocumentSettingsAreStoredOnTheAmpControl()
+        {
+            using (AddInFixture f = Start())
+            {
+                AMPConfig editor = MoveTo<AMPConfig>(f, Ctrl(f, "AMP", 0));
+                Get<CheckBox>(editor, "hideSectionsWithEmptyBody").Checked = true;
+                Get<CheckBox>(editor, "hideSectionsWithEmptyTitle").Checked = true;
+                Get<RadioButton>(editor, "groupingRadio").Checked = true;
+                Get<RadioButton>(editor, "paraLinebreakRadio").Checked = true;
+
+                Word.ContentControl amp = Ctrl(f, "AMP", 0);
+                Assert.Equal("True", Attr(amp, WordTools.ATTR_HIDEBODY));
+                Assert.Equal("True", Attr(amp, WordTools.ATTR_HIDETITLE));
+                Assert.Equal(WordTools.VAL_SECTIONORDER_GROUPING, Attr(amp, WordTools.ATTR_SECTION_ORDERING));
+                Assert.Equal("False", Attr(amp, WordTools.ATTR_PARA_AS_LINEBREAK));
+            }
+        }
+
+        [Fact]
+        public void SectionTitleAndBodyAreAddedRemovedAndConfigured()
+        {
+            using (AddInFixture f = Start())
+            {
+                SectionConfig editor = MoveTo<SectionConfig>(f, Ctrl(f, WordTools.ELEM_TITLE_FORMAT, 0));
+                Word.ContentControl section = Ctrl(f, WordTools.ELEM_SECTION, 0);
+
+                // Post-title and pre-body conditional text exclude each other.
+                Get<CheckBox>(editor, "postTitleConditionaBox").Checked = true;
+                Assert.Equal("True", Attr(WordTools.GetChild(section, WordTools.ELEM_TITLE_FORMAT), WordTools.ATTR_POST_CONDITIONAL));
+                Get<CheckBox>(editor, "preBodyConditionaBox").Checked = true;
+                Assert.Equal("True", Attr(WordTools.GetChild(section, WordTools.ELEM_BODY_FORMAT), WordTools.ATTR_PRE_CONDITIONAL));
+                Assert.Equal("False", Attr(WordTools.GetChild(section, WordTools.ELEM_TITLE_FORMAT), WordTools.ATTR_POST_CONDITIONAL));
+
+                // A default title leaves no room for conditional text.
+                Type(Get<TextBox>(editor, "defaultSectionBox"), "Chapter");
+                Assert.Equal("Chapter", Attr(WordTools.GetChild(section, WordTools.ELEM_TITLE_FORMAT), WordTools.ATTR_DEFAULT_TEXT));
+                Assert.False(Get<CheckBox>(editor, "preTitleConditionaBox").Enabled);
+
+                AddRemove(editor, "bodyGroup");
+                Assert.Null(WordTools.GetChild(section, WordTools.ELEM_BODY_FORMAT));
+                Assert.False(Get<TextBox>(editor, "defaultBodyBox").Enabled);
+                AddRemove(editor, "titleGroup");
+                Assert.Null(WordTools.GetChild(section, WordTools.ELEM_TITLE_FORMAT));
+
+                AddRemove(editor, "titleGroup");
+                AddRemove(editor, "bodyGroup");
+                Word.ContentControl title = WordTools.GetChild(section, WordTools.ELEM_TITLE_FORMAT);
+                Word.ContentControl body = WordTools.GetChild(section, WordTools.ELEM_BODY_FORMAT);
+                Assert.True(title.Range.End < body.Range.Start);
+                Assert.True(section.Range.Start < title.Range.Start);
+                Type(Get<TextBox>(editor, "defaultBodyBox"), "None");
+                Assert.Equal("None", Attr(body, WordTools.ATTR_DEFAULT_TEXT));
+                Assert.Null(Attr(title, WordTools.ATTR_DEFAULT_TEXT));
+            }
+        }
+
+        [Fact]
+        public void SectionFiltersAreEditedAndTheTextsFollow()
+        {
+            using (AddInFixture f = Start())
+            {
+                SectionConfig editor = MoveTo<SectionConfig>(f, Ctrl(f, WordTools.ELEM_BODY_FORMAT, 0));
+                Word.ContentControl section = Ctrl(f, WordTools.ELEM_SECTION, 0);
+                MultiFilter filter = Get<MultiFilter>(editor, "filter1");
+                ListBox list = Get<ListBox>(filter, "filterList");
+                TextBox edit = AddInFixture.Find<TextBox>(list, c => true);
+                Assert.Equal(new object[] { "Intro" }, list.Items.Cast<object>().ToArray());
+
+                // Added: a new entry opens for editing; the delimiter cannot be typed into a name.
+                Get<Button>(filter, "addButton").PerformClick();
+                Type(edit, "Sc|ope");
+                Raise(edit, "OnKeyUp", new KeyEventArgs(Keys.Return));
+                Assert.Equal("Intro|Scope", Attr(section, WordTools.ATTR_FILTER));
+                Assert.Equal("Title of Intro; Scope", WordTools.GetChild(section, WordTools.ELEM_TITLE_FORMAT).Range.Text);
+                Assert.Equal("Content of Intro; Scope", WordTools.GetChild(section, WordTools.ELEM_BODY_FORMAT).Range.Text);
+
+                // Edited in place (F2).
+                list.SelectedIndex = 0;
+                Raise(list, "OnKeyDown", new KeyEventArgs(Keys.F2));
+                Type(edit, "Aims");
+                Raise(edit, "OnKeyUp", new KeyEventArgs(Keys.Return));
+                Assert.Equal("Aims|Scope", Attr(section, WordTools.ATTR_FILTER));
+
+                // Reordered, then removed.
+                list.SelectedIndex = 1;
+                Get<Button>(filter, "upButton").PerformClick();
+                Assert.Equal("Scope|Aims", Attr(section, WordTools.ATTR_FILTER));
+                list.SelectedIndex = 1;
+                Get<Button>(filter, "removeButton").PerformClick();
+                Assert.Equal("Scope", Attr(section, WordTools.ATTR_FILTER));
+                Assert.Equal("Title of Scope", WordTools.GetChild(section, WordTools.ELEM_TITLE_FORMAT).Range.Text);
+                Assert.Equal("Content of Scope", WordTools.GetChild(section, WordTools.ELEM_BODY_FORMAT).Range.Text);
+            }
+        }
+
+        [Fact]
+        public void TableLayoutAndListFormatAreStored()
+        {
+            using (AddInFixture f = Start())
+            {
+                SectionConfig editor = MoveTo<SectionConfig>(f, Ctrl(f, WordTools.ELEM_TITLE_FORMAT, 0));
+                Word.ContentControl section = Ctrl(f, WordTools.ELEM_SECTION, 0);
+
+                TableConfig table = Get<TableConfig>(editor, "tableConfig1");
+                AddRemove(table, "expandableGroupBox1");
+                Word.ContentControl format = WordTools.GetChild(section, WordTools.ELEM_TABLEFORMAT);
+                Assert.NotNull(format);
+                // A plain-text table type starts with one column; "+" adds another, the grid edits them.
+                Get<ComboBox>(table, "formatCombo").SelectedItem = WordTools.VAL_TABLEFORMATTYPE_FANCY_DISP;
+                Assert.Equal(WordTools.VAL_TABLEFORMATTYPE_FANCY, Attr(format, WordTools.ATTR_TABLETYPE));
+                Assert.Equal("20;L;1", Attr(format, WordTools.ATTR_TABLECONFIG));
+                Get<Button>(table, "addButton").PerformClick();
+                Get<DataGridView>(table, "dataGridView1").Rows[0].Cells[1].Value = 30;
+                Assert.Equal("30;L;1#20;L;1", Attr(format, WordTools.ATTR_TABLECONFIG));
+
+                Get<CheckBox>(editor, "enumerationBox").Checked = true;
+                Assert.NotNull(WordTools.GetChild(section, WordTools.ELEM_ENUMERATIONFORMAT));
+            }
+        }
+
+        [Fact]
+        public void PlainTextSettingsDialogStoresItsAttributes()
+        {
+            // Under Mono, libgdiplus reports no font as fixed-pitch, so the dialog's FontDialog (FixedPitchOnly)
+            // cannot be built; the dialog opens only where fixed-pitch fonts are known.
+            using (FontDialog probe = new FontDialog())
+            {
+                try
+                {
+                    probe.FixedPitchOnly = true;
+                }
+                catch (ArgumentOutOfRangeException)
+                {
+                    return;
+                }
+            }
+            using (AddInFixture f = Start())
+            {
+                SectionConfig editor = MoveTo<SectionConfig>(f, Ctrl(f, WordTools.ELEM_TITLE_FORMAT, 0));
+                Word.ContentControl section = Ctrl(f, WordTools.ELEM_SECTION, 0);
+
+                // The modal dialog: local settings, a suffix (Return is not taken, Tab is written as {TAB}),
+                // every spacing at once, OK.
+                string title = AddInFixture.Answer(delegate(Form dlg)
+                {
+                    Get<RadioButton>(dlg, "useLocalSettingsBox").Checked = true;
+                    Type(Get<TextBox>(dlg, "customNumberingSuffix"), ")\r\t");
+                    Get<ComboBox>(dlg, "setAll").SelectedItem = "2";
+                    Get<Button>(dlg, "okButton").PerformClick();
+                }, delegate { Get<Button>(editor, "plainTextButton").PerformClick(); });
+                Assert.NotNull(title);
+                Assert.Equal("True", Attr(section, WordTools.ATTR_LOCAL_PLAINTEXT_SETTINGS));
+                Assert.Equal("){TAB}", Attr(section, WordTools.ATTR_CUSTOM_NUMBERING_SUFFIX));
+                Assert.Equal("2", Attr(section, WordTools.ATTR_LIST_TABLE_SPACING));
+                Assert.False(Get<CheckBox>(editor, "continualNumberBox").Enabled);
+            }
+        }
+
+        [Fact]
+        public void NameAndAddressPartsAreAddedRemovedAndGivenDefaultText()
+        {
+            using (AddInFixture f = Start())
+            {
+                AddressConfig editor = MoveTo<AddressConfig>(f, Ctrl(f, WordTools.ELEM_FNAME_FORMAT, 0));
+                Word.ContentControl name = Ctrl(f, WordTools.ELEM_NAME, 0);
+                Word.ContentControl address = Ctrl(f, WordTools.ELEM_ADDRESS, 0);
+
+                AddRemove(Get<AddRemoveElementConfig>(editor, "middleConfig"), "groupBox3");
+                Assert.NotNull(WordTools.GetChild(name, WordTools.ELEM_MNAME_FORMAT));
+                AddRemove(Get<AddRemoveElementConfig>(editor, "lastConfig"), "groupBox3");
+                Assert.Null(WordTools.GetChild(name, WordTools.ELEM_LNAME_FORMAT));
+                // The address parts are on the second tab, shown with the cursor in an address part.
+                editor = MoveTo<AddressConfig>(f, Ctrl(f, WordTools.ELEM_CITY_FORMAT, 0));
+                AddRemove(Get<AddRemoveElementConfig>(editor, "stateConfig"), "groupBox3");
+                Assert.NotNull(WordTools.GetChild(address, WordTools.ELEM_STATE_FORMAT));
+
+                // A default name part leaves no room for conditional text around the name.
+                Assert.True(Get<CheckBox>(editor, "preNameConditionalBox").Enabled);
+                Type(Get<AddRemoveElementConfig>(editor, "firstConfig").DefaultBox, "Dr");
+                Assert.Equal("Dr", Attr(WordTools.GetChild(name, WordTools.ELEM_FNAME_FORMAT), WordTools.ATTR_DEFAULT_TEXT));
+                Assert.False(Get<CheckBox>(editor, "preNameConditionalBox").Enabled);
+            }
+        }
+
+        [Fact]
+        public void FormatDefaultTextAndBookmarkStyleCodeAreStored()
+        {
+            using (AddInFixture f = Start())
+            {
+                FormatNodeConfig format = MoveTo<FormatNodeConfig>(f, Ctrl(f, WordTools.ELEM_FORMAT, 0));
+                Type(Get<TextBox>(format, "defaultTextBox"), " n/a ");
+                Assert.Equal("n/a", Attr(Ctrl(f, WordTools.ELEM_FORMAT, 0), WordTools.ATTR_DEFAULT_TEXT));
+
+                BookmarkNodeConfig bookmark = MoveTo<BookmarkNodeConfig>(f, Ctrl(f, WordTools.ELEM_BOOKMARKFORMAT, 0));
+                Type(Get<TextBox>(bookmark, "defaultTextBox"), "H1 ");
+                Word.ContentControl bm = Ctrl(f, WordTools.ELEM_BOOKMARKFORMAT, 0);
+                Assert.Equal("H1", Attr(bm, WordTools.ATTR_STYLECODE));
+                Assert.Equal("H1 ", bm.Range.Text);
+            }
+        }
+
+        [Fact]
+        public void ConditionCustomPropertyAndXPathAreInsertedAtTheCursor()
+        {
+            using (AddInFixture f = Start())
+            {
+                ConditionBlockConfig editor = MoveTo<ConditionBlockConfig>(f, Ctrl(f, WordTools.ELEM_CONDITIONAL, 0));
+                Get<Button>(editor, "addCondition").PerformClick();
+                Get<Button>(editor, "addADT").PerformClick();
+                Get<Button>(editor, "addXPath").PerformClick();
+
+                Assert.Equal(2, Count(f, WordTools.ELEM_CONDITIONAL));
+                Assert.Equal(1, Count(f, WordTools.ELEM_CUSTOMPROPERTY));
+                Assert.Equal(1, Count(f, WordTools.ELEM_XPATH));
+                Word.ContentControl xpath = Ctrl(f, WordTools.ELEM_XPATH, 0);
+                Assert.Equal(WordTools.ELEM_CONDITIONAL, xpath.ParentContentControl.Tag);
+            }
+        }
+
+        [Fact]
+        public void SaveWritesTheAttributesToVariablesAndRemindsOfTheStylesheet()
+        {
+            using (AddInFixture f = Start())
+            {
+                string xslt = WordTools.GetPreviewControl().getStyleSheetFilename();
+                File.WriteAllText(xslt, "<xsl:stylesheet/>");
+                try
+                {
+                    Assert.NotNull(AddInFixture.Answer(DialogResult.OK, delegate { f.Doc.Save(); }));
+                }
+                finally
+                {
+                    File.Delete(xslt);
+                }
+                Word.ContentControl section = Ctrl(f, WordTools.ELEM_SECTION, 0);
+                Assert.Equal("Filter=\"Intro\"", WordTools.GetVariable(section.ID, null));
+                Assert.Equal("True", WordTools.GetVariable("mm_askLogin", null));
+
+                // Without a compiled stylesheet there is nothing to remind of.
+                Assert.Null(AddInFixture.Answer(DialogResult.OK, delegate { f.Doc.Save(); }));
+            }
+        }
+    }
+}
