@@ -140,6 +140,14 @@ namespace AMP.Tests
         /// </summary>
         public static string Answer(DialogResult answer, Action act)
         {
+            return Answer(delegate(Form f) { f.DialogResult = answer; }, act);
+        }
+
+        /// <summary>
+        /// As above, but respond acts on the dialog and closes it (sets controls, clicks a button)
+        /// </summary>
+        public static string Answer(Action<Form> respond, Action act)
+        {
             string title = null;
             Stopwatch w = Stopwatch.StartNew();
             System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
@@ -153,7 +161,7 @@ namespace AMP.Tests
                         if (title == null)
                         {
                             title = f.Text;
-                            f.DialogResult = answer;
+                            respond(f);
                         }
                         else if (w.ElapsedMilliseconds > 10000)
                         {

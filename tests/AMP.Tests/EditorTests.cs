@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Security;
 using System.Windows.Forms;
 using AMP.Controls;
 using AMP.TaskPanel.Config.Elements;
@@ -19,63 +18,14 @@ namespace AMP.Tests
     [Collection("AddIn")]
     public class EditorTests
     {
-        private static string Cc(string tag, string attrs, string content)
-        {
-            string placeholder = attrs == null ? "" : "<w:placeholder><w:docPart w:val=\"" + SecurityElement.Escape(attrs) + "\"/></w:placeholder>";
-            return "<w:sdt><w:sdtPr><w:tag w:val=\"" + tag + "\"/>" + placeholder + "</w:sdtPr><w:sdtContent>" + content + "</w:sdtContent></w:sdt>";
-        }
-
-        private static string P(string content)
-        {
-            return "<w:p>" + content + "</w:p>";
-        }
-
-        private static string R(string text)
-        {
-            return "<w:r><w:t xml:space=\"preserve\">" + text + "</w:t></w:r>";
-        }
-
-        private static string Leaf(string tag, string text)
-        {
-            return P(Cc(tag, null, R(text)));
-        }
-
         /// <summary>
-        /// A template: two sections (titles, bodies, a sub-section, a condition, a format element, a bookmark
-        /// format), a name and an address block.
-        /// </summary>
-        private static readonly string Template = "<w:document xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\"><w:body>"
-            + Cc("AMP", null,
-                P(R("Report"))
-                + Cc(WordTools.ELEM_SECTION, "Filter=\"Intro\"",
-                    Leaf(WordTools.ELEM_TITLE_FORMAT, "Title of Intro")
-                    + Leaf(WordTools.ELEM_BODY_FORMAT, "Content of Intro")
-                    + Cc(WordTools.ELEM_SUBSECTION, null, Leaf(WordTools.ELEM_TITLE_FORMAT, "Sub"))
-                    + P(Cc(WordTools.ELEM_CONDITIONAL, "XPath=\"/a\"", R("If"))))
-                + Cc(WordTools.ELEM_SECTION, "Filter=\"Plan\"",
-                    Leaf(WordTools.ELEM_TITLE_FORMAT, "Title of Plan")
-                    + P(Cc(WordTools.ELEM_BODY_FORMAT, null, R("Text ") + Cc(WordTools.ELEM_FORMAT, null, R("F"))))
-                    + Leaf(WordTools.ELEM_BOOKMARKFORMAT, "BM"))
-                + Cc(WordTools.ELEM_NAME, null, Leaf(WordTools.ELEM_FNAME_FORMAT, "First") + Leaf(WordTools.ELEM_LNAME_FORMAT, "Last"))
-                + Cc(WordTools.ELEM_ADDRESS, null, Leaf(WordTools.ELEM_ADDRLINE1_FORMAT, "Line") + Leaf(WordTools.ELEM_CITY_FORMAT, "City")))
-            + "</w:body></w:document>";
-
-        /// <summary>
-        /// Starts the add-in on the template and opens the Configuration pane from the ribbon
+        /// Starts the add-in on the fixture's template and opens the Configuration pane from the ribbon
         /// </summary>
         private static AddInFixture Start()
         {
-            AddInFixture f = new AddInFixture(Template);
+            AddInFixture f = new AddInFixture(AddInFixture.Template);
             AddInFixture.ClickRibbon("Configuration");
             return f;
-        }
-
-        /// <summary>
-        /// The n-th control with the tag in the document
-        /// </summary>
-        private static Word.ContentControl Ctrl(AddInFixture f, string tag, int n)
-        {
-            return f.Doc.ContentControls.Cast<Word.ContentControl>().Where(c => c.Tag == tag).ElementAt(n);
         }
 
         private static int Count(AddInFixture f, string tag)
@@ -84,13 +34,11 @@ namespace AMP.Tests
         }
 
         /// <summary>
-        /// Puts the cursor at the start of the control's content and returns the editor the pane shows
+        /// Puts the cursor into the control and returns the editor the pane shows
         /// </summary>
         private static T MoveTo<T>(AddInFixture f, Word.ContentControl c) where T : Control
         {
-            Word.Range r = c.Range;
-            r.End = r.Start;
-            r.Select();
+            f.MoveTo(c);
             T editor = AddInFixture.Find<T>(f.AddIn.ConfigPanel, e => e.Visible);
             Assert.NotNull(editor);
             return editor;
@@ -127,6 +75,15 @@ namespace AMP.Tests
             }
         }
 
+        /// <summary>
+        /// Clicks an item of the list: the list takes the focus, the item is selected
+        /// </summary>
+        private static void Pick(ListBox list, int index)
+        {
+            list.Focus();
+            list.SelectedIndex = index;
+        }
+
         private static void AddRemove(Control parent, string groupName)
         {
             Get<ExpandableGroupBox>(parent, groupName).addRemoveButton.PerformClick();
@@ -137,13 +94,13 @@ namespace AMP.Tests
         {
             using (AddInFixture f = Start())
             {
-                AMPConfig editor = MoveTo<AMPConfig>(f, Ctrl(f, "AMP", 0));
+                AMPConfig editor = MoveTo<AMPConfig>(f, f.Control("AMP"));
                 Get<CheckBox>(editor, "hideSectionsWithEmptyBody").Checked = true;
                 Get<CheckBox>(editor, "hideSectionsWithEmptyTitle").Checked = true;
                 Get<RadioButton>(editor, "groupingRadio").Checked = true;
                 Get<RadioButton>(editor, "paraLinebreakRadio").Checked = true;
 
-                Word.ContentControl amp = Ctrl(f, "AMP", 0);
+                Word.ContentControl amp = f.Control("AMP");
                 Assert.Equal("True", Attr(amp, WordTools.ATTR_HIDEBODY));
                 Assert.Equal("True", Attr(amp, WordTools.ATTR_HIDETITLE));
                 Assert.Equal(WordTools.VAL_SECTIONORDER_GROUPING, Attr(amp, WordTools.ATTR_SECTION_ORDERING));
@@ -156,8 +113,8 @@ namespace AMP.Tests
         {
             using (AddInFixture f = Start())
             {
-                SectionConfig editor = MoveTo<SectionConfig>(f, Ctrl(f, WordTools.ELEM_TITLE_FORMAT, 0));
-                Word.ContentControl section = Ctrl(f, WordTools.ELEM_SECTION, 0);
+                SectionConfig editor = MoveTo<SectionConfig>(f, f.Control(WordTools.ELEM_TITLE_FORMAT));
+                Word.ContentControl section = f.Control(WordTools.ELEM_SECTION);
 
                 // Post-title and pre-body conditional text exclude each other.
                 Get<CheckBox>(editor, "postTitleConditionaBox").Checked = true;
@@ -185,7 +142,7 @@ namespace AMP.Tests
                 Assert.True(section.Range.Start < title.Range.Start);
                 Type(Get<TextBox>(editor, "defaultBodyBox"), "None");
                 Assert.Equal("None", Attr(body, WordTools.ATTR_DEFAULT_TEXT));
-                Assert.Null(Attr(title, WordTools.ATTR_DEFAULT_TEXT));
+                Assert.Equal("", Attr(title, WordTools.ATTR_DEFAULT_TEXT));
             }
         }
 
@@ -194,37 +151,40 @@ namespace AMP.Tests
         {
             using (AddInFixture f = Start())
             {
-                SectionConfig editor = MoveTo<SectionConfig>(f, Ctrl(f, WordTools.ELEM_BODY_FORMAT, 0));
-                Word.ContentControl section = Ctrl(f, WordTools.ELEM_SECTION, 0);
+                SectionConfig editor = MoveTo<SectionConfig>(f, f.Control(WordTools.ELEM_BODY_FORMAT));
+                Word.ContentControl section = f.Control(WordTools.ELEM_SECTION);
                 MultiFilter filter = Get<MultiFilter>(editor, "filter1");
                 ListBox list = Get<ListBox>(filter, "filterList");
                 TextBox edit = AddInFixture.Find<TextBox>(list, c => true);
-                Assert.Equal(new object[] { "Intro" }, list.Items.Cast<object>().ToArray());
+                Assert.Empty(list.Items);
 
                 // Added: a new entry opens for editing; the delimiter cannot be typed into a name.
                 Get<Button>(filter, "addButton").PerformClick();
                 Type(edit, "Sc|ope");
                 Raise(edit, "OnKeyUp", new KeyEventArgs(Keys.Return));
-                Assert.Equal("Intro|Scope", Attr(section, WordTools.ATTR_FILTER));
-                Assert.Equal("Title of Intro; Scope", WordTools.GetChild(section, WordTools.ELEM_TITLE_FORMAT).Range.Text);
-                Assert.Equal("Content of Intro; Scope", WordTools.GetChild(section, WordTools.ELEM_BODY_FORMAT).Range.Text);
-
-                // Edited in place (F2).
-                list.SelectedIndex = 0;
-                Raise(list, "OnKeyDown", new KeyEventArgs(Keys.F2));
+                Get<Button>(filter, "addButton").PerformClick();
                 Type(edit, "Aims");
                 Raise(edit, "OnKeyUp", new KeyEventArgs(Keys.Return));
-                Assert.Equal("Aims|Scope", Attr(section, WordTools.ATTR_FILTER));
+                Assert.Equal("Scope|Aims", Attr(section, WordTools.ATTR_FILTER));
+                Assert.Equal("Title of Scope; Aims", WordTools.GetChild(section, WordTools.ELEM_TITLE_FORMAT).Range.Text);
+                Assert.Equal("Content of Scope; Aims", WordTools.GetChild(section, WordTools.ELEM_BODY_FORMAT).Range.Text);
+
+                // Edited in place (F2).
+                Pick(list, 1);
+                Raise(list, "OnKeyDown", new KeyEventArgs(Keys.F2));
+                Type(edit, "Plan");
+                Raise(edit, "OnKeyUp", new KeyEventArgs(Keys.Return));
+                Assert.Equal("Scope|Plan", Attr(section, WordTools.ATTR_FILTER));
 
                 // Reordered, then removed.
-                list.SelectedIndex = 1;
+                Pick(list, 1);
                 Get<Button>(filter, "upButton").PerformClick();
-                Assert.Equal("Scope|Aims", Attr(section, WordTools.ATTR_FILTER));
-                list.SelectedIndex = 1;
+                Assert.Equal("Plan|Scope", Attr(section, WordTools.ATTR_FILTER));
+                Pick(list, 1);
                 Get<Button>(filter, "removeButton").PerformClick();
-                Assert.Equal("Scope", Attr(section, WordTools.ATTR_FILTER));
-                Assert.Equal("Title of Scope", WordTools.GetChild(section, WordTools.ELEM_TITLE_FORMAT).Range.Text);
-                Assert.Equal("Content of Scope", WordTools.GetChild(section, WordTools.ELEM_BODY_FORMAT).Range.Text);
+                Assert.Equal("Plan", Attr(section, WordTools.ATTR_FILTER));
+                Assert.Equal("Title of Plan", WordTools.GetChild(section, WordTools.ELEM_TITLE_FORMAT).Range.Text);
+                Assert.Equal("Content of Plan", WordTools.GetChild(section, WordTools.ELEM_BODY_FORMAT).Range.Text);
             }
         }
 
@@ -233,8 +193,8 @@ namespace AMP.Tests
         {
             using (AddInFixture f = Start())
             {
-                SectionConfig editor = MoveTo<SectionConfig>(f, Ctrl(f, WordTools.ELEM_TITLE_FORMAT, 0));
-                Word.ContentControl section = Ctrl(f, WordTools.ELEM_SECTION, 0);
+                SectionConfig editor = MoveTo<SectionConfig>(f, f.Control(WordTools.ELEM_TITLE_FORMAT));
+                Word.ContentControl section = f.Control(WordTools.ELEM_SECTION);
 
                 TableConfig table = Get<TableConfig>(editor, "tableConfig1");
                 AddRemove(table, "expandableGroupBox1");
@@ -271,8 +231,8 @@ namespace AMP.Tests
             }
             using (AddInFixture f = Start())
             {
-                SectionConfig editor = MoveTo<SectionConfig>(f, Ctrl(f, WordTools.ELEM_TITLE_FORMAT, 0));
-                Word.ContentControl section = Ctrl(f, WordTools.ELEM_SECTION, 0);
+                SectionConfig editor = MoveTo<SectionConfig>(f, f.Control(WordTools.ELEM_TITLE_FORMAT));
+                Word.ContentControl section = f.Control(WordTools.ELEM_SECTION);
 
                 // The modal dialog: local settings, a suffix (Return is not taken, Tab is written as {TAB}),
                 // every spacing at once, OK.
@@ -296,16 +256,16 @@ namespace AMP.Tests
         {
             using (AddInFixture f = Start())
             {
-                AddressConfig editor = MoveTo<AddressConfig>(f, Ctrl(f, WordTools.ELEM_FNAME_FORMAT, 0));
-                Word.ContentControl name = Ctrl(f, WordTools.ELEM_NAME, 0);
-                Word.ContentControl address = Ctrl(f, WordTools.ELEM_ADDRESS, 0);
+                AddressConfig editor = MoveTo<AddressConfig>(f, f.Control(WordTools.ELEM_FNAME_FORMAT));
+                Word.ContentControl name = f.Control(WordTools.ELEM_NAME);
+                Word.ContentControl address = f.Control(WordTools.ELEM_ADDRESS);
 
                 AddRemove(Get<AddRemoveElementConfig>(editor, "middleConfig"), "groupBox3");
                 Assert.NotNull(WordTools.GetChild(name, WordTools.ELEM_MNAME_FORMAT));
                 AddRemove(Get<AddRemoveElementConfig>(editor, "lastConfig"), "groupBox3");
                 Assert.Null(WordTools.GetChild(name, WordTools.ELEM_LNAME_FORMAT));
                 // The address parts are on the second tab, shown with the cursor in an address part.
-                editor = MoveTo<AddressConfig>(f, Ctrl(f, WordTools.ELEM_CITY_FORMAT, 0));
+                editor = MoveTo<AddressConfig>(f, f.Control(WordTools.ELEM_CITY_FORMAT));
                 AddRemove(Get<AddRemoveElementConfig>(editor, "stateConfig"), "groupBox3");
                 Assert.NotNull(WordTools.GetChild(address, WordTools.ELEM_STATE_FORMAT));
 
@@ -322,13 +282,13 @@ namespace AMP.Tests
         {
             using (AddInFixture f = Start())
             {
-                FormatNodeConfig format = MoveTo<FormatNodeConfig>(f, Ctrl(f, WordTools.ELEM_FORMAT, 0));
+                FormatNodeConfig format = MoveTo<FormatNodeConfig>(f, f.Control(WordTools.ELEM_FORMAT));
                 Type(Get<TextBox>(format, "defaultTextBox"), " n/a ");
-                Assert.Equal("n/a", Attr(Ctrl(f, WordTools.ELEM_FORMAT, 0), WordTools.ATTR_DEFAULT_TEXT));
+                Assert.Equal("n/a", Attr(f.Control(WordTools.ELEM_FORMAT), WordTools.ATTR_DEFAULT_TEXT));
 
-                BookmarkNodeConfig bookmark = MoveTo<BookmarkNodeConfig>(f, Ctrl(f, WordTools.ELEM_BOOKMARKFORMAT, 0));
+                BookmarkNodeConfig bookmark = MoveTo<BookmarkNodeConfig>(f, f.Control(WordTools.ELEM_BOOKMARKFORMAT));
                 Type(Get<TextBox>(bookmark, "defaultTextBox"), "H1 ");
-                Word.ContentControl bm = Ctrl(f, WordTools.ELEM_BOOKMARKFORMAT, 0);
+                Word.ContentControl bm = f.Control(WordTools.ELEM_BOOKMARKFORMAT);
                 Assert.Equal("H1", Attr(bm, WordTools.ATTR_STYLECODE));
                 Assert.Equal("H1 ", bm.Range.Text);
             }
@@ -339,7 +299,7 @@ namespace AMP.Tests
         {
             using (AddInFixture f = Start())
             {
-                ConditionBlockConfig editor = MoveTo<ConditionBlockConfig>(f, Ctrl(f, WordTools.ELEM_CONDITIONAL, 0));
+                ConditionBlockConfig editor = MoveTo<ConditionBlockConfig>(f, f.Control(WordTools.ELEM_CONDITIONAL));
                 Get<Button>(editor, "addCondition").PerformClick();
                 Get<Button>(editor, "addADT").PerformClick();
                 Get<Button>(editor, "addXPath").PerformClick();
@@ -347,7 +307,7 @@ namespace AMP.Tests
                 Assert.Equal(2, Count(f, WordTools.ELEM_CONDITIONAL));
                 Assert.Equal(1, Count(f, WordTools.ELEM_CUSTOMPROPERTY));
                 Assert.Equal(1, Count(f, WordTools.ELEM_XPATH));
-                Word.ContentControl xpath = Ctrl(f, WordTools.ELEM_XPATH, 0);
+                Word.ContentControl xpath = f.Control(WordTools.ELEM_XPATH);
                 Assert.Equal(WordTools.ELEM_CONDITIONAL, xpath.ParentContentControl.Tag);
             }
         }
@@ -357,6 +317,8 @@ namespace AMP.Tests
         {
             using (AddInFixture f = Start())
             {
+                AMPConfig editor = MoveTo<AMPConfig>(f, f.Control("AMP"));
+                Get<CheckBox>(editor, "hideSectionsWithEmptyBody").Checked = true;
                 string xslt = WordTools.GetPreviewControl().getStyleSheetFilename();
                 File.WriteAllText(xslt, "<xsl:stylesheet/>");
                 try
@@ -367,8 +329,8 @@ namespace AMP.Tests
                 {
                     File.Delete(xslt);
                 }
-                Word.ContentControl section = Ctrl(f, WordTools.ELEM_SECTION, 0);
-                Assert.Equal("Filter=\"Intro\"", WordTools.GetVariable(section.ID, null));
+                Word.ContentControl amp = f.Control("AMP");
+                Assert.Equal("HideBody=\"True\"", WordTools.GetVariable(amp.ID, null));
                 Assert.Equal("True", WordTools.GetVariable("mm_askLogin", null));
 
                 // Without a compiled stylesheet there is nothing to remind of.
