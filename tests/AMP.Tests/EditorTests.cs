@@ -216,19 +216,6 @@ namespace AMP.Tests
         [Fact]
         public void PlainTextSettingsDialogStoresItsAttributes()
         {
-            // Under Mono, libgdiplus reports no font as fixed-pitch, so the dialog's FontDialog (FixedPitchOnly)
-            // cannot be built; the dialog opens only where fixed-pitch fonts are known.
-            using (FontDialog probe = new FontDialog())
-            {
-                try
-                {
-                    probe.FixedPitchOnly = true;
-                }
-                catch (ArgumentOutOfRangeException)
-                {
-                    return;
-                }
-            }
             using (AddInFixture f = Start())
             {
                 SectionConfig editor = MoveTo<SectionConfig>(f, f.Control(WordTools.ELEM_TITLE_FORMAT));

@@ -1704,7 +1704,8 @@ namespace AMP.TaskPanel.Config.Elements
             // fontDialog1
             // 
             this.fontDialog1.AllowVerticalFonts = false;
-            this.fontDialog1.FixedPitchOnly = true;
+            // FixedPitchOnly is not set here: both font buttons clear it before showing the dialog, and
+            // under Mono (no font reported fixed-pitch) setting it throws, so the dialog could not open.
             this.fontDialog1.ShowEffects = false;
             // 
             // centerPanel
