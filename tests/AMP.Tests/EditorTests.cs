@@ -106,6 +106,13 @@ namespace AMP.Tests
                 Assert.Equal(WordTools.VAL_SECTIONORDER_GROUPING, Attr(amp, WordTools.ATTR_SECTION_ORDERING));
                 Assert.Equal("False", Attr(amp, WordTools.ATTR_PARA_AS_LINEBREAK));
             }
+
+            // A document without an AMP element has no settings to edit.
+            using (AddInFixture f = new AddInFixture(AddInFixture.Document(AddInFixture.P("Letter"))))
+            {
+                AddInFixture.ClickRibbon("Configuration");
+                Assert.False(AddInFixture.Find<AMPConfig>(f.AddIn.ConfigPanel, e => e.Visible).Enabled);
+            }
         }
 
         [Fact]
