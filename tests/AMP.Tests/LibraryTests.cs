@@ -7,6 +7,7 @@ using System.Security;
 using System.Windows.Forms;
 using AMP.TaskPanel.Templates;
 using Xunit;
+using Word = Microsoft.Office.Interop.Word;
 using WordTools = AMP.WordDocumentTools.WordTools;
 
 namespace AMP.Tests
