@@ -233,5 +233,26 @@ namespace AMP.Tests
             Answer(() => Control<Button>("importButton").PerformClick(), FileName(file), Reply(DialogResult.No), Reply(DialogResult.OK));
             Assert.Same(builtIn, Libs[WordTools.WELREVAN_LIB]);
         }
+
+        [Fact]
+        public void TheBuiltInLibraryHoldsEachElementTheEditorsAndTheUpgradeInsert()
+        {
+            string[] snippets = { WordTools.ELEM_SECTION, WordTools.ELEM_SUBSECTION, WordTools.ELEM_SUBSUBSECTION, WordTools.ELEM_TITLE_FORMAT,
+                WordTools.ELEM_BODY_FORMAT, WordTools.ELEM_BOOKMARKFORMAT, WordTools.ELEM_TABLEFORMAT, WordTools.ELEM_ENUMERATIONFORMAT,
+                WordTools.ELEM_NAME, WordTools.ELEM_ADDRESS, WordTools.ELEM_PREFIX_FORMAT, WordTools.ELEM_FNAME_FORMAT, WordTools.ELEM_MNAME_FORMAT,
+                WordTools.ELEM_LNAME_FORMAT, WordTools.ELEM_SUFFIX_FORMAT, WordTools.ELEM_ADDRLINE1_FORMAT, WordTools.ELEM_ADDRLINE2_FORMAT,
+                WordTools.ELEM_CITY_FORMAT, WordTools.ELEM_STATE_FORMAT, WordTools.ELEM_ZIP_FORMAT };
+            foreach (string e in snippets)
+            {
+                Assert.Contains("<w:tag w:val=\"" + e + "\"/>", WordTools.GetTemplate(WordTools.WELREVAN_LIB, WordTools.WELREVAN_LIB_SNIPPETS, e).WordML);
+            }
+            foreach (string e in new[] { WordTools.ELEM_CONDITIONAL, WordTools.ELEM_CUSTOMPROPERTY, WordTools.ELEM_XPATH })
+            {
+                Assert.Contains("<w:tag w:val=\"" + e + "\"/>", WordTools.GetTemplate(WordTools.WELREVAN_LIB, WordTools.WELREVAN_LIB_GENERIC, e).WordML);
+            }
+            Assert.All(Libs[WordTools.WELREVAN_LIB].Groups[WordTools.WELREVAN_LIB_NUMBERING].GroupEntries.Values,
+                e => Assert.Contains("<w:tag w:val=\"" + WordTools.ELEM_ENUMERATIONFORMAT + "\"/>", e.WordML));
+            Assert.Contains("list number 2", Libs[WordTools.WELREVAN_LIB].Groups[WordTools.WELREVAN_LIB_NUMBERING].GroupEntries.Keys);
+        }
     }
 }
