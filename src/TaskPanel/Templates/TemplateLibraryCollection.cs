@@ -14,7 +14,7 @@ namespace AMP.TaskPanel.Templates
     /// </summary>
     public class TemplateLibraryCollection
     {
-        public const string BUILTIN_FILE = "WelreVanLib.xml";
+        private const string BUILTIN_FILE = "WelreVanLib.xml";
         private Dictionary<string, TemplateLibrary> m_libs = new Dictionary<string, TemplateLibrary>();
 
         public static string GetFileName()
