@@ -163,11 +163,6 @@ namespace Microsoft.Office.Interop.Word
             get { return m_baseName; }
         }
 
-        public string NamespaceURI
-        {
-            get { return m_owner != null ? "" : m_ns; }
-        }
-
         public string Text
         {
             get { return m_owner != null ? m_value : Range.Text; }
@@ -182,12 +177,6 @@ namespace Microsoft.Office.Interop.Word
                     Range.Text = value;
                 }
             }
-        }
-
-        public string NodeValue
-        {
-            get { return Text; }
-            set { Text = value; }
         }
 
         public Range Range

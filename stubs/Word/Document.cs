@@ -177,11 +177,6 @@ namespace Microsoft.Office.Interop.Word
             FormsDesign = !FormsDesign;
         }
 
-        public void Activate()
-        {
-            m_app.m_active = this;
-        }
-
         public void Save()
         {
             if (m_path == null)
