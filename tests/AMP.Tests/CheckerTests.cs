@@ -36,15 +36,10 @@ namespace AMP.Tests
                 + "'/></w:placeholder></w:sdtPr><w:sdtContent>" + content + "</w:sdtContent></w:sdt>";
         }
 
-        private static string P(string text)
-        {
-            return "<w:p><w:r><w:t xml:space=\"preserve\">" + text + "</w:t></w:r></w:p>";
-        }
-
         private static string Section(string tag, string filter, bool isCode, string content)
         {
             return C(tag, "Filter=\"" + filter + "\" FilterIsCode=\"" + isCode + "\"",
-                C("TitleFormat", "", P("Title")) + content);
+                C("TitleFormat", "", AddInFixture.P("Title")) + content);
         }
 
         private static string Unfiltered()
@@ -106,8 +101,8 @@ namespace AMP.Tests
         public void TheCheckerListsTheMistakesSelectsTheirControlsAndHidesWhenMended()
         {
             Open("SectionOrdering=\"Template\" HideBody=\"False\"", Unfiltered()
-                + C("Section", "Filter=\"Allergies\" FilterIsCode=\"False\"", P("no title"))
-                + C("XPath", "XPath=\"\"", P("value")));
+                + C("Section", "Filter=\"Allergies\" FilterIsCode=\"False\"", AddInFixture.P("no title"))
+                + C("XPath", "XPath=\"\"", AddInFixture.P("value")));
 
             List<string> messages = Check();
 
@@ -131,7 +126,7 @@ namespace AMP.Tests
         public void ASchemaErrorNamesItsElementAndChoosingItSelectsTheControl()
         {
             Open("SectionOrdering=\"Grouping\" HideBody=\"True\" HideTitle=\"False\"", Unfiltered()
-                + Section("Section", "Allergies", false, C("SubSubSection", "", C("BodyFormat", "", P("Content")))));
+                + Section("Section", "Allergies", false, C("SubSubSection", "", C("BodyFormat", "", AddInFixture.P("Content")))));
 
             List<string> messages = Check();
 
@@ -144,10 +139,10 @@ namespace AMP.Tests
         public void SectionsNeedTitleOrBodyAndDistinctFilters()
         {
             Open("", Unfiltered()
-                + C("Section", "Filter=\"\" FilterIsCode=\"False\"", P("nothing"))
+                + C("Section", "Filter=\"\" FilterIsCode=\"False\"", AddInFixture.P("nothing"))
                 + Section("Section", "Allergies|Problems", false, "")
                 + Section("Section", "allergies", false, Section("SubSection", "", false, "") + Section("SubSection", "", false, "")
-                    + C("SubSection", "Filter=\"Notes\" FilterIsCode=\"False\"", C("Name", "", C("FirstNameFormat", "", P("First"))))));
+                    + C("SubSection", "Filter=\"Notes\" FilterIsCode=\"False\"", C("Name", "", C("FirstNameFormat", "", AddInFixture.P("First"))))));
 
             List<string> messages = Check();
 
@@ -234,7 +229,7 @@ namespace AMP.Tests
         [Fact]
         public void AnXPathMustBeGivenWithoutQuotesAndValid()
         {
-            Open("", Unfiltered() + C("XPath", "", P("a")) + C("Conditional", "", P("b")) + C("XPath", "", P("c")) + C("Conditional", "", P("d")));
+            Open("", Unfiltered() + C("XPath", "", AddInFixture.P("a")) + C("Conditional", "", AddInFixture.P("b")) + C("XPath", "", AddInFixture.P("c")) + C("Conditional", "", AddInFixture.P("d")));
             WordTools.SetAttribute(Find("XPath", 1), WordTools.ATTR_XPATH, "/a[@b=\"c\"]");
             WordTools.SetAttribute(Find("Conditional"), WordTools.ATTR_XPATH, "/a[");
             WordTools.SetAttribute(Find("Conditional", 1), WordTools.ATTR_XPATH, "/a[@b='c']");

@@ -19,7 +19,6 @@ namespace AMP.Tests
     [Collection("AddIn")]
     public class SectionCodeTests : IDisposable
     {
-        private const string W = "http://schemas.openxmlformats.org/wordprocessingml/2006/main";
         private static readonly string Common = Path.Combine(AddInFixture.Profile, "vocab") + Path.DirectorySeparatorChar;
 
         private readonly AddInFixture m_addIn;
@@ -29,8 +28,8 @@ namespace AMP.Tests
             string dir = Path.GetDirectoryName(new Uri(typeof(SectionCodeTests).Assembly.CodeBase).LocalPath);
             ConfigReader.SetValue("ServerDataDir", Path.Combine(dir, "ServerData"));
             ConfigReader.SetValue("CommonDirectory", Common);
-            m_addIn = new AddInFixture("<w:document xmlns:w=\"" + W + "\"><w:body>" + Sdt("AMP",
-                Section(WordTools.ELEM_SECTION, Section(WordTools.ELEM_SUBSECTION, ""))) + "</w:body></w:document>");
+            m_addIn = new AddInFixture(AddInFixture.Document(AddInFixture.Cc("AMP",
+                Section(WordTools.ELEM_SECTION, Section(WordTools.ELEM_SUBSECTION, "")))));
             // The start downloads the vocabulary in the background.
             Stopwatch w = Stopwatch.StartNew();
             while (!File.Exists(Common + "SurfaceForms.1.xml") && w.ElapsedMilliseconds < 10000)
@@ -47,15 +46,10 @@ namespace AMP.Tests
             ConfigReader.Reset("CommonDirectory");
         }
 
-        private static string Sdt(string tag, string content)
-        {
-            return "<w:sdt><w:sdtPr><w:tag w:val=\"" + tag + "\"/></w:sdtPr><w:sdtContent>" + content + "</w:sdtContent></w:sdt>";
-        }
-
         private static string Section(string tag, string content)
         {
-            return Sdt(tag, Sdt(WordTools.ELEM_TITLE_FORMAT, "<w:p><w:r><w:t>Title</w:t></w:r></w:p>")
-                + Sdt(WordTools.ELEM_BODY_FORMAT, "<w:p><w:r><w:t>Body</w:t></w:r></w:p>") + content);
+            return AddInFixture.Cc(tag, AddInFixture.Cc(WordTools.ELEM_TITLE_FORMAT, AddInFixture.P("Title")),
+                AddInFixture.Cc(WordTools.ELEM_BODY_FORMAT, AddInFixture.P("Body")), content);
         }
 
         private Word.ContentControl Control(string tag)

@@ -13,32 +13,20 @@ namespace AMP.Tests
     [Collection("AddIn")]
     public class WordToolsTests
     {
-        private const string W = "http://schemas.openxmlformats.org/wordprocessingml/2006/main";
-
-        private static string Sdt(string tag, string content)
-        {
-            return "<w:sdt><w:sdtPr><w:tag w:val=\"" + tag + "\"/></w:sdtPr><w:sdtContent>" + content + "</w:sdtContent></w:sdt>";
-        }
-
-        private static string P(string text)
-        {
-            return "<w:p><w:r><w:t>" + text + "</w:t></w:r></w:p>";
-        }
-
         private static string Section(string tag, string content)
         {
-            return Sdt(tag, Sdt(WordTools.ELEM_TITLE_FORMAT, P("Title of " + tag)) + content);
+            return AddInFixture.Cc(tag, AddInFixture.Cc(WordTools.ELEM_TITLE_FORMAT, AddInFixture.P("Title of " + tag)), content);
         }
 
         // AMP > Section (own title) > SubSection (own title) > SubSubSection (no title of its own).
-        private static readonly string Template = Sdt("AMP",
+        private static readonly string Template = AddInFixture.Cc("AMP",
             Section(WordTools.ELEM_SECTION,
                 Section(WordTools.ELEM_SUBSECTION,
-                    Sdt(WordTools.ELEM_SUBSUBSECTION, P("Content of SubSubSection")))));
+                    AddInFixture.Cc(WordTools.ELEM_SUBSUBSECTION, AddInFixture.P("Content of SubSubSection")))));
 
         private static AddInFixture Start(string body)
         {
-            return new AddInFixture("<w:document xmlns:w=\"" + W + "\"><w:body>" + body + "</w:body></w:document>");
+            return new AddInFixture(AddInFixture.Document(body));
         }
 
         private static Word.ContentControl Find(string tag)
@@ -126,7 +114,7 @@ namespace AMP.Tests
         [Fact]
         public void FiltersRoundTripAndAnEmptyFilterGivesOneEmptyEntry()
         {
-            using (Start(Template + "<ns0:AMP xmlns:ns0=\"http://www.welrevan.com/AMP.xsd\">" + P("Old") + "</ns0:AMP>"))
+            using (Start(Template + "<ns0:AMP xmlns:ns0=\"http://www.welrevan.com/AMP.xsd\">" + AddInFixture.P("Old") + "</ns0:AMP>"))
             {
                 Word.ContentControl section = Find(WordTools.ELEM_SECTION);
                 Assert.Equal(new string[] { "" }, WordTools.GetFilter(section, false, false));
