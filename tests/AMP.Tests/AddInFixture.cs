@@ -135,6 +135,18 @@ namespace AMP.Tests
         }
 
         /// <summary>
+        /// Runs the message loop until done, at most for the given time
+        /// </summary>
+        public static void Until(Func<bool> done, int ms)
+        {
+            Stopwatch w = Stopwatch.StartNew();
+            while (!done() && w.ElapsedMilliseconds < ms)
+            {
+                Pump(20);
+            }
+        }
+
+        /// <summary>
         /// Runs act and answers the first modal dialog it opens with the given result; returns that dialog's
         /// title, or null when none opened. A dialog not closed within 10 s is closed.
         /// </summary>

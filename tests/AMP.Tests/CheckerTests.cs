@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -54,15 +53,6 @@ namespace AMP.Tests
                 + "</w:body><w:docVars>" + variables + "</w:docVars></w:document>");
         }
 
-        private static void Until(Func<bool> done)
-        {
-            Stopwatch w = Stopwatch.StartNew();
-            while (!done() && w.ElapsedMilliseconds < 4000)
-            {
-                AddInFixture.Pump(20);
-            }
-        }
-
         private static Label StatusLabel(Control pane)
         {
             return pane == null ? new Label() : AddInFixture.Find<Label>(pane, l => true);
@@ -77,7 +67,7 @@ namespace AMP.Tests
         private List<string> Check()
         {
             m_fixture.AddIn.runErrorChecker();
-            Until(() => StatusLabel(m_fixture.AddIn.getErrorControl()).Text.StartsWith("Found"));
+            AddInFixture.Until(() => StatusLabel(m_fixture.AddIn.getErrorControl()).Text.StartsWith("Found"), 4000);
             if (m_fixture.AddIn.getErrorControl() == null)
                 return new List<string>();
             return Grid().Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[1].Value).ToList();
@@ -209,7 +199,7 @@ namespace AMP.Tests
             {
                 Open("", Unfiltered() + Section("Section", "10164-2", true, "") + Section("Section", "99999-9", true, ""));
                 // The start downloads the vocabulary in the background.
-                Until(() => File.Exists(common + "SurfaceForms.1.xml"));
+                AddInFixture.Until(() => File.Exists(common + "SurfaceForms.1.xml"), 4000);
                 WrittenFormCache.loadData("LOCAL", AnyModalCds.ServerAccess.ServerAccessConfigDialog.getSingleton().Customer);
 
                 List<string> messages = Check();

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -31,11 +30,7 @@ namespace AMP.Tests
             m_addIn = new AddInFixture(AddInFixture.Document(AddInFixture.Cc("AMP",
                 Section(WordTools.ELEM_SECTION, Section(WordTools.ELEM_SUBSECTION, "")))));
             // The start downloads the vocabulary in the background.
-            Stopwatch w = Stopwatch.StartNew();
-            while (!File.Exists(Common + "SurfaceForms.1.xml") && w.ElapsedMilliseconds < 10000)
-            {
-                AddInFixture.Pump(50);
-            }
+            AddInFixture.Until(() => File.Exists(Common + "SurfaceForms.1.xml"), 10000);
             AddInFixture.ClickRibbon("Configuration");
         }
 
@@ -80,36 +75,24 @@ namespace AMP.Tests
         private static List<string> Pick(DialogResult answer, params string[] codes)
         {
             List<string> offered = null;
-            Timer t = new Timer();
-            t.Interval = 50;
-            t.Tick += delegate
+            AddInFixture.Answer(delegate(Form dlg)
             {
-                SectionSelectorDlg dlg = Application.OpenForms.OfType<SectionSelectorDlg>().FirstOrDefault(f => f.Modal);
-                if (dlg != null)
+                if (!(dlg is SectionSelectorDlg))
                 {
-                    t.Stop();
-                    TreeView tree = AddInFixture.Find<TreeView>(dlg, v => true);
-                    offered = new List<string>();
-                    Collect(tree.Nodes, offered);
-                    foreach (string code in codes)
-                    {
-                        foreach (TreeNode node in tree.Nodes.Find(code, true))
-                        {
-                            node.Checked = true;
-                        }
-                    }
-                    dlg.DialogResult = answer;
+                    return;
                 }
-            };
-            t.Start();
-            try
-            {
-                Pane<Button>("addButton").PerformClick();
-            }
-            finally
-            {
-                t.Dispose();
-            }
+                TreeView tree = AddInFixture.Find<TreeView>(dlg, v => true);
+                offered = new List<string>();
+                Collect(tree.Nodes, offered);
+                foreach (string code in codes)
+                {
+                    foreach (TreeNode node in tree.Nodes.Find(code, true))
+                    {
+                        node.Checked = true;
+                    }
+                }
+                dlg.DialogResult = answer;
+            }, delegate { Pane<Button>("addButton").PerformClick(); });
             return offered;
         }
 
