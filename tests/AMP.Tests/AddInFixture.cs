@@ -103,11 +103,11 @@ namespace AMP.Tests
                 Cc("Conditional", P("if any")))));
 
         /// <summary>
-        /// The n-th content control with the given tag
+        /// The n-th content control with the given tag in the active document
         /// </summary>
         public Word.ContentControl Control(string tag, int n = 0)
         {
-            return Doc.ContentControls.Cast<Word.ContentControl>().Where(c => c.Tag == tag).ElementAt(n);
+            return App.ActiveDocument.ContentControls.Cast<Word.ContentControl>().Where(c => c.Tag == tag).ElementAt(n);
         }
 
         /// <summary>

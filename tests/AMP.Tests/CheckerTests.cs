@@ -73,11 +73,6 @@ namespace AMP.Tests
             return Grid().Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[1].Value).ToList();
         }
 
-        private static Word.ContentControl Find(string tag, int index = 0)
-        {
-            return WordTools.GetActiveDocument().ContentControls.Cast<Word.ContentControl>().Where(c => c.Tag == tag).ElementAt(index);
-        }
-
         private bool ChoosingRowSelects(string message, Word.ContentControl ctrl)
         {
             DataGridView grid = Grid();
@@ -103,11 +98,11 @@ namespace AMP.Tests
                 messages);
             Assert.True(m_fixture.AddIn.HasErrorCheckerTaskPane());
             Assert.Equal("Found 2 errors and 1 potential problems", StatusLabel(m_fixture.AddIn.getErrorControl()).Text);
-            Assert.True(ChoosingRowSelects("XPath is not", Find("XPath")));
-            Assert.True(ChoosingRowSelects("Section must", Find("Section", 1)));
+            Assert.True(ChoosingRowSelects("XPath is not", m_fixture.Control("XPath")));
+            Assert.True(ChoosingRowSelects("Section must", m_fixture.Control("Section", 1)));
 
-            WordTools.SetAttribute(Find("XPath"), WordTools.ATTR_XPATH, "/ClinicalDocument/title");
-            Find("Section", 1).Delete(true);
+            WordTools.SetAttribute(m_fixture.Control("XPath"), WordTools.ATTR_XPATH, "/ClinicalDocument/title");
+            m_fixture.Control("Section", 1).Delete(true);
             Assert.Empty(Check());
             Assert.False(m_fixture.AddIn.HasErrorCheckerTaskPane());
         }
@@ -122,7 +117,7 @@ namespace AMP.Tests
 
             Assert.Single(messages, m => m.StartsWith("element "));
             Assert.StartsWith("element SubSubSection: ", messages[0]);
-            Assert.True(ChoosingRowSelects("element SubSubSection", Find("SubSubSection")));
+            Assert.True(ChoosingRowSelects("element SubSubSection", m_fixture.Control("SubSubSection")));
         }
 
         [Fact]
@@ -220,9 +215,9 @@ namespace AMP.Tests
         public void AnXPathMustBeGivenWithoutQuotesAndValid()
         {
             Open("", Unfiltered() + C("XPath", "", AddInFixture.P("a")) + C("Conditional", "", AddInFixture.P("b")) + C("XPath", "", AddInFixture.P("c")) + C("Conditional", "", AddInFixture.P("d")));
-            WordTools.SetAttribute(Find("XPath", 1), WordTools.ATTR_XPATH, "/a[@b=\"c\"]");
-            WordTools.SetAttribute(Find("Conditional"), WordTools.ATTR_XPATH, "/a[");
-            WordTools.SetAttribute(Find("Conditional", 1), WordTools.ATTR_XPATH, "/a[@b='c']");
+            WordTools.SetAttribute(m_fixture.Control("XPath", 1), WordTools.ATTR_XPATH, "/a[@b=\"c\"]");
+            WordTools.SetAttribute(m_fixture.Control("Conditional"), WordTools.ATTR_XPATH, "/a[");
+            WordTools.SetAttribute(m_fixture.Control("Conditional", 1), WordTools.ATTR_XPATH, "/a[@b='c']");
 
             List<string> messages = Check();
 

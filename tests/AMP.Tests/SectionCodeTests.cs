@@ -47,17 +47,12 @@ namespace AMP.Tests
                 AddInFixture.Cc(WordTools.ELEM_BODY_FORMAT, AddInFixture.P("Body")), content);
         }
 
-        private Word.ContentControl Control(string tag)
-        {
-            return m_addIn.Doc.ContentControls.Cast<Word.ContentControl>().First(c => c.Tag == tag);
-        }
-
         /// <summary>
         /// Puts the cursor into the section's title and returns the section.
         /// </summary>
         private Word.ContentControl Enter(string tag)
         {
-            Word.ContentControl section = Control(tag);
+            Word.ContentControl section = m_addIn.Control(tag);
             WordTools.GetChild(section, WordTools.ELEM_TITLE_FORMAT).Range.Select();
             AddInFixture.Pump(100);
             return section;
@@ -129,7 +124,7 @@ namespace AMP.Tests
         [Fact]
         public void SubsectionPickerOffersTheCodedParentsChildrenAndCancelAddsNothing()
         {
-            Word.ContentControl section = Control(WordTools.ELEM_SECTION);
+            Word.ContentControl section = m_addIn.Control(WordTools.ELEM_SECTION);
             WordTools.SetAttribute(section, WordTools.ATTR_FILTER_IS_CODE, "True");
             WordTools.SetFilter(section, true, new[] { "29545-1" });
             Word.ContentControl sub = Enter(WordTools.ELEM_SUBSECTION);
@@ -145,7 +140,7 @@ namespace AMP.Tests
         [Fact]
         public void TickingCodesTurnsKnownTitlesIntoCodes()
         {
-            Word.ContentControl section = Control(WordTools.ELEM_SECTION);
+            Word.ContentControl section = m_addIn.Control(WordTools.ELEM_SECTION);
             WordTools.SetFilter(section, false, new[] { "vital signs", "Misc notes" });
             Enter(WordTools.ELEM_SECTION);
 

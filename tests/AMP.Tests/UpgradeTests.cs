@@ -81,15 +81,6 @@ namespace AMP.Tests
             return titles;
         }
 
-        private static Word.ContentControl Find(string tag)
-        {
-            foreach (Word.ContentControl c in WordTools.GetActiveDocument().ContentControls)
-            {
-                if (c.Tag == tag) return c;
-            }
-            return null;
-        }
-
         [Fact]
         public void OpeningAnAmp1DocumentAndAnsweringYesUpgradesIt()
         {
@@ -162,7 +153,7 @@ namespace AMP.Tests
             Assert.True(ThisAddIn.upgradeAMP2());
 
             Assert.Equal(0, doc.XMLNodes.Count);
-            Word.ContentControl amp = Find("AMP");
+            Word.ContentControl amp = m_fixture.Control("AMP");
             Word.ContentControl section = WordTools.GetChild(amp, WordTools.ELEM_SECTION);
             Assert.Equal("True", WordTools.GetAttribute(amp, WordTools.ATTR_HIDEBODY, ""));
             Assert.Equal("A", WordTools.GetAttribute(section, WordTools.ATTR_FILTER, ""));

@@ -29,15 +29,6 @@ namespace AMP.Tests
             return new AddInFixture(AddInFixture.Document(body));
         }
 
-        private static Word.ContentControl Find(string tag)
-        {
-            foreach (Word.ContentControl c in WordTools.GetActiveDocument().ContentControls)
-            {
-                if (c.Tag == tag) return c;
-            }
-            return null;
-        }
-
         [Fact]
         public void AttributesSurviveSaveAndReopenAndTravelWithTheControl()
         {
@@ -47,7 +38,7 @@ namespace AMP.Tests
                 WordTools.SetFilter(section, false, new string[] { "Allergies", "Problems" });
                 WordTools.SetAttribute(section, WordTools.ATTR_DEFAULT_TEXT, "None \"known\" <yet>");
                 WordTools.SetAttribute(section, WordTools.ATTR_DEFAULT_TEXT, "None \"known\" <yet>");
-                WordTools.SetAttribute(Find(WordTools.ELEM_SUBSECTION), WordTools.ATTR_CHILDSECTION_PARA, "True");
+                WordTools.SetAttribute(f.Control(WordTools.ELEM_SUBSECTION), WordTools.ATTR_CHILDSECTION_PARA, "True");
                 WordTools.clearAllContentControlTitles();
 
                 // Saving copies each control's attributes into a variable named after its ID.
@@ -58,11 +49,11 @@ namespace AMP.Tests
                 Assert.Null(WordTools.GetActiveDocument());
                 f.App.Documents.Open(ref saved);
 
-                section = Find(WordTools.ELEM_SECTION);
+                section = f.Control(WordTools.ELEM_SECTION);
                 Assert.Equal(new string[] { "Allergies", "Problems" }, WordTools.GetFilter(section, false, false));
                 Assert.Equal("None \"known\" <yet>", WordTools.GetAttribute(section, WordTools.ATTR_DEFAULT_TEXT, ""));
                 Assert.Equal("False", WordTools.GetAttribute(section, WordTools.ATTR_CHILDSECTION_PARA, "False"));
-                Assert.Equal("True", WordTools.GetAttribute(Find(WordTools.ELEM_SUBSECTION), WordTools.ATTR_CHILDSECTION_PARA, "False"));
+                Assert.Equal("True", WordTools.GetAttribute(f.Control(WordTools.ELEM_SUBSECTION), WordTools.ATTR_CHILDSECTION_PARA, "False"));
 
                 // Copy the section as a library entry would, and insert it at the end of the document.
                 Word.Range r = section.Range;
@@ -92,9 +83,9 @@ namespace AMP.Tests
         [Fact]
         public void GetChildFindsADirectChildAndNotAGrandchild()
         {
-            using (Start(Template))
+            using (AddInFixture f = Start(Template))
             {
-                Word.ContentControl section = Find(WordTools.ELEM_SECTION);
+                Word.ContentControl section = f.Control(WordTools.ELEM_SECTION);
                 Word.ContentControl sub = WordTools.GetChild(section, WordTools.ELEM_SUBSECTION);
                 Word.ContentControl subsub = WordTools.GetChild(sub, WordTools.ELEM_SUBSUBSECTION);
 
@@ -114,9 +105,9 @@ namespace AMP.Tests
         [Fact]
         public void FiltersRoundTripAndAnEmptyFilterGivesOneEmptyEntry()
         {
-            using (Start(Template + "<ns0:AMP xmlns:ns0=\"http://www.welrevan.com/AMP.xsd\">" + AddInFixture.P("Old") + "</ns0:AMP>"))
+            using (AddInFixture f = Start(Template + "<ns0:AMP xmlns:ns0=\"http://www.welrevan.com/AMP.xsd\">" + AddInFixture.P("Old") + "</ns0:AMP>"))
             {
-                Word.ContentControl section = Find(WordTools.ELEM_SECTION);
+                Word.ContentControl section = f.Control(WordTools.ELEM_SECTION);
                 Assert.Equal(new string[] { "" }, WordTools.GetFilter(section, false, false));
 
                 WordTools.SetFilter(section, true, new string[] { "11450-4", "10160-0" });
@@ -136,12 +127,12 @@ namespace AMP.Tests
         [Fact]
         public void ParentsAndRootAreFoundFromAnyDepth()
         {
-            using (Start(Template))
+            using (AddInFixture f = Start(Template))
             {
                 Word.ContentControl amp = WordTools.getAMPControl();
-                Word.ContentControl subsub = Find(WordTools.ELEM_SUBSUBSECTION);
+                Word.ContentControl subsub = f.Control(WordTools.ELEM_SUBSUBSECTION);
 
-                Assert.Equal(Find(WordTools.ELEM_SECTION).ID, WordTools.FindParentControl(subsub, WordTools.ELEM_SECTION).ID);
+                Assert.Equal(f.Control(WordTools.ELEM_SECTION).ID, WordTools.FindParentControl(subsub, WordTools.ELEM_SECTION).ID);
                 Assert.Null(WordTools.FindParentControl(subsub, WordTools.ELEM_SUBSUBSECTION));
                 Assert.Null(WordTools.FindParentControl(null, WordTools.ELEM_SECTION));
                 Assert.Equal(amp.ID, WordTools.FindRootContentParent(subsub).ID);
