@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -161,24 +162,45 @@ namespace AMP.Tests
         public static string Answer(Action<Form> respond, Action act)
         {
             string title = null;
+            AnswerEach(act, delegate(Form f)
+            {
+                if (title == null)
+                {
+                    title = f.Text;
+                    respond(f);
+                }
+            });
+            return title;
+        }
+
+        /// <summary>
+        /// Runs act and gives each modal window it opens, once settled, to respond; a window still open
+        /// after 10 s is closed.
+        /// </summary>
+        public static void AnswerEach(Action act, Action<Form> respond)
+        {
+            Dictionary<Form, long> seen = new Dictionary<Form, long>();
             Stopwatch w = Stopwatch.StartNew();
             System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
             t.Interval = 50;
             t.Tick += delegate
             {
-                foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
                 {
-                    if (f.Modal)
+                    long since;
+                    if (!seen.TryGetValue(f, out since))
                     {
-                        if (title == null)
-                        {
-                            title = f.Text;
-                            respond(f);
-                        }
-                        else if (w.ElapsedMilliseconds > 10000)
-                        {
-                            f.Close();
-                        }
+                        seen[f] = w.ElapsedMilliseconds;
+                    }
+                    else if (since >= 0 && w.ElapsedMilliseconds - since > 300)
+                    {
+                        // A dialog is answered once it has settled.
+                        seen[f] = -1;
+                        respond(f);
+                    }
+                    else if (w.ElapsedMilliseconds > 10000)
+                    {
+                        f.Close();
                     }
                 }
             };
@@ -191,7 +213,6 @@ namespace AMP.Tests
             {
                 t.Dispose();
             }
-            return title;
         }
 
         /// <summary>

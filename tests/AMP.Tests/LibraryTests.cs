@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Security;
@@ -74,42 +73,12 @@ namespace AMP.Tests
         /// </summary>
         private static void Answer(Action act, params Action<Form>[] steps)
         {
-            Dictionary<Form, long> seen = new Dictionary<Form, long>();
             int next = 0;
-            Stopwatch w = Stopwatch.StartNew();
-            Timer t = new Timer();
-            t.Interval = 100;
-            t.Tick += delegate
+            AddInFixture.AnswerEach(act, delegate(Form f)
             {
-                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
-                {
-                    long since;
-                    if (!seen.TryGetValue(f, out since))
-                    {
-                        seen[f] = w.ElapsedMilliseconds;
-                    }
-                    else if (since >= 0 && w.ElapsedMilliseconds - since > 300)
-                    {
-                        // A dialog is answered once it has settled.
-                        seen[f] = -1;
-                        if (next < steps.Length) steps[next++](f);
-                        else f.Close();
-                    }
-                    else if (w.ElapsedMilliseconds > 10000)
-                    {
-                        f.Close();
-                    }
-                }
-            };
-            t.Start();
-            try
-            {
-                act();
-            }
-            finally
-            {
-                t.Dispose();
-            }
+                if (next < steps.Length) steps[next++](f);
+                else f.Close();
+            });
             Assert.Equal(steps.Length, next);
         }
 

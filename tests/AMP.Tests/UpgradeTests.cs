@@ -55,29 +55,15 @@ namespace AMP.Tests
         private List<string> Open(string body, string rest, DialogResult answer)
         {
             List<string> titles = new List<string>();
-            System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
-            t.Interval = 50;
-            t.Tick += delegate
-            {
-                foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
-                {
-                    if (f.Modal && f.DialogResult == DialogResult.None)
-                    {
-                        titles.Add(f.Text);
-                        f.DialogResult = titles.Count > 10 ? DialogResult.Cancel : answer;
-                    }
-                }
-            };
-            t.Start();
-            try
+            AddInFixture.AnswerEach(delegate
             {
                 m_fixture = new AddInFixture("<w:document xmlns:w=\"" + W + "\" xmlns:ns0=\"" + NS + "\"><w:body>"
                     + body + "</w:body>" + rest + "</w:document>");
-            }
-            finally
+            }, delegate(Form f)
             {
-                t.Dispose();
-            }
+                titles.Add(f.Text);
+                f.DialogResult = titles.Count > 10 ? DialogResult.Cancel : answer;
+            });
             return titles;
         }
 
