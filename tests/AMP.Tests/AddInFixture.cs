@@ -8,6 +8,7 @@ using System.Threading;
 using System.Windows.Forms;
 using AMP;
 using Xunit;
+using ConfigReader = AnyModal.ConfigurationManager.ConfigReader;
 using Word = Microsoft.Office.Interop.Word;
 using WordTools = AMP.WordDocumentTools.WordTools;
 
@@ -65,6 +66,24 @@ namespace AMP.Tests
             {
                 f.Dispose();
             }
+        }
+
+        /// <summary>
+        /// Points the server replacement at the tests' ServerData and the vocabulary cache at a folder in
+        /// the profile, which it returns; Disconnect undoes it
+        /// </summary>
+        public static string Connect()
+        {
+            string common = Path.Combine(Profile, "vocab") + Path.DirectorySeparatorChar;
+            ConfigReader.SetValue("ServerDataDir", Path.Combine(Path.GetDirectoryName(new Uri(typeof(AddInFixture).Assembly.CodeBase).LocalPath), "ServerData"));
+            ConfigReader.SetValue("CommonDirectory", common);
+            return common;
+        }
+
+        public static void Disconnect()
+        {
+            ConfigReader.Reset("ServerDataDir");
+            ConfigReader.Reset("CommonDirectory");
         }
 
         /// <summary>

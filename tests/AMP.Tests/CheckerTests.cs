@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using AMP.DocumentModel;
 using AMP.WordDocumentTools;
 using Xunit;
-using ConfigReader = AnyModal.ConfigurationManager.ConfigReader;
 using Word = Microsoft.Office.Interop.Word;
 
 namespace AMP.Tests
@@ -187,9 +186,7 @@ namespace AMP.Tests
         [Fact]
         public void AnUnknownCodeIsAWarningAndCodesWithoutDocumentModelOneMore()
         {
-            string common = Path.Combine(AddInFixture.Profile, "vocab") + Path.DirectorySeparatorChar;
-            ConfigReader.SetValue("ServerDataDir", Path.Combine(Path.GetDirectoryName(new Uri(typeof(CheckerTests).Assembly.CodeBase).LocalPath), "ServerData"));
-            ConfigReader.SetValue("CommonDirectory", common);
+            string common = AddInFixture.Connect();
             try
             {
                 Open("", Unfiltered() + Section("Section", "10164-2", true, "") + Section("Section", "99999-9", true, ""));
@@ -206,8 +203,7 @@ namespace AMP.Tests
             }
             finally
             {
-                ConfigReader.Reset("ServerDataDir");
-                ConfigReader.Reset("CommonDirectory");
+                AddInFixture.Disconnect();
             }
         }
 

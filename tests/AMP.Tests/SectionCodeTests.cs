@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using AMP.DocumentModel;
 using Xunit;
-using ConfigReader = AnyModal.ConfigurationManager.ConfigReader;
 using Word = Microsoft.Office.Interop.Word;
 using WordTools = AMP.WordDocumentTools.WordTools;
 
@@ -18,27 +17,22 @@ namespace AMP.Tests
     [Collection("AddIn")]
     public class SectionCodeTests : IDisposable
     {
-        private static readonly string Common = Path.Combine(AddInFixture.Profile, "vocab") + Path.DirectorySeparatorChar;
-
         private readonly AddInFixture m_addIn;
 
         public SectionCodeTests()
         {
-            string dir = Path.GetDirectoryName(new Uri(typeof(SectionCodeTests).Assembly.CodeBase).LocalPath);
-            ConfigReader.SetValue("ServerDataDir", Path.Combine(dir, "ServerData"));
-            ConfigReader.SetValue("CommonDirectory", Common);
+            string common = AddInFixture.Connect();
             m_addIn = new AddInFixture(AddInFixture.Document(AddInFixture.Cc("AMP",
                 Section(WordTools.ELEM_SECTION, Section(WordTools.ELEM_SUBSECTION, "")))));
             // The start downloads the vocabulary in the background.
-            AddInFixture.Until(() => File.Exists(Common + "SurfaceForms.1.xml"), 10000);
+            AddInFixture.Until(() => File.Exists(common + "SurfaceForms.1.xml"), 10000);
             AddInFixture.ClickRibbon("Configuration");
         }
 
         public void Dispose()
         {
             m_addIn.Dispose();
-            ConfigReader.Reset("ServerDataDir");
-            ConfigReader.Reset("CommonDirectory");
+            AddInFixture.Disconnect();
         }
 
         private static string Section(string tag, string content)
