@@ -82,15 +82,6 @@ namespace AMP.TaskPanel.Error
 
         #region Code to support the Windows Designer
 
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && (components != null))
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
-        }
-
         private void InitializeComponent()
         {
             this.errorLabel = new System.Windows.Forms.Label();
@@ -143,7 +134,6 @@ namespace AMP.TaskPanel.Error
 
         #endregion
 
-        private System.ComponentModel.IContainer components;
         private System.Windows.Forms.Label errorLabel;
         private System.Windows.Forms.DataGridView errorGrid;
         private System.Windows.Forms.DataGridViewImageColumn iconColumn;
