@@ -10,11 +10,8 @@ namespace Microsoft.Office.Core
 {
     public enum MsoCTPDockPosition
     {
-        msoCTPDockPositionLeft = 0,
-        msoCTPDockPositionTop = 1,
         msoCTPDockPositionRight = 2,
-        msoCTPDockPositionBottom = 3,
-        msoCTPDockPositionFloating = 4
+        msoCTPDockPositionBottom = 3
     }
 }
 
