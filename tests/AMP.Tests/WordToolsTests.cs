@@ -141,5 +141,17 @@ namespace AMP.Tests
                 Assert.True(WordTools.IsRootNodeIsAmpNode());
             }
         }
+
+        [Fact]
+        public void VariablesFallBackToTheDefault()
+        {
+            using (Start(Template))
+            {
+                Assert.Equal("?", WordTools.GetVariable(WordTools.WORDVAR_DM_DISPNAME, "?"));
+                WordTools.SetVariable(WordTools.WORDVAR_DM_DISPNAME, "Discharge summary");
+                WordTools.SetVariable(WordTools.WORDVAR_DM_DISPNAME, "Progress note");
+                Assert.Equal("Progress note", WordTools.GetVariable(WordTools.WORDVAR_DM_DISPNAME, "?"));
+            }
+        }
     }
 }
