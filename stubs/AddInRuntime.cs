@@ -6,7 +6,7 @@ namespace Microsoft.Office.Tools
 {
     public class AddIn
     {
-        private object m_hostApplication;
+        internal object m_hostApplication;
 
         public event EventHandler Startup;
         public event EventHandler Shutdown;

@@ -20,15 +20,18 @@ namespace Microsoft.Office.Tools
     public class CustomTaskPaneCollection : IEnumerable<CustomTaskPane>, IDisposable
     {
         private List<CustomTaskPane> m_panes = new List<CustomTaskPane>();
+        private Microsoft.Office.Interop.Word.Application m_app;
 
         public CustomTaskPaneCollection(Microsoft.VisualStudio.Tools.Applications.Runtime.IHostItemProvider hostItemProvider,
             IServiceProvider serviceProvider, string primaryCookie, object container, string identifier)
         {
+            m_app = ((AddIn)container).m_hostApplication as Microsoft.Office.Interop.Word.Application;
         }
 
+        // The pane belongs to the active document's window.
         public CustomTaskPane Add(UserControl control, string title)
         {
-            CustomTaskPane pane = new CustomTaskPane(control, title);
+            CustomTaskPane pane = new CustomTaskPane(control, title, m_app != null && m_app.Documents.Count > 0 ? m_app.ActiveDocument : null);
             m_panes.Add(pane);
             return pane;
         }
@@ -74,8 +77,13 @@ namespace Microsoft.Office.Tools
 
         public event EventHandler VisibleChanged;
 
-        internal CustomTaskPane(UserControl control, string title)
+        internal CustomTaskPane(UserControl control, string title, Microsoft.Office.Interop.Word.Document document)
         {
+            // Closing the document closes its window with the pane.
+            if (document != null)
+            {
+                document.Closed += delegate { Visible = false; };
+            }
             m_form = new Form();
             m_form.Text = title;
             // Shaped as Word's default pane, docked at the right: narrow and tall.
@@ -116,7 +124,10 @@ namespace Microsoft.Office.Tools
                 m_visible = value;
                 if (value)
                 {
+                    // Office shows a pane without taking the keyboard focus; a window shown disabled takes none.
+                    m_form.Enabled = false;
                     m_form.Show();
+                    m_form.Enabled = true;
                 }
                 else
                 {

@@ -149,12 +149,24 @@ namespace Microsoft.Office.Tools.Ribbon
         public RibbonGroup()
             : base(new GroupBox())
         {
-            m_control.AutoSize = true;
-            m_items.AutoSize = true;
             m_items.WrapContents = false;
             m_items.Location = new System.Drawing.Point(3, 16);
+            m_items.Layout += delegate { Fit(); };
             m_control.Controls.Add(m_items);
             m_list = new RibbonList<RibbonComponent>(ItemsChanged);
+        }
+
+        // The group is sized to its controls, side by side.
+        private void Fit()
+        {
+            System.Drawing.Size size = new System.Drawing.Size(0, 0);
+            foreach (Control c in m_items.Controls)
+            {
+                size.Width += c.PreferredSize.Width + c.Margin.Horizontal;
+                size.Height = Math.Max(size.Height, c.PreferredSize.Height + c.Margin.Vertical);
+            }
+            m_items.Size = size;
+            m_control.Size = new System.Drawing.Size(m_items.Right + 3, m_items.Bottom + 3);
         }
 
         public RibbonList<RibbonComponent> Items
@@ -263,13 +275,19 @@ namespace Microsoft.Office.Tools.Ribbon
             }
         }
 
+        // The selected item stays selected while it is in the list.
         private void ItemsChanged()
         {
             m_setting = true;
+            object selected = m_box.SelectedItem;
             m_box.Items.Clear();
             foreach (RibbonDropDownItem item in m_list)
             {
                 m_box.Items.Add(item);
+            }
+            if (selected != null && m_box.Items.Contains(selected))
+            {
+                m_box.SelectedItem = selected;
             }
             m_setting = false;
         }

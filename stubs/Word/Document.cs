@@ -32,6 +32,7 @@ namespace Microsoft.Office.Interop.Word
         public event DocumentEvents2_ContentControlOnEnterEventHandler ContentControlOnEnter;
         public event DocumentEvents2_ContentControlBeforeDeleteEventHandler ContentControlBeforeDelete;
         public event DocumentEvents2_XMLBeforeDeleteEventHandler XMLBeforeDelete;
+        internal event EventHandler Closed;
 
         internal Document(Application app, string path)
         {
@@ -221,6 +222,10 @@ namespace Microsoft.Office.Interop.Word
             if (!cancel)
             {
                 m_app.Documents.Remove(this);
+                if (Closed != null)
+                {
+                    Closed(this, EventArgs.Empty);
+                }
             }
         }
 

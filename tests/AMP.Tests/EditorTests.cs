@@ -167,6 +167,9 @@ namespace AMP.Tests
 
                 // Added: a new entry opens for editing; the delimiter cannot be typed into a name.
                 Get<Button>(filter, "addButton").PerformClick();
+                // The Quality checker pane opening meanwhile leaves the box its focus.
+                AddInFixture.Until(() => f.AddIn.HasErrorCheckerTaskPane(), 3000);
+                Assert.True(edit.Focused);
                 Type(edit, "Sc|ope");
                 Raise(edit, "OnKeyUp", new KeyEventArgs(Keys.Return));
                 Get<Button>(filter, "addButton").PerformClick();

@@ -127,13 +127,18 @@ namespace AMP.Tests
         public void AddsTheSelectionToAnEditableLibraryAndKeepsItAfterARestart()
         {
             m_fx.Control("AMP").Range.Select();
-            Pick("Mine", "Parts", null);
+            // Chosen in the ribbon, which the pane follows; the ribbon keeps the choice.
+            ComboBox libs = AddInFixture.RibbonControl<ComboBox>("Library");
+            libs.SelectedItem = libs.Items.Cast<object>().Single(l => l.ToString() == "Mine");
+            Assert.Equal("Parts", Control<ComboBox>("groupCombo").SelectedItem);
             Answer(() => Control<Button>("addButton").PerformClick(), f =>
             {
                 AddInFixture.Find<TextBox>(f, b => b.Name == "nameBox").Text = "Hello";
                 AddInFixture.Find<Button>(f, b => b.Name == "okButton").PerformClick();
             });
             Assert.Contains("Hello", Control<ListBox>("libListBox").Items.Cast<string>());
+            Assert.Equal("Mine", WordTools.Ribbon.selectedLibName());
+            Assert.Equal("Parts", WordTools.Ribbon.selectedGroupName());
             Assert.Contains(">Hello<", TemplateLibraryCollection.Load().getLibCollection()["Mine"].Groups["Parts"].GroupEntries["Hello"].WordML);
         }
 

@@ -69,9 +69,15 @@ namespace AMP.Tests
                 second.Close();
                 Assert.True(AddInFixture.RibbonControl<CheckBox>("Configuration").Enabled);
 
+                // The panes go with the document's window.
+                AddInFixture.ClickRibbon("Library");
+                fx.MoveTo(fx.Control("Conditional"));
+                AddInFixture.Until(() => fx.AddIn.HasErrorCheckerTaskPane(), 3000);
                 fx.Doc.Close();
                 Assert.False(AddInFixture.RibbonControl<CheckBox>("Configuration").Enabled);
                 Assert.False(AddInFixture.RibbonControl<CheckBox>("Library").Enabled);
+                Assert.False(fx.AddIn.HasLibraryTaskPane());
+                Assert.False(fx.AddIn.HasErrorCheckerTaskPane());
             }
         }
 
