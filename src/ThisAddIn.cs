@@ -1183,6 +1183,10 @@ namespace AMP
             Doc.XMLBeforeDelete += new Word.DocumentEvents2_XMLBeforeDeleteEventHandler(ThisAddIn_XMLBeforeDelete);
 
             upgradeFilterSeperator();
+            if (Doc.XMLNodes.Count > 0)
+            {
+                upgradeAMP2();
+            }
             // upgrade() asks the user first
             if (Amp1ToAmp2b.isAMP1(Doc))
             {

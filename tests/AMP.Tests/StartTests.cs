@@ -99,11 +99,13 @@ namespace AMP.Tests
         public void DeferredPanelUpdateRunsOncePerDelete()
         {
             string ns = "http://www.welrevan.com/AMP.xsd";
-            string doc = AddInFixture.Document(AddInFixture.Cc("AMP", AddInFixture.P("x"))
-                + "<a:Section xmlns:a=\"" + ns + "\"><w:p><w:r><w:t>one</w:t></w:r></w:p></a:Section>"
-                + "<a:Section xmlns:a=\"" + ns + "\"><w:p><w:r><w:t>two</w:t></w:r></w:p></a:Section>");
-            using (AddInFixture fx = new AddInFixture(doc))
+            using (AddInFixture fx = new AddInFixture(AddInFixture.Document(AddInFixture.Cc("AMP", AddInFixture.P("x")))))
             {
+                // XML nodes that come in after opening (an opened document's are upgraded).
+                Word.Range end = fx.Doc.Content;
+                end.Start = end.End;
+                WordTools.InsertXML(end, "<a:Section xmlns:a=\"" + ns + "\"><w:p><w:r><w:t>one</w:t></w:r></w:p></a:Section>"
+                    + "<a:Section xmlns:a=\"" + ns + "\"><w:p><w:r><w:t>two</w:t></w:r></w:p></a:Section>");
                 AddInFixture.ClickRibbon("Configuration");
                 fx.Doc.XMLNodes[1].Delete();
                 fx.Doc.XMLNodes[1].Delete();

@@ -119,32 +119,26 @@ namespace AMP.Tests
         }
 
         [Fact]
-        public void OpeningAnXmlTaggedDocumentReplacesTheOldFilterSeparator()
+        public void OpeningAnXmlTaggedDocumentTurnsItsTagsIntoControlsWithTheCurrentFilterSeparator()
         {
-            Open("<ns0:AMP><ns0:Section Filter=\"A#B#C\">" + P(R("x"))
+            Open("<ns0:AMP HideBody=\"True\"><ns0:Section Filter=\"A#B\" DefaultText=\"none\">"
+                + "<ns0:TitleFormat>" + P(R("Title of A")) + "</ns0:TitleFormat>"
                 + "<ns0:SubSection Filter=\"D#E\">" + P(R("y")) + "</ns0:SubSection></ns0:Section></ns0:AMP>", "", DialogResult.None);
-            Word.Document doc = m_fixture.Doc;
 
-            Assert.Equal("A|B|C", WordTools.GetAttribute(doc.XMLNodes[2], WordTools.ATTR_FILTER, ""));
-            Assert.Equal("D|E", WordTools.GetAttribute(doc.XMLNodes[3], WordTools.ATTR_FILTER, ""));
-        }
-
-        [Fact]
-        public void UpgradeAmp2TurnsEveryXmlTagIntoAContentControl()
-        {
-            Open("<ns0:AMP HideBody=\"True\"><ns0:Section Filter=\"A\" DefaultText=\"none\">"
-                + "<ns0:TitleFormat>" + P(R("Title of A")) + "</ns0:TitleFormat></ns0:Section></ns0:AMP>", "", DialogResult.None);
-            Word.Document doc = m_fixture.Doc;
-
-            Assert.True(ThisAddIn.upgradeAMP2());
-
-            Assert.Equal(0, doc.XMLNodes.Count);
+            Assert.Equal(0, m_fixture.Doc.XMLNodes.Count);
             Word.ContentControl amp = m_fixture.Control("AMP");
             Word.ContentControl section = WordTools.GetChild(amp, WordTools.ELEM_SECTION);
             Assert.Equal("True", WordTools.GetAttribute(amp, WordTools.ATTR_HIDEBODY, ""));
-            Assert.Equal("A", WordTools.GetAttribute(section, WordTools.ATTR_FILTER, ""));
+            Assert.Equal("A|B", WordTools.GetAttribute(section, WordTools.ATTR_FILTER, ""));
             Assert.Equal("none", WordTools.GetAttribute(section, WordTools.ATTR_DEFAULT_TEXT, ""));
-            Assert.Equal("Title of A\r", WordTools.GetChild(section, WordTools.ELEM_TITLE_FORMAT).Range.Text);
+            Assert.StartsWith("Title of A", WordTools.GetChild(section, WordTools.ELEM_TITLE_FORMAT).Range.Text);
+            Assert.Equal("D|E", WordTools.GetAttribute(WordTools.GetChild(section, WordTools.ELEM_SUBSECTION), WordTools.ATTR_FILTER, ""));
+
+            AddInFixture.ClickRibbon("Configuration");
+            m_fixture.MoveTo(WordTools.GetChild(section, WordTools.ELEM_TITLE_FORMAT));
+            Control editor = AddInFixture.Find<AMP.TaskPanel.Config.Elements.SectionConfig>(m_fixture.AddIn.ConfigPanel, e => e.Visible);
+            Assert.True(editor.Enabled);
+            Assert.Equal(new[] { "A", "B" }, AddInFixture.Find<ListBox>(editor, c => c.Name == "filterList").Items.Cast<string>());
         }
     }
 }

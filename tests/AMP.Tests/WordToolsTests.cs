@@ -105,8 +105,12 @@ namespace AMP.Tests
         [Fact]
         public void FiltersRoundTripAndAnEmptyFilterGivesOneEmptyEntry()
         {
-            using (AddInFixture f = Start(Template + "<ns0:AMP xmlns:ns0=\"http://www.welrevan.com/AMP.xsd\">" + AddInFixture.P("Old") + "</ns0:AMP>"))
+            using (AddInFixture f = Start(Template))
             {
+                // XML nodes that come in after opening (an opened document's are upgraded).
+                Word.Range end = f.Doc.Content;
+                end.Start = end.End;
+                WordTools.InsertXML(end, "<ns0:AMP xmlns:ns0=\"http://www.welrevan.com/AMP.xsd\">" + AddInFixture.P("Old") + "</ns0:AMP>");
                 Word.ContentControl section = f.Control(WordTools.ELEM_SECTION);
                 Assert.Equal(new string[] { "" }, WordTools.GetFilter(section, false, false));
 
