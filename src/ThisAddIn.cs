@@ -309,7 +309,7 @@ namespace AMP
         /// upgrade filters with #
         /// </summary>
         /// <param name="node">node</param>
-        private void upgradeFilterSeperator(Word.XMLNode node)
+        static private void upgradeFilterSeperator(Word.XMLNode node)
         {
             // Sections, subsections and subsubsections are treated the same way: each '#' in the
             // filter becomes the current delimiter. A missing filter reads as empty and is written
@@ -348,7 +348,7 @@ namespace AMP
         /// <summary>
         /// upgrade filters with #
         /// </summary>
-        private void upgradeFilterSeperator()
+        static public void upgradeFilterSeperator()
         {
             Word.XMLNodes xmlNodes;
 

@@ -19,7 +19,7 @@ namespace AMP.Tests
     public class LibraryTests : IDisposable
     {
         private static readonly string Doc = AddInFixture.Document(AddInFixture.Cc("AMP", AddInFixture.P("Hello")));
-        private const string OldEntry = "<ns0:Section xmlns:ns0=\"http://www.welrevan.com/AMP.xsd\" Filter=\"Allergies\"><ns0:TitleFormat>Allergies</ns0:TitleFormat></ns0:Section>";
+        private const string OldEntry = "<ns0:Section xmlns:ns0=\"http://www.welrevan.com/AMP.xsd\" Filter=\"Allergies#Alerts\"><ns0:TitleFormat>Allergies</ns0:TitleFormat></ns0:Section>";
 
         // Mono's file dialogs reopen on the last folder used, so that folder stays.
         private readonly string m_dir = Path.Combine(Path.GetTempPath(), "amp-library-tests");
@@ -124,6 +124,15 @@ namespace AMP.Tests
         }
 
         [Fact]
+        public void InsertsAnOldEntryAsControlsWithTheCurrentFilterSeparator()
+        {
+            m_fx.MoveTo(m_fx.Control("AMP"));
+            Pick("Old", "Legacy", "Allergies");
+            Control<Button>("insertButton").PerformClick();
+            Assert.Equal("Allergies|Alerts", WordTools.GetAttribute(m_fx.Control(WordTools.ELEM_SECTION), WordTools.ATTR_FILTER, null));
+        }
+
+        [Fact]
         public void AddsTheSelectionToAnEditableLibraryAndKeepsItAfterARestart()
         {
             m_fx.Control("AMP").Range.Select();
@@ -176,7 +185,7 @@ namespace AMP.Tests
             string wordML = TemplateLibraryCollection.Load().getLibCollection()["Old"].Groups["Legacy"].GroupEntries["Allergies"].WordML;
             Assert.DoesNotContain("ns0:", wordML);
             Assert.Contains("<w:tag w:val=\"" + WordTools.ELEM_SECTION + "\"/>", wordML);
-            Assert.Contains("Filter=", wordML);
+            Assert.Contains("Allergies|Alerts", wordML);
             Assert.False(Control<Button>("upgradeButton").Enabled);
         }
 
