@@ -309,7 +309,7 @@ namespace AMP
         /// upgrade filters with #
         /// </summary>
         /// <param name="node">node</param>
-        private void upgradeFilterSeperator(Word.XMLNode node)
+        static private void upgradeFilterSeperator(Word.XMLNode node)
         {
             // Sections, subsections and subsubsections are treated the same way: each '#' in the
             // filter becomes the current delimiter. A missing filter reads as empty and is written
@@ -348,7 +348,7 @@ namespace AMP
         /// <summary>
         /// upgrade filters with #
         /// </summary>
-        private void upgradeFilterSeperator()
+        static public void upgradeFilterSeperator()
         {
             Word.XMLNodes xmlNodes;
 
@@ -1183,6 +1183,10 @@ namespace AMP
             Doc.XMLBeforeDelete += new Word.DocumentEvents2_XMLBeforeDeleteEventHandler(ThisAddIn_XMLBeforeDelete);
 
             upgradeFilterSeperator();
+            if (Doc.XMLNodes.Count > 0)
+            {
+                upgradeAMP2();
+            }
             // upgrade() asks the user first
             if (Amp1ToAmp2b.isAMP1(Doc))
             {
