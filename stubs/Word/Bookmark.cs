@@ -1,5 +1,6 @@
 // Stand-in for Word's object model (Microsoft.Office.Interop.Word): bookmarks, read from the WordML's
-// w:bookmarkStart/w:bookmarkEnd pairs (matched by w:id); a bookmark's range moves when text is edited.
+// w:bookmarkStart/w:bookmarkEnd pairs (matched by w:id) and written on saving; a bookmark's range moves
+// when text is edited.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -89,6 +90,22 @@ namespace Microsoft.Office.Interop.Word
             else if (m_bookmarkStarts.ContainsKey(id))
             {
                 m_bookmarks.Add(new KeyValuePair<string, int[]>(m_bookmarkStarts[id].Key, new int[] { m_bookmarkStarts[id].Value, Text.Length }));
+            }
+        }
+
+        // w:bookmarkStart and w:bookmarkEnd (as text, numbered in the list) of the bookmarks starting or ending at i.
+        private static void WriteBookmarks(List<object> items, List<Bookmark> bookmarks, int i)
+        {
+            for (int k = 0; bookmarks != null && k < bookmarks.Count; k++)
+            {
+                if (bookmarks[k].Place.Start == i)
+                {
+                    items.Add("<w:bookmarkStart w:id=\"" + k + "\" w:name=\"" + Esc(bookmarks[k].Name) + "\"/>");
+                }
+                if (bookmarks[k].Place.End == i)
+                {
+                    items.Add("<w:bookmarkEnd w:id=\"" + k + "\"/>");
+                }
             }
         }
 

@@ -192,12 +192,12 @@ namespace Microsoft.Office.Interop.Word
                 return;
             }
             StringBuilder sb = new StringBuilder("<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<w:document xmlns:w=\"" + WordML.W + "\">\n<w:body>");
-            sb.Append(m_main.ToXml(0, m_main.Length)).Append("</w:body>\n");
+            sb.Append(m_main.ToXml(0, m_main.Length, BookmarksIn(m_main))).Append("</w:body>\n");
             foreach (Story s in m_stories.Values)
             {
                 if (s != m_main && s.Length > 0)
                 {
-                    sb.Append("<w:hdr w:type=\"").Append(s.Type).Append("\">").Append(s.ToXml(0, s.Length)).Append("</w:hdr>\n");
+                    sb.Append("<w:hdr w:type=\"").Append(s.Type).Append("\">").Append(s.ToXml(0, s.Length, BookmarksIn(s))).Append("</w:hdr>\n");
                 }
             }
             sb.Append("<w:docVars>");
@@ -207,6 +207,11 @@ namespace Microsoft.Office.Interop.Word
             }
             sb.Append("</w:docVars>\n</w:document>\n");
             File.WriteAllText(m_path, sb.ToString());
+        }
+
+        private List<Bookmark> BookmarksIn(Story story)
+        {
+            return m_bookmarks.Where(delegate(Bookmark b) { return b.Place.m_story == story; }).ToList();
         }
 
         public void SaveAs(ref object FileName)

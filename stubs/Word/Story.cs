@@ -241,11 +241,11 @@ namespace Microsoft.Office.Interop.Word
         }
 
         // The WordML of [start, end): spans wholly inside are written with their content.
-        public string ToXml(int start, int end)
+        public string ToXml(int start, int end, List<Bookmark> bookmarks = null)
         {
             lock (Lock)
             {
-                return WordML.Write(m_text, m_marks, Math.Max(start, 0), Math.Min(end, m_text.Length));
+                return WordML.Write(m_text, m_marks, Math.Max(start, 0), Math.Min(end, m_text.Length), bookmarks);
             }
         }
     }

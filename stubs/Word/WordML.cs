@@ -191,8 +191,8 @@ namespace Microsoft.Office.Interop.Word
             public List<object> Items = new List<object>();
         }
 
-        // The WordML of [start, end) of a story: the content of w:body.
-        public static string Write(StringBuilder text, List<Span> marks, int start, int end)
+        // The WordML of [start, end) of a story: the content of w:body, with the given bookmarks.
+        public static string Write(StringBuilder text, List<Span> marks, int start, int end, List<Bookmark> bookmarks)
         {
             Stack<Item> stack = new Stack<Item>();
             stack.Push(new Item());
@@ -200,6 +200,7 @@ namespace Microsoft.Office.Interop.Word
             {
                 Span s = marks[i];
                 Item cur = stack.Peek();
+                WriteBookmarks(cur.Items, bookmarks, i);
                 if (s == null)
                 {
                     StringBuilder last = cur.Items.Count > 0 ? cur.Items[cur.Items.Count - 1] as StringBuilder : null;
@@ -225,6 +226,7 @@ namespace Microsoft.Office.Interop.Word
                     }
                 }
             }
+            WriteBookmarks(stack.Peek().Items, bookmarks, end);
             while (stack.Count > 1)
             {
                 stack.Pop();
@@ -243,6 +245,11 @@ namespace Microsoft.Office.Interop.Word
                 if (node != null)
                 {
                     EmitNode(para, node);
+                    continue;
+                }
+                if (it is string)
+                {
+                    para.Append(it);
                     continue;
                 }
                 string[] lines = it.ToString().Split('\r');

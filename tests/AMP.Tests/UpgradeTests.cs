@@ -104,6 +104,16 @@ namespace AMP.Tests
             Assert.Equal(1, doc.Content.Fields.Count);
             Assert.StartsWith("<AMP><Section filter=\"Allergies#Alerts\"", doc.Content.Text);
             Assert.Equal(4, doc.Variables.Count);
+
+            // Saved and reopened, it upgrades as it would have the first time.
+            AddInFixture.AnswerEach(delegate { doc.Save(); }, f => f.DialogResult = DialogResult.OK);
+            string saved = System.IO.File.ReadAllText(doc.FullName);
+            m_fixture.Dispose();
+            m_fixture = null;
+            AddInFixture.AnswerEach(delegate { m_fixture = new AddInFixture(saved); }, f => f.DialogResult = DialogResult.Yes);
+            Word.ContentControl amp = WordTools.GetMainDocumentAmpControl();
+            Assert.Equal("Allergies|Alerts", WordTools.GetAttribute(WordTools.GetChild(amp, WordTools.ELEM_SECTION), WordTools.ATTR_FILTER, ""));
+            Assert.Equal("True", WordTools.GetAttribute(amp, WordTools.ATTR_HIDETITLE, ""));
         }
 
         // A header holding only whitespace is skipped, so its field is not unlinked.
