@@ -74,12 +74,14 @@ namespace Microsoft.Office.Interop.Word
 
         public void Delete(bool DeleteContents = false)
         {
-            Story.Remove(m_span.Open, DeleteContents ? m_span.Close + 1 : m_span.Open + 1);
+            int[] extent = Story.Extent(m_span);
+            Story.Remove(extent[0], DeleteContents ? extent[1] : m_span.Open + 1);
         }
 
         public void Cut()
         {
-            Story.NewRange(m_span.Open, m_span.Close + 1).Cut();
+            int[] extent = Story.Extent(m_span);
+            Story.NewRange(extent[0], extent[1]).Cut();
         }
     }
 
@@ -104,12 +106,13 @@ namespace Microsoft.Office.Interop.Word
             get { return m_items.Count; }
         }
 
-        // Puts a new control around the range (the selection when Range is missing).
+        // Puts a new control around the range (the selection when Range is missing); around paragraphs it is
+        // block-level and ends before the last paragraph mark.
         public ContentControl Add(WdContentControlType Type, ref object Range)
         {
             Range r = Range as Range ?? m_doc.ActiveWindow.Selection.Range;
             ContentControl cc = new ContentControl(new Span(), m_doc.NewId(null, null));
-            r.m_story.Wrap(cc.m_span, r.Start, r.End);
+            r.m_story.Wrap(cc.m_span, r.Start, r.End > r.Start && r.m_story.PlainAt(r.End - 1, '\r') ? r.End - 1 : r.End);
             return cc;
         }
 

@@ -212,8 +212,18 @@ namespace Microsoft.Office.Interop.Word
                     s.Story = m_story;
                 }
             }
-            Put(ml.Text.ToString(), ml.Marks);
-            ml.PlaceBookmarks(m_story, m_start);
+            // Whole paragraphs put at the end of a paragraph start a new one after it.
+            string text = ml.Text.ToString();
+            int shift = 0;
+            if (text.EndsWith("\r") && ml.Marks[text.Length - 1] == null && m_story.AtParagraphEnd(m_start, m_end))
+            {
+                text = "\r" + text.Substring(0, text.Length - 1);
+                ml.Marks.RemoveAt(text.Length - 1);
+                ml.Marks.Insert(0, null);
+                shift = 1;
+            }
+            Put(text, ml.Marks);
+            ml.PlaceBookmarks(m_story, m_start + shift);
         }
 
         public void InsertXML(string XML)

@@ -111,6 +111,61 @@ namespace Microsoft.Office.Interop.Word
             }
         }
 
+        // True when the character at p is c, not a marker.
+        public bool PlainAt(int p, char c)
+        {
+            lock (Lock)
+            {
+                return p >= 0 && p < m_text.Length && m_marks[p] == null && m_text[p] == c;
+            }
+        }
+
+        // The nearest character of text before p, or from p on, past markers; '\0' at the story's end.
+        private char Nearest(int p, bool before)
+        {
+            for (int i = before ? p - 1 : p; i >= 0 && i < m_text.Length; i += before ? -1 : 1)
+            {
+                if (m_marks[i] == null)
+                {
+                    return m_text[i];
+                }
+            }
+            return '\0';
+        }
+
+        // True when [start, end) ends a paragraph that has text before it.
+        public bool AtParagraphEnd(int start, int end)
+        {
+            lock (Lock)
+            {
+                char before = Nearest(start, true);
+                return Nearest(end, false) == '\r' && before != '\0' && before != '\r';
+            }
+        }
+
+        // The span with its markers; one that fills whole paragraphs also takes a paragraph mark along:
+        // its own after it, else the one before it (it ends its parent's last paragraph).
+        public int[] Extent(Span s)
+        {
+            lock (Lock)
+            {
+                int start = s.Open;
+                int end = s.Close + 1;
+                if ("\0\r".IndexOf(Nearest(start, true)) >= 0 && "\0\r".IndexOf(Nearest(end, false)) >= 0)
+                {
+                    if (PlainAt(end, '\r'))
+                    {
+                        end++;
+                    }
+                    else if (PlainAt(start - 1, '\r'))
+                    {
+                        start--;
+                    }
+                }
+                return new int[] { start, end };
+            }
+        }
+
         // Inserts text with its markers (null for plain characters) at pos.
         public void Insert(int pos, string text, List<Span> marks)
         {

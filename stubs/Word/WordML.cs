@@ -140,7 +140,7 @@ namespace Microsoft.Office.Interop.Word
                         {
                             Children(content);
                         }
-                        Add("\u0003", span);
+                        End(span);
                         return;
                     case "bookmarkStart":
                     case "bookmarkEnd":
@@ -182,7 +182,30 @@ namespace Microsoft.Office.Interop.Word
             }
             Add("\u0002", span);
             Children(e);
-            Add("\u0003", span);
+            if (span.Owner is XMLNode)
+            {
+                End(span);
+            }
+            else
+            {
+                Add("\u0003", span);
+            }
+        }
+
+        // A block-level control or XML element (its content ends with a paragraph) ends before its last
+        // paragraph mark, as in Word: its Range leaves the mark out, and the mark goes with it.
+        private void End(Span span)
+        {
+            int last = Text.Length - 1;
+            if (Text[last] == '\r' && Marks[last] == null)
+            {
+                Text.Insert(last, "\u0003");
+                Marks.Insert(last, span);
+            }
+            else
+            {
+                Add("\u0003", span);
+            }
         }
 
         private sealed class Item

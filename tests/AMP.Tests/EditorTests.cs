@@ -147,6 +147,7 @@ namespace AMP.Tests
                 Word.ContentControl body = WordTools.GetChild(section, WordTools.ELEM_BODY_FORMAT);
                 Assert.True(title.Range.End < body.Range.Start);
                 Assert.True(section.Range.Start < title.Range.Start);
+                Assert.StartsWith("Title\rContent\rDrugs\r", section.Range.Text);
                 Type(Get<TextBox>(editor, "defaultBodyBox"), "None");
                 Assert.Equal("None", Attr(body, WordTools.ATTR_DEFAULT_TEXT));
                 Assert.Equal("", Attr(title, WordTools.ATTR_DEFAULT_TEXT));
@@ -195,6 +196,7 @@ namespace AMP.Tests
                 Assert.Equal("Plan", Attr(section, WordTools.ATTR_FILTER));
                 Assert.Equal("Title of Plan", WordTools.GetChild(section, WordTools.ELEM_TITLE_FORMAT).Range.Text);
                 Assert.Equal("Content of Plan", WordTools.GetChild(section, WordTools.ELEM_BODY_FORMAT).Range.Text);
+                Assert.StartsWith("Title of Plan\rContent of Plan\rDrugs\r", section.Range.Text);
             }
         }
 
@@ -265,6 +267,7 @@ namespace AMP.Tests
                 editor = MoveTo<AddressConfig>(f, f.Control(WordTools.ELEM_CITY_FORMAT));
                 AddRemove(Get<AddRemoveElementConfig>(editor, "stateConfig"), "groupBox3");
                 Assert.NotNull(WordTools.GetChild(address, WordTools.ELEM_STATE_FORMAT));
+                Assert.Contains("CityState\rPlan", f.Doc.Content.Text);
 
                 // A default name part leaves no room for conditional text around the name.
                 Assert.True(Get<CheckBox>(editor, "preNameConditionalBox").Enabled);
@@ -288,6 +291,7 @@ namespace AMP.Tests
                 Word.ContentControl bm = f.Control(WordTools.ELEM_BOOKMARKFORMAT);
                 Assert.Equal("H1", Attr(bm, WordTools.ATTR_STYLECODE));
                 Assert.Equal("H1 ", bm.Range.Text);
+                Assert.Contains("H1 \rif any", f.Doc.Content.Text);
             }
         }
 

@@ -141,7 +141,7 @@ namespace AMP.Tests
             Assert.Equal("True", WordTools.GetAttribute(amp, WordTools.ATTR_HIDEBODY, ""));
             Assert.Equal("A|B", WordTools.GetAttribute(section, WordTools.ATTR_FILTER, ""));
             Assert.Equal("none", WordTools.GetAttribute(section, WordTools.ATTR_DEFAULT_TEXT, ""));
-            Assert.StartsWith("Title of A", WordTools.GetChild(section, WordTools.ELEM_TITLE_FORMAT).Range.Text);
+            Assert.Equal("Title of A", WordTools.GetChild(section, WordTools.ELEM_TITLE_FORMAT).Range.Text);
             Assert.Equal("D|E", WordTools.GetAttribute(WordTools.GetChild(section, WordTools.ELEM_SUBSECTION), WordTools.ATTR_FILTER, ""));
 
             AddInFixture.ClickRibbon("Configuration");

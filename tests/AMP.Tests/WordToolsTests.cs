@@ -91,7 +91,7 @@ namespace AMP.Tests
 
                 Assert.Null(WordTools.GetChild(section, WordTools.ELEM_SUBSUBSECTION));
                 Assert.Null(WordTools.GetChild(subsub, WordTools.ELEM_TITLE_FORMAT));
-                Assert.Equal("Title of SubSection\r", WordTools.GetChild(sub, WordTools.ELEM_TITLE_FORMAT).Range.Text);
+                Assert.Equal("Title of SubSection", WordTools.GetChild(sub, WordTools.ELEM_TITLE_FORMAT).Range.Text);
 
                 // Removing the section's title leaves the sub-section's title alone.
                 WordTools.RemoveChild(section, WordTools.ELEM_TITLE_FORMAT);
