@@ -196,6 +196,27 @@ namespace AMP.Tests
         }
 
         [Fact]
+        public void ABlankFilterIsRemovedOnceAndTheOtherFiltersStay()
+        {
+            using (AddInFixture f = Start())
+            {
+                MultiFilter filter = Get<MultiFilter>(MoveTo<SectionConfig>(f, f.Control(WordTools.ELEM_BODY_FORMAT)), "filter1");
+                ListBox list = Get<ListBox>(filter, "filterList");
+                TextBox edit = AddInFixture.Find<TextBox>(list, c => true);
+                Get<Button>(filter, "addButton").PerformClick();
+                Type(edit, "Plan");
+                Raise(edit, "OnKeyUp", new KeyEventArgs(Keys.Return));
+
+                Get<Button>(filter, "addButton").PerformClick();
+                edit.Clear();
+                Raise(edit, "OnKeyUp", new KeyEventArgs(Keys.Return));
+
+                Assert.Equal("Plan", Attr(f.Control(WordTools.ELEM_SECTION), WordTools.ATTR_FILTER));
+                Assert.Equal(new[] { "Plan" }, list.Items.Cast<string>());
+            }
+        }
+
+        [Fact]
         public void TableLayoutAndListFormatAreStored()
         {
             using (AddInFixture f = Start())

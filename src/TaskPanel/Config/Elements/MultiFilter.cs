@@ -596,8 +596,8 @@ namespace AMP.TaskPanel.Config.Elements
             // remove if blank
             if (this.editBox.Text.Trim().Length == 0)
             {
-                editDataList.RemoveAt(filterList.SelectedIndex);
-                filterList.Items.RemoveAt(filterList.SelectedIndex);
+                editDataList.RemoveAt(itemSelected);
+                filterList.Items.RemoveAt(itemSelected);
             }
         }
 
@@ -610,7 +610,7 @@ namespace AMP.TaskPanel.Config.Elements
             }
             if (e.KeyCode == Keys.Return || e.KeyCode == Keys.Return)
             {
-                updateFromEditBox();
+                editBox.Hide();
             }
             else if (e.KeyCode == Keys.Escape)
             {
