@@ -103,10 +103,10 @@ namespace AMP.Tests
             List<string> offered = Pick(DialogResult.OK, "10164-2", "29545-1");
 
             Assert.Contains("22029-3", offered);
-            Assert.Equal(new[] { "10164-2", "29545-1" }, WordTools.GetFilter(section, true, false).OrderBy(c => c));
+            Assert.Equal(new[] { "10164-2", "29545-1" }, WordTools.GetFilter(section, true, false));
             Assert.Equal("True", WordTools.GetAttribute(section, WordTools.ATTR_FILTER_IS_CODE, ""));
             Assert.Equal(new[] { "10164-2 : History of present illness", "29545-1 : Physical examination" },
-                Pane<ListBox>("filterList").Items.Cast<string>().OrderBy(s => s));
+                Pane<ListBox>("filterList").Items.Cast<string>());
             string title = WordTools.GetChild(section, WordTools.ELEM_TITLE_FORMAT).Range.Text;
             string body = WordTools.GetChild(section, WordTools.ELEM_BODY_FORMAT).Range.Text;
             Assert.StartsWith("Title of ", title);

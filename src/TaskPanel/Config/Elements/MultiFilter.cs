@@ -314,7 +314,7 @@ namespace AMP.TaskPanel.Config.Elements
                         foreach (string codeVal in list)
                         {
                             editDataList.Insert(newIndex, codeVal);
-                            filterList.Items.Insert(newIndex, getDisplayName(codeVal).Trim());
+                            filterList.Items.Insert(newIndex++, getDisplayName(codeVal).Trim());
                         }
                         filtersChanged();
                     }
