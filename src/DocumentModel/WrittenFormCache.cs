@@ -802,6 +802,8 @@ namespace AMP.DocumentModel
           ObjectId globVocabOid = ObjectIdTools.construct(tagRoot);
           downloadSpecificSectionVocab(globVocabOid);
         }
+        // Loaded once the start's download is in, so the checker knows the codes from the start.
+        loadData("LOCAL", ServerAccessConfigDialog.getSingleton().Customer);
       }
     }
 

@@ -1,7 +1,8 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using AMP.DocumentModel;
 using AMP.WordDocumentTools;
@@ -186,13 +187,15 @@ namespace AMP.Tests
         [Fact]
         public void AnUnknownCodeIsAWarningAndCodesWithoutDocumentModelOneMore()
         {
-            string common = AddInFixture.Connect();
+            AddInFixture.Connect();
             try
             {
+                // As at a new start, no code is known yet, and only the checker's pane will open.
+                foreach (FieldInfo cache in typeof(WrittenFormCache).GetFields(BindingFlags.NonPublic | BindingFlags.Static).Where(c => c.FieldType == typeof(Hashtable)))
+                    ((Hashtable)cache.GetValue(null))?.Clear();
                 Open("", Unfiltered() + Section("Section", "10164-2", true, "") + Section("Section", "99999-9", true, ""));
-                // The start downloads the vocabulary in the background.
-                AddInFixture.Until(() => File.Exists(common + "SurfaceForms.1.xml"), 4000);
-                WrittenFormCache.loadData("LOCAL", AnyModalCds.ServerAccess.ServerAccessConfigDialog.getSingleton().Customer);
+                // The start downloads the vocabulary and loads it in the background.
+                AddInFixture.Until(() => WrittenFormCache.hasStructuredTitle("LOCAL", "10164-2"), 10000);
 
                 List<string> messages = Check();
 
