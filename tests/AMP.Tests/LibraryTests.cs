@@ -13,7 +13,7 @@ namespace AMP.Tests
 {
     /// <summary>
     /// The Library pane's jobs, opened from the ribbon on a template with an AMP root, with a
-    /// user library "Mine" (group "Parts", entry "Greeting") and an old-format library "Old" in the profile.
+    /// user library "Mine" (group "Parts", entry "Greeting") and an old-format library "Old" (group "Legacy": "Allergies", "Family") in the profile.
     /// </summary>
     [Collection("AddIn")]
     public class LibraryTests : IDisposable
@@ -33,7 +33,7 @@ namespace AMP.Tests
             Directory.CreateDirectory(Path.GetDirectoryName(TemplateLibraryCollection.GetFileName()));
             File.WriteAllText(TemplateLibraryCollection.GetFileName(), "<TemplateLibraryCollection>"
                 + "<TemplateLibrary Name=\"Mine\"><Group Name=\"Parts\"><Entry Name=\"Greeting\">" + SecurityElement.Escape(Doc) + "</Entry></Group></TemplateLibrary>"
-                + "<TemplateLibrary Name=\"Old\"><Group Name=\"Legacy\"><Entry Name=\"Allergies\">" + SecurityElement.Escape(OldEntry) + "</Entry></Group></TemplateLibrary>"
+                + "<TemplateLibrary Name=\"Old\"><Group Name=\"Legacy\"><Entry Name=\"Allergies\">" + SecurityElement.Escape(OldEntry) + "</Entry><Entry Name=\"Family\">" + SecurityElement.Escape(OldEntry.Replace("Allergies", "Family")) + "</Entry></Group></TemplateLibrary>"
                 + "</TemplateLibraryCollection>");
             m_fx = new AddInFixture(Doc);
             AddInFixture.ClickRibbon("Library");
@@ -178,6 +178,7 @@ namespace AMP.Tests
             Assert.Contains("<w:tag w:val=\"" + WordTools.ELEM_SECTION + "\"/>", wordML);
             Assert.Contains("Filter=", wordML);
             Assert.False(Control<Button>("upgradeButton").Enabled);
+            Assert.Equal(new[] { "Allergies", "Family" }, Control<ListBox>("libListBox").Items.Cast<string>().OrderBy(e => e));
         }
 
         [Fact]

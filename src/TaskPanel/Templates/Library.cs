@@ -455,7 +455,7 @@ namespace AMP.TaskPanel.Templates
               // while the in-memory group may be partly upgraded.
               ThisAddIn.TemplateLibraryCollection.saveToFile();
               OnRibbonLibUpdateRequest(System.EventArgs.Empty);
-              updateUI();
+              updateGroupEntries();
               MessageBox.Show("The library is upgraded to the latest format. Please verify every entry that got upgraded");
           }
       }
