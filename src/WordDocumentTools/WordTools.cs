@@ -509,7 +509,7 @@ namespace AMP.WordDocumentTools
             object unit = Word.WdUnits.wdCharacter;
             object count = -1;
             Word.Range before = r.Duplicate;
-            before.MoveStart(ref unit, ref count);
+            while (before.MoveStart(ref unit, ref count) != 0 && before.Text == "") { }
             if (!IsBreak(before.Text))
             {
                 r.InsertBefore("\n");
@@ -517,7 +517,7 @@ namespace AMP.WordDocumentTools
             }
             count = 1;
             Word.Range after = r.Duplicate;
-            after.MoveEnd(ref unit, ref count);
+            while (after.MoveEnd(ref unit, ref count) != 0 && after.Text == "") { }
             if (!IsBreak(after.Text))
             {
                 r.InsertAfter("\n");

@@ -328,6 +328,24 @@ namespace AMP.Tests
         }
 
         [Fact]
+        public void AConditionAddedInsideAConditionalStandsOnItsOwnLine()
+        {
+            using (AddInFixture f = new AddInFixture(AddInFixture.Document(AddInFixture.Cc("AMP", "<w:p><w:r><w:t>Follow-up </w:t></w:r>"
+                + AddInFixture.Cc(WordTools.ELEM_CONDITIONAL, "<w:r><w:t>if any</w:t></w:r>") + "<w:r><w:t> done</w:t></w:r></w:p>"))))
+            {
+                // Added at the start of the Conditional's text, then at its end: its markers are no line breaks.
+                AddInFixture.ClickRibbon("Configuration");
+                Get<Button>(MoveTo<ConditionBlockConfig>(f, f.Control(WordTools.ELEM_CONDITIONAL)), "addCondition").PerformClick();
+                Word.Range end = f.Control(WordTools.ELEM_CONDITIONAL).Range;
+                end.Start = end.End;
+                end.Select();
+                Get<Button>(AddInFixture.Find<ConditionBlockConfig>(f.AddIn.ConfigPanel, e => e.Visible), "addCondition").PerformClick();
+
+                Assert.Equal("Follow-up \nConditional text\nif any\nConditional text\n done\r", f.Doc.Content.Text);
+            }
+        }
+
+        [Fact]
         public void SaveWritesTheAttributesToVariablesAndRemindsOfTheStylesheet()
         {
             using (AddInFixture f = Start())
