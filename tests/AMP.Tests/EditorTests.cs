@@ -210,6 +210,8 @@ namespace AMP.Tests
                 Get<Button>(filter, "addButton").PerformClick();
                 edit.Clear();
                 Raise(edit, "OnKeyUp", new KeyEventArgs(Keys.Return));
+                // Then a click elsewhere.
+                Raise(edit, "OnLostFocus", EventArgs.Empty);
 
                 Assert.Equal("Plan", Attr(f.Control(WordTools.ELEM_SECTION), WordTools.ATTR_FILTER));
                 Assert.Equal(new[] { "Plan" }, list.Items.Cast<string>());

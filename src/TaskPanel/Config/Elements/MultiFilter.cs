@@ -579,9 +579,7 @@ namespace AMP.TaskPanel.Config.Elements
 
         void FocusOver(object sender, EventArgs e)
         {
-            // Losing focus commits whatever was typed, blank included, before hiding.
-            editDataList[itemSelected] = this.editBox.Text;
-            filterList.Items[itemSelected] = getDisplayName(this.editBox.Text);
+            // Losing focus commits whatever was typed, blank included, by hiding; once hidden, nothing.
             this.editBox.Hide();
             filtersChanged();
         }
