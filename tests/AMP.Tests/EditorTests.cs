@@ -201,6 +201,29 @@ namespace AMP.Tests
         }
 
         [Fact]
+        public void ABlankFilterIsRemovedOnceAndTheOtherFiltersStay()
+        {
+            using (AddInFixture f = Start())
+            {
+                MultiFilter filter = Get<MultiFilter>(MoveTo<SectionConfig>(f, f.Control(WordTools.ELEM_BODY_FORMAT)), "filter1");
+                ListBox list = Get<ListBox>(filter, "filterList");
+                TextBox edit = AddInFixture.Find<TextBox>(list, c => true);
+                Get<Button>(filter, "addButton").PerformClick();
+                Type(edit, "Plan");
+                Raise(edit, "OnKeyUp", new KeyEventArgs(Keys.Return));
+
+                Get<Button>(filter, "addButton").PerformClick();
+                edit.Clear();
+                Raise(edit, "OnKeyUp", new KeyEventArgs(Keys.Return));
+                // Then a click elsewhere.
+                Raise(edit, "OnLostFocus", EventArgs.Empty);
+
+                Assert.Equal("Plan", Attr(f.Control(WordTools.ELEM_SECTION), WordTools.ATTR_FILTER));
+                Assert.Equal(new[] { "Plan" }, list.Items.Cast<string>());
+            }
+        }
+
+        [Fact]
         public void TableLayoutAndListFormatAreStored()
         {
             using (AddInFixture f = Start())
@@ -310,6 +333,24 @@ namespace AMP.Tests
                 Assert.Equal(1, Count(f, WordTools.ELEM_XPATH));
                 Word.ContentControl xpath = f.Control(WordTools.ELEM_XPATH);
                 Assert.Equal(WordTools.ELEM_CONDITIONAL, xpath.ParentContentControl.Tag);
+            }
+        }
+
+        [Fact]
+        public void AConditionAddedInsideAConditionalStandsOnItsOwnLine()
+        {
+            using (AddInFixture f = new AddInFixture(AddInFixture.Document(AddInFixture.Cc("AMP", "<w:p><w:r><w:t>Follow-up </w:t></w:r>"
+                + AddInFixture.Cc(WordTools.ELEM_CONDITIONAL, "<w:r><w:t>if any</w:t></w:r>") + "<w:r><w:t> done</w:t></w:r></w:p>"))))
+            {
+                // Added at the start of the Conditional's text, then at its end: its markers are no line breaks.
+                AddInFixture.ClickRibbon("Configuration");
+                Get<Button>(MoveTo<ConditionBlockConfig>(f, f.Control(WordTools.ELEM_CONDITIONAL)), "addCondition").PerformClick();
+                Word.Range end = f.Control(WordTools.ELEM_CONDITIONAL).Range;
+                end.Start = end.End;
+                end.Select();
+                Get<Button>(AddInFixture.Find<ConditionBlockConfig>(f.AddIn.ConfigPanel, e => e.Visible), "addCondition").PerformClick();
+
+                Assert.Equal("Follow-up \nConditional text\nif any\nConditional text\n done\r", f.Doc.Content.Text);
             }
         }
 

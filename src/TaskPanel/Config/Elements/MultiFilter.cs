@@ -314,7 +314,7 @@ namespace AMP.TaskPanel.Config.Elements
                         foreach (string codeVal in list)
                         {
                             editDataList.Insert(newIndex, codeVal);
-                            filterList.Items.Insert(newIndex, getDisplayName(codeVal).Trim());
+                            filterList.Items.Insert(newIndex++, getDisplayName(codeVal).Trim());
                         }
                         filtersChanged();
                     }
@@ -579,9 +579,7 @@ namespace AMP.TaskPanel.Config.Elements
 
         void FocusOver(object sender, EventArgs e)
         {
-            // Losing focus commits whatever was typed, blank included, before hiding.
-            editDataList[itemSelected] = this.editBox.Text;
-            filterList.Items[itemSelected] = getDisplayName(this.editBox.Text);
+            // Losing focus commits whatever was typed, blank included, by hiding; once hidden, nothing.
             this.editBox.Hide();
             filtersChanged();
         }
@@ -596,8 +594,8 @@ namespace AMP.TaskPanel.Config.Elements
             // remove if blank
             if (this.editBox.Text.Trim().Length == 0)
             {
-                editDataList.RemoveAt(filterList.SelectedIndex);
-                filterList.Items.RemoveAt(filterList.SelectedIndex);
+                editDataList.RemoveAt(itemSelected);
+                filterList.Items.RemoveAt(itemSelected);
             }
         }
 
@@ -610,7 +608,7 @@ namespace AMP.TaskPanel.Config.Elements
             }
             if (e.KeyCode == Keys.Return || e.KeyCode == Keys.Return)
             {
-                updateFromEditBox();
+                editBox.Hide();
             }
             else if (e.KeyCode == Keys.Escape)
             {
