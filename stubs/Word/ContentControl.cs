@@ -225,7 +225,8 @@ namespace Microsoft.Office.Interop.Word
             }
             else
             {
-                Story.Remove(m_span.Open, m_span.Close + 1);
+                int[] extent = Story.Extent(m_span);
+                Story.Remove(extent[0], extent[1]);
             }
         }
 
