@@ -348,7 +348,7 @@ namespace AMP
         /// <summary>
         /// upgrade filters with #
         /// </summary>
-        static public void upgradeFilterSeperator()
+        static private void upgradeFilterSeperator()
         {
             Word.XMLNodes xmlNodes;
 
@@ -518,6 +518,8 @@ namespace AMP
         /// <returns>sucess?</returns>
         static public Boolean upgradeAMP2()
         {
+            // Old '#' filters take the current delimiter before their nodes are converted.
+            upgradeFilterSeperator();
             // The primary footer is upgraded once through section 1 before the loop, and the loop
             // itself then handles only the first-page and even-page footers.
             Boolean bool1 = upgradeAMP2(WordTools.WordApp.ActiveDocument.Sections[1].Footers[Word.WdHeaderFooterIndex.wdHeaderFooterPrimary].Range);
@@ -1182,7 +1184,6 @@ namespace AMP
             Doc.ContentControlBeforeDelete += new Word.DocumentEvents2_ContentControlBeforeDeleteEventHandler(ThisAddIn_ContentControlBeforeDelete);
             Doc.XMLBeforeDelete += new Word.DocumentEvents2_XMLBeforeDeleteEventHandler(ThisAddIn_XMLBeforeDelete);
 
-            upgradeFilterSeperator();
             if (Doc.XMLNodes.Count > 0)
             {
                 upgradeAMP2();

@@ -487,7 +487,6 @@ namespace AMP.WordDocumentTools
             InsertXML(GetActiveWindow().Selection.Range, wordML);
             if (convertXmlNodes && useContentControls && GetActiveDocument().XMLNodes.Count > 0)
             {
-                ThisAddIn.upgradeFilterSeperator();
                 ThisAddIn.upgradeAMP2();
             }
             if (setFocus) GetActiveWindow().SetFocus();

@@ -435,7 +435,6 @@ namespace AMP.TaskPanel.Templates
                   tlge = (TemplateLibraryGroupEntry)tlg.GroupEntries[key];
                   //insert text before upgrade
                   WordTools.InsertXML(tlge.WordML, true, false);
-                  ThisAddIn.upgradeFilterSeperator();
                   ThisAddIn.upgradeAMP2();
                   //save the item back into the library with the new contents and the same name
                   tlg.GroupEntries.Remove(key);
