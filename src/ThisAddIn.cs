@@ -520,15 +520,18 @@ namespace AMP
         {
             // Old '#' filters take the current delimiter before their nodes are converted.
             upgradeFilterSeperator();
-            // The primary footer is upgraded once through section 1 before the loop, and the loop
-            // itself then handles only the first-page and even-page footers.
-            Boolean bool1 = upgradeAMP2(WordTools.WordApp.ActiveDocument.Sections[1].Footers[Word.WdHeaderFooterIndex.wdHeaderFooterPrimary].Range);
+            // The loop handles the primary, first-page and even-page footers of every section.
+            Boolean bool1 = true;
 
             int sectionCount = WordTools.WordApp.ActiveDocument.Sections.Count;
             // Each step runs only while every earlier step has returned true, so the first
             // protected range stops all the remaining headers, footers and sections.
             for (int i = 1; i <= sectionCount; i++)
             {
+                if (bool1)
+                {
+                    bool1 = upgradeAMP2(WordTools.WordApp.ActiveDocument.Sections[i].Footers[Word.WdHeaderFooterIndex.wdHeaderFooterPrimary].Range);
+                }
                 if (bool1)
                 {
                     bool1 = upgradeAMP2(WordTools.WordApp.ActiveDocument.Sections[i].Footers[Word.WdHeaderFooterIndex.wdHeaderFooterFirstPage].Range);

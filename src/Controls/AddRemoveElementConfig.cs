@@ -337,10 +337,9 @@ namespace AMP.Controls
                         enforcedP = WordTools.GetChild(ctrl_, enforcedParent_);
                     }
 
-                    // If the selection is in a control with the same tag as the parent, the
-                    // element is inserted at the cursor. Otherwise it is appended at the end of
-                    // the parent.
-                    if (WordTools.GetActiveWindow().Selection.ParentContentControl.Tag == enforcedP.Tag)
+                    // If the selection is in the parent itself, the element is inserted at the
+                    // cursor. Otherwise it is appended at the end of the parent.
+                    if (WordTools.GetActiveWindow().Selection.ParentContentControl != null && WordTools.GetActiveWindow().Selection.ParentContentControl.ID == enforcedP.ID)
                     {
 
                         if (WordTools.GetActiveWindow().Selection.ParentContentControl.Range.Text == null && WordTools.GetActiveWindow().Selection.Tables.Count > 0 )   
@@ -448,9 +447,9 @@ namespace AMP.Controls
                         enforcedP = WordTools.GetChild(node_, enforcedParent_);
                     }
 
-                    // Matches on base name, so any node with the parent's element name counts as
+                    // Only the parent node itself (the node starting where it starts) counts as
                     // being inside the parent.
-                    if (WordTools.GetActiveWindow().Selection.XMLParentNode.BaseName == enforcedP.BaseName)
+                    if (WordTools.GetActiveWindow().Selection.XMLParentNode != null && WordTools.GetActiveWindow().Selection.XMLParentNode.Range.Start == enforcedP.Range.Start)
                     {
 
                         if (WordTools.GetActiveWindow().Selection.XMLParentNode.Range.Text == null && WordTools.GetActiveWindow().Selection.Tables.Count > 0) 

@@ -476,11 +476,10 @@ namespace AMP.DocumentModel
             // if has RSC, make sure it has the lower level code in the list
             if (rcode.Length > 0)
             {
-              if (!((string)titleHash[displayName]).Contains(rcode))
+              if (Array.IndexOf(((string)titleHash[displayName]).Split(' '), rcode) < 0)
               {
-                string newSecTitle = rcode + " " + ((string)titleHash[displayName]).Replace(rcode, "");
-                // Removing the code can leave a double space behind, so this collapses it to keep
-                // Split(' ') from producing empty entries.
+                string newSecTitle = rcode + " " + (string)titleHash[displayName];
+                // A double space is collapsed to keep Split(' ') from producing empty entries.
                 newSecTitle = newSecTitle.Replace("  ", " ");
 
                 titleHash.Remove(displayName);
@@ -589,9 +588,9 @@ namespace AMP.DocumentModel
               {
                 if (titleHash.Contains(typedWrittenForm))
                 {
-                  // IndexOf is a substring test, so a code that is part of one already listed is
-                  // not added.
-                  if (((string)titleHash[typedWrittenForm]).IndexOf(code) < 0)
+                  // The list is compared code by code, so a code that is part of one already listed
+                  // is still added.
+                  if (Array.IndexOf(((string)titleHash[typedWrittenForm]).Split(' '), code) < 0)
                   {
                     string newTitle = titleHash[typedWrittenForm] + " " + code;
                     titleHash.Remove(typedWrittenForm);
@@ -1205,9 +1204,11 @@ namespace AMP.DocumentModel
             foreach (VocabularyEntry vocabEntry in vocabEntries)
             {
               string typedWrittenForm = vocabEntry.displayName;
-              // Hashtable.Add throws on a duplicate code; the catch below then abandons the rest
-              // of this file, but entries already added stay.
-              titleHash.Add(vocabEntry.code, typedWrittenForm);
+              // A code already read from a more specific file keeps that file's form.
+              if (!titleHash.Contains(vocabEntry.code))
+              {
+                titleHash.Add(vocabEntry.code, typedWrittenForm);
+              }
             }
           }
         }

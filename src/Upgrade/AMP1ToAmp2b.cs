@@ -82,6 +82,7 @@ namespace AMP.Upgrade
                         if (!upgradeStoryRange(r))
                         {
                             progressDlg.Close();
+                            RestoreHiddenOptions();
                             return false;
                         }
                     }
@@ -90,10 +91,11 @@ namespace AMP.Upgrade
                 {
                     // Each exception counts as one error. Cancel aborts the whole upgrade, while
                     // OK goes on with the next story.
-                    progressDlg.Close();
                     errors++;
                     if (MessageBox.Show(e.Message, "Conversion Error", MessageBoxButtons.OKCancel) == DialogResult.Cancel)
                     {
+                        progressDlg.Close();
+                        RestoreHiddenOptions();
                         return false;
                     }
                 }
@@ -103,7 +105,8 @@ namespace AMP.Upgrade
             progressDlg.storyProgress.Value = progressDlg.storyProgress.Maximum;
             ConvertGlobalSettings();
             RemoveVariables();
-            // The view options are restored from the values saved before the loop.
+            // The view options are restored from the values saved before the loop, as they are
+            // when the upgrade stops early.
             RestoreHiddenOptions();
             progressDlg.Close();
 
@@ -200,8 +203,9 @@ namespace AMP.Upgrade
             object num = +1;
             r2.MoveEnd(ref units, ref num);
 
-            // Only the last character of r1 is checked here.
-            if (r1.Text[r1.Text.Length-1] != '\r' && r1.Text[r1.Text.Length-1] != '\n')
+            // The check looks one character past the range as well, so no break is added when one
+            // already follows it.
+            if (!EndsWithLineBreak(r1) && !EndsWithLineBreak(r2))
             {
                 r1.InsertAfter("\n");
             }
@@ -377,7 +381,7 @@ namespace AMP.Upgrade
         {
             // Known sample dates map to .NET format strings. Any other value is kept with '%'
             // removed, so "%d" becomes "d".
-            if (amp1Format == "3/14/2001") { return "d/M/yyyy"; }
+            if (amp1Format == "3/14/2001") { return "M/d/yyyy"; }
             else if (amp1Format == "Wednesday, March 14, 2001") { return "dddd, MMMM d, yyyy"; }
             else if (amp1Format == "3/14") { return "M/d"; }
             else if (amp1Format == "3/14/01") { return "M/d/yy"; }
@@ -386,8 +390,8 @@ namespace AMP.Upgrade
             else if (amp1Format == "Mar-01") { return "MMM-yy"; }
             else if (amp1Format == "March-01") { return "MMMM-yy"; }
             else if (amp1Format == "March 14, 2001") { return "MMMM d, yyyy"; }
-            else if (amp1Format == "3/14/01 1:30 PM") { return "d/M/yyyy h:mm tt"; }
-            else if (amp1Format == "3/14/01 13:30") { return "d/M/yyyy H:mm"; }
+            else if (amp1Format == "3/14/01 1:30 PM") { return "M/d/yyyy h:mm tt"; }
+            else if (amp1Format == "3/14/01 13:30") { return "M/d/yyyy H:mm"; }
             else if (amp1Format == "M") { return "M"; }
             else if (amp1Format == "M-01") { return "M-yy"; }
             else if (amp1Format == "14-Mar-2001") { return "dd-MMM-yyyy"; }

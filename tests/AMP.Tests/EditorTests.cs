@@ -298,6 +298,18 @@ namespace AMP.Tests
                 Assert.Equal("Dr", Attr(WordTools.GetChild(name, WordTools.ELEM_FNAME_FORMAT), WordTools.ATTR_DEFAULT_TEXT));
                 Assert.False(Get<CheckBox>(editor, "preNameConditionalBox").Enabled);
             }
+
+            // With the cursor in a second name block, a part goes to the first one, which the editor shows.
+            using (AddInFixture f = new AddInFixture(AddInFixture.Document(AddInFixture.Cc("AMP",
+                AddInFixture.Cc(WordTools.ELEM_NAME, AddInFixture.Cc(WordTools.ELEM_FNAME_FORMAT, AddInFixture.P("First"))),
+                AddInFixture.Cc(WordTools.ELEM_NAME, AddInFixture.P("Second"), AddInFixture.Cc(WordTools.ELEM_FNAME_FORMAT, AddInFixture.P("F2")))))))
+            {
+                AddInFixture.ClickRibbon("Configuration");
+                AddressConfig editor = MoveTo<AddressConfig>(f, f.Control(WordTools.ELEM_NAME, 1));
+                AddRemove(Get<AddRemoveElementConfig>(editor, "middleConfig"), "groupBox3");
+                Assert.NotNull(WordTools.GetChild(f.Control(WordTools.ELEM_NAME), WordTools.ELEM_MNAME_FORMAT));
+                Assert.Null(WordTools.GetChild(f.Control(WordTools.ELEM_NAME, 1), WordTools.ELEM_MNAME_FORMAT));
+            }
         }
 
         [Fact]

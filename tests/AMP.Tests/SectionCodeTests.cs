@@ -18,10 +18,11 @@ namespace AMP.Tests
     public class SectionCodeTests : IDisposable
     {
         private readonly AddInFixture m_addIn;
+        private readonly string m_common;
 
         public SectionCodeTests()
         {
-            string common = AddInFixture.Connect();
+            string common = m_common = AddInFixture.Connect();
             m_addIn = new AddInFixture(AddInFixture.Document(AddInFixture.Cc("AMP",
                 Section(WordTools.ELEM_SECTION, Section(WordTools.ELEM_SUBSECTION, "")))));
             // The start downloads the vocabulary in the background.
@@ -142,6 +143,36 @@ namespace AMP.Tests
 
             Assert.Equal(new[] { "8716-3", "Misc notes" }, WordTools.GetFilter(section, true, false));
             Assert.Equal("8716-3 : Vital signs", Pane<ListBox>("filterList").Items[0]);
+        }
+
+        // A cache file of the vocabulary entries given as code, name, related codes
+        private void Cache(string file, params string[][] entries)
+        {
+            string xml = "<VocabularyEntryArray>";
+            foreach (string[] e in entries)
+            {
+                xml += "<VocabularyEntry><code xmlns=\"urn:cds\">" + e[0] + "</code><displayName xmlns=\"urn:cds\">" + e[1]
+                    + "</displayName><state xmlns=\"urn:cds\">1</state><codeRelations xmlns=\"urn:cds\">";
+                for (int i = 2; i < e.Length; i++)
+                {
+                    xml += "<codeRelations><relationship>2</relationship><relatedCode><code>" + e[i] + "</code></relatedCode></codeRelations>";
+                }
+                xml += "</codeRelations></VocabularyEntry>";
+            }
+            File.WriteAllText(m_common + file, xml + "</VocabularyEntryArray>");
+        }
+
+        [Fact]
+        public void DictatedFormsOfEachLevelAreKeptWhenALevelRepeatsACode()
+        {
+            // A scope of nine parts reads its own cache files, then those one level up.
+            Cache("NormalizedForms.7.7.xml", new[] { "C1", "Exam", "SF-A", "SF-B" });
+            Cache("SurfaceForms.7.7.xml", new[] { "SF-A", "Scoped exam" });
+            Cache("SurfaceForms.7.xml", new[] { "SF-A", "Group exam" }, new[] { "SF-B", "Checkup" });
+
+            WrittenFormCache.loadData("DICTATED", "2.16.840.1.113883.3.21.7.7");
+
+            Assert.Equal("Exam\nScoped exam\nCheckup", WrittenFormCache.getTitlesForCode("DICTATED", "C1"));
         }
 
         [Fact]

@@ -82,8 +82,8 @@ namespace AMP.Tests
             Assert.NotNull(WordTools.GetChild(section, WordTools.ELEM_ENUMERATIONFORMAT));
             Assert.Equal("True", WordTools.GetAttribute(amp, WordTools.ATTR_HIDETITLE, ""));
             Assert.Equal("False", WordTools.GetAttribute(amp, WordTools.ATTR_PARA_AS_LINEBREAK, ""));
-            // The 24-hour sample maps to a 24-hour format.
-            Assert.Equal("d/M/yyyy H:mm", WordTools.GetAttribute(amp, "DateFormat", ""));
+            // The 24-hour sample maps to a 24-hour format, month first as in the sample.
+            Assert.Equal("M/d/yyyy H:mm", WordTools.GetAttribute(amp, "DateFormat", ""));
             Assert.DoesNotContain("<", doc.Content.Text);
             Assert.Equal(0, doc.Content.Fields.Count);
             Assert.Equal(0, doc.Content.XMLNodes.Count);
@@ -114,6 +114,19 @@ namespace AMP.Tests
             Word.ContentControl amp = WordTools.GetMainDocumentAmpControl();
             Assert.Equal("Allergies|Alerts", WordTools.GetAttribute(WordTools.GetChild(amp, WordTools.ELEM_SECTION), WordTools.ATTR_FILTER, ""));
             Assert.Equal("True", WordTools.GetAttribute(amp, WordTools.ATTR_HIDETITLE, ""));
+        }
+
+        // A section whose text already ends with a line break gets no second one; a month-first date stays so.
+        [Fact]
+        public void ASectionEndingInALineBreakGetsNoOtherAndDatesStayMonthFirst()
+        {
+            Open(P(Amp1(1, "<AMP>", Amp1(2, "<Section filter=\"A\">", Amp1(3, "<Title>", R("Allergies")) + "</w:p><w:p>"
+                + Amp1(4, "<Body>", R("Seen")) + R("tail") + "<w:r><w:br/></w:r></w:p><w:p>") + R("After"))),
+                "<w:docVars><w:docVar w:name=\"AMP_DateFormat\" w:val=\"3/14/2001\"/></w:docVars>", DialogResult.Yes);
+
+            Word.ContentControl amp = WordTools.GetMainDocumentAmpControl();
+            Assert.EndsWith("tail\n", WordTools.GetChild(amp, WordTools.ELEM_SECTION).Range.Text);
+            Assert.Equal("M/d/yyyy", WordTools.GetAttribute(amp, "DateFormat", ""));
         }
 
         // A header holding only whitespace is skipped, so its field is not unlinked.
