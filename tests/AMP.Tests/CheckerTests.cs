@@ -108,6 +108,31 @@ namespace AMP.Tests
         }
 
         [Fact]
+        public void AnEditWhileACheckIsRunningIsCheckedOnceThatCheckEnds()
+        {
+            Open("", Unfiltered() + C("Section", "Filter=\"Allergies\" FilterIsCode=\"False\"", AddInFixture.P("no title")));
+            m_fixture.AddIn.runErrorChecker();
+            object checker = typeof(ThisAddIn).GetField("errorThread_", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            FieldInfo thread = checker.GetType().GetField("checkThread", BindingFlags.NonPublic | BindingFlags.Instance);
+            // Messages are handled only until the check starts: it then waits for this thread to show its pane
+            // while the mistake is mended and the timer fires again.
+            System.Diagnostics.Stopwatch w = System.Diagnostics.Stopwatch.StartNew();
+            while (thread.GetValue(checker) == null && w.ElapsedMilliseconds < 4000)
+            {
+                Application.DoEvents();
+            }
+            System.Threading.Thread.Sleep(300);
+            m_fixture.Control("Section", 1).Delete(true);
+            m_fixture.AddIn.runErrorChecker();
+            checker.GetType().GetMethod("startErrorCheckTimer_Tick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(checker, new object[] { null, EventArgs.Empty });
+
+            // The running check shows what it found, then the mended template is checked.
+            AddInFixture.Until(() => m_fixture.AddIn.HasErrorCheckerTaskPane(), 3000);
+            AddInFixture.Until(() => !m_fixture.AddIn.HasErrorCheckerTaskPane(), 5000);
+            Assert.False(m_fixture.AddIn.HasErrorCheckerTaskPane());
+        }
+
+        [Fact]
         public void ASchemaErrorNamesItsElementAndChoosingItSelectsTheControl()
         {
             Open("SectionOrdering=\"Grouping\" HideBody=\"True\" HideTitle=\"False\"", Unfiltered()

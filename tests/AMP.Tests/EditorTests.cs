@@ -270,6 +270,13 @@ namespace AMP.Tests
                 Assert.Equal("){TAB}", Attr(section, WordTools.ATTR_CUSTOM_NUMBERING_SUFFIX));
                 Assert.Equal("2", Attr(section, WordTools.ATTR_LIST_TABLE_SPACING));
                 Assert.False(Get<CheckBox>(editor, "continualNumberBox").Enabled);
+
+                // A stored spacing that the list does not offer is kept on OK.
+                WordTools.SetAttribute(section, WordTools.ATTR_PARA_PARA_SPACING, "0");
+                AddInFixture.Answer(delegate(Form dlg) { Get<Button>(dlg, "okButton").PerformClick(); },
+                    delegate { Get<Button>(editor, "plainTextButton").PerformClick(); });
+                Assert.Equal("0", Attr(section, WordTools.ATTR_PARA_PARA_SPACING));
+                Assert.Equal("2", Attr(section, WordTools.ATTR_LIST_TABLE_SPACING));
             }
         }
 

@@ -73,7 +73,10 @@ namespace AMP.Tests
                 AddInFixture.ClickRibbon("Library");
                 fx.MoveTo(fx.Control("Conditional"));
                 AddInFixture.Until(() => fx.AddIn.HasErrorCheckerTaskPane(), 3000);
+                // Closed within the second after a cursor move, before its check starts.
+                fx.MoveTo(fx.Control("Section"));
                 fx.Doc.Close();
+                AddInFixture.Pump(1500);
                 Assert.False(AddInFixture.RibbonControl<CheckBox>("Configuration").Enabled);
                 Assert.False(AddInFixture.RibbonControl<CheckBox>("Library").Enabled);
                 Assert.False(fx.AddIn.HasLibraryTaskPane());

@@ -75,6 +75,12 @@ namespace AMP.TaskPanel.Error {
 
         private void startErrorCheckTimer_Tick(Object sender, System.EventArgs e)
         {
+            // With no document left (the last one closed during the pause) there is nothing to check.
+            if (WordTools.GetActiveDocument() == null)
+            {
+                startErrorCheckTimer.Enabled = false;
+                return;
+            }
             // Forms design mode is switched on before checking. A failure to toggle is ignored, so
             // the check still runs.
             if (!WordTools.GetActiveDocument().FormsDesign)
@@ -89,13 +95,17 @@ namespace AMP.TaskPanel.Error {
                 catch (Exception){ }
             }
 
+            // Only one worker thread exists at a time. A check still running when the timer fires
+            // is left to stop at its flag, and the timer tries again a second later, so the latest
+            // edit gets a check of its own.
+            if (checkThread != null)
+            {
+                return;
+            }
             // The flag must be cleared before the thread starts, or a fresh check would abort at
             // its first loop.
             interruptErrorCheck = false;
             startErrorCheckTimer.Enabled = false;
-            // Only one worker thread exists at a time. If a check is still running when the timer
-            // fires, the flag has just been cleared and no new thread starts. The running check
-            // then carries on and its results are shown.
             if (checkThread == null)
             {
                 checkThread = new Thread(new ThreadStart(DoWork));
@@ -240,16 +250,14 @@ namespace AMP.TaskPanel.Error {
                     if (sourceObject is System.Xml.XmlElement)
                     {
                         sourceElement = (XmlElement)sourceObject;
-                        // An element or attribute without a CtrlID attribute makes this line
-                        // throw. The catch below then drops the event, so it is neither counted
-                        // nor listed.
-                        ctrlID = sourceElement.Attributes["CtrlID"].Value;
+                        // An element or attribute without a CtrlID attribute gives an empty id.
+                        ctrlID = sourceElement.GetAttribute("CtrlID");
                         msg = "element " + sourceElement.Name + ": " + e.Message;
                     }
                     else if (sourceObject is System.Xml.XmlAttribute)
                     {
                         sourceElement = ((XmlAttribute)sourceObject).OwnerElement;
-                        ctrlID = sourceElement.Attributes["CtrlID"].Value;
+                        ctrlID = sourceElement.GetAttribute("CtrlID");
 
                         msg = "element " + sourceElement.Name + ": " + e.Message;
                     }

@@ -139,9 +139,9 @@ namespace AMP.TaskPanel.Config.Elements
             if (loading_) return;
 
             if (WordTools.useContentControls)
-                return;
-
-            WordTools.SetAttribute(ctrl_, WordTools.ATTR_SHOWCDABOOKMARKS, Convert.ToString(showCDABookmarkBox.Checked));
+                WordTools.SetAttribute(ctrl_, WordTools.ATTR_SHOWCDABOOKMARKS, Convert.ToString(showCDABookmarkBox.Checked));
+            else
+                WordTools.SetAttribute(node_, WordTools.ATTR_SHOWCDABOOKMARKS, Convert.ToString(showCDABookmarkBox.Checked));
         }
 
         /// <summary>

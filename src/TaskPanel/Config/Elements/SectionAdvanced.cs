@@ -225,29 +225,29 @@ namespace AMP.TaskPanel.Config.Elements
 
 
 
-                // SelectedItem is null when a box has nothing selected, and ToString then throws,
-                // so every spacing box needs a list selection before OK. Typing into these boxes
-                // is blocked, so a selection can only come from the list.
+                // SelectedItem is null when a box has nothing selected (a stored value outside the
+                // list), and that box then keeps its stored value. Typing into these boxes is
+                // blocked, so a selection can only come from the list.
                 WordTools.SetAttribute(sectionControl_, WordTools.ATTR_PARA_PARA_SPACING,
-                paraParaBox.SelectedItem.ToString());
+                Convert.ToString(paraParaBox.SelectedItem ?? WordTools.GetAttribute(sectionControl_, WordTools.ATTR_PARA_PARA_SPACING, "-")));
                 WordTools.SetAttribute(sectionControl_, WordTools.ATTR_PARA_LIST_SPACING,
-                paraListBox.SelectedItem.ToString());
+                Convert.ToString(paraListBox.SelectedItem ?? WordTools.GetAttribute(sectionControl_, WordTools.ATTR_PARA_LIST_SPACING, "-")));
                 WordTools.SetAttribute(sectionControl_, WordTools.ATTR_PARA_TABLE_SPACING,
-                paraTableBox.SelectedItem.ToString());
+                Convert.ToString(paraTableBox.SelectedItem ?? WordTools.GetAttribute(sectionControl_, WordTools.ATTR_PARA_TABLE_SPACING, "-")));
                 WordTools.SetAttribute(sectionControl_, WordTools.ATTR_LIST_PARA_SPACING,
-                listParaBox.SelectedItem.ToString());
+                Convert.ToString(listParaBox.SelectedItem ?? WordTools.GetAttribute(sectionControl_, WordTools.ATTR_LIST_PARA_SPACING, "-")));
                 WordTools.SetAttribute(sectionControl_, WordTools.ATTR_LIST_LIST_SPACING,
-                listListBox.SelectedItem.ToString());
+                Convert.ToString(listListBox.SelectedItem ?? WordTools.GetAttribute(sectionControl_, WordTools.ATTR_LIST_LIST_SPACING, "-")));
                 WordTools.SetAttribute(sectionControl_, WordTools.ATTR_LIST_TABLE_SPACING,
-                listTableBox.SelectedItem.ToString());
+                Convert.ToString(listTableBox.SelectedItem ?? WordTools.GetAttribute(sectionControl_, WordTools.ATTR_LIST_TABLE_SPACING, "-")));
                 WordTools.SetAttribute(sectionControl_, WordTools.ATTR_TABLE_PARA_SPACING,
-                tableParaBox.SelectedItem.ToString());
+                Convert.ToString(tableParaBox.SelectedItem ?? WordTools.GetAttribute(sectionControl_, WordTools.ATTR_TABLE_PARA_SPACING, "-")));
                 WordTools.SetAttribute(sectionControl_, WordTools.ATTR_TABLE_LIST_SPACING,
-                tableListBox.SelectedItem.ToString());
+                Convert.ToString(tableListBox.SelectedItem ?? WordTools.GetAttribute(sectionControl_, WordTools.ATTR_TABLE_LIST_SPACING, "-")));
                 WordTools.SetAttribute(sectionControl_, WordTools.ATTR_TABLE_TABLE_SPACING,
-                tableTableBox.SelectedItem.ToString());
+                Convert.ToString(tableTableBox.SelectedItem ?? WordTools.GetAttribute(sectionControl_, WordTools.ATTR_TABLE_TABLE_SPACING, "-")));
                 WordTools.SetAttribute(sectionControl_, WordTools.ATTR_ITEM_SPACING,
-                Convert.ToString(itemSpacingNumBox.SelectedItem.ToString()));
+                Convert.ToString(itemSpacingNumBox.SelectedItem ?? WordTools.GetAttribute(sectionControl_, WordTools.ATTR_ITEM_SPACING, "-")));
 
 
 
@@ -308,25 +308,25 @@ namespace AMP.TaskPanel.Config.Elements
                 Convert.ToString(indentSpace3.Checked));
 
                 WordTools.SetAttribute(sectionNode_, WordTools.ATTR_PARA_PARA_SPACING,
-                paraParaBox.SelectedItem.ToString());
+                Convert.ToString(paraParaBox.SelectedItem ?? WordTools.GetAttribute(sectionNode_, WordTools.ATTR_PARA_PARA_SPACING, "-")));
                 WordTools.SetAttribute(sectionNode_, WordTools.ATTR_PARA_LIST_SPACING,
-                paraListBox.SelectedItem.ToString());
+                Convert.ToString(paraListBox.SelectedItem ?? WordTools.GetAttribute(sectionNode_, WordTools.ATTR_PARA_LIST_SPACING, "-")));
                 WordTools.SetAttribute(sectionNode_, WordTools.ATTR_PARA_TABLE_SPACING,
-                paraTableBox.SelectedItem.ToString());
+                Convert.ToString(paraTableBox.SelectedItem ?? WordTools.GetAttribute(sectionNode_, WordTools.ATTR_PARA_TABLE_SPACING, "-")));
                 WordTools.SetAttribute(sectionNode_, WordTools.ATTR_LIST_PARA_SPACING,
-                listParaBox.SelectedItem.ToString());
+                Convert.ToString(listParaBox.SelectedItem ?? WordTools.GetAttribute(sectionNode_, WordTools.ATTR_LIST_PARA_SPACING, "-")));
                 WordTools.SetAttribute(sectionNode_, WordTools.ATTR_LIST_LIST_SPACING,
-                listListBox.SelectedItem.ToString());
+                Convert.ToString(listListBox.SelectedItem ?? WordTools.GetAttribute(sectionNode_, WordTools.ATTR_LIST_LIST_SPACING, "-")));
                 WordTools.SetAttribute(sectionNode_, WordTools.ATTR_LIST_TABLE_SPACING,
-                listTableBox.SelectedItem.ToString());
+                Convert.ToString(listTableBox.SelectedItem ?? WordTools.GetAttribute(sectionNode_, WordTools.ATTR_LIST_TABLE_SPACING, "-")));
                 WordTools.SetAttribute(sectionNode_, WordTools.ATTR_TABLE_PARA_SPACING,
-                tableParaBox.SelectedItem.ToString());
+                Convert.ToString(tableParaBox.SelectedItem ?? WordTools.GetAttribute(sectionNode_, WordTools.ATTR_TABLE_PARA_SPACING, "-")));
                 WordTools.SetAttribute(sectionNode_, WordTools.ATTR_TABLE_LIST_SPACING,
-                tableListBox.SelectedItem.ToString());
+                Convert.ToString(tableListBox.SelectedItem ?? WordTools.GetAttribute(sectionNode_, WordTools.ATTR_TABLE_LIST_SPACING, "-")));
                 WordTools.SetAttribute(sectionNode_, WordTools.ATTR_TABLE_TABLE_SPACING,
-                tableTableBox.SelectedItem.ToString());
+                Convert.ToString(tableTableBox.SelectedItem ?? WordTools.GetAttribute(sectionNode_, WordTools.ATTR_TABLE_TABLE_SPACING, "-")));
                 WordTools.SetAttribute(sectionNode_, WordTools.ATTR_ITEM_SPACING,
-                Convert.ToString(itemSpacingNumBox.SelectedItem.ToString()));
+                Convert.ToString(itemSpacingNumBox.SelectedItem ?? WordTools.GetAttribute(sectionNode_, WordTools.ATTR_ITEM_SPACING, "-")));
             }
         }
 
@@ -599,7 +599,7 @@ namespace AMP.TaskPanel.Config.Elements
                 setAll.Items.Add("-");
 
                 // Runs for i = 1 to 9. A stored spacing such as "0" or "10" matches no item, which
-                // leaves that box unselected and makes OK throw.
+                // leaves that box unselected; OK then keeps the stored value.
                 for (int i = 1; i < 10; i++)
                 {
                     string s = Convert.ToString(i);

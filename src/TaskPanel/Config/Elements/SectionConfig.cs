@@ -84,7 +84,8 @@ namespace AMP.TaskPanel.Config.Elements
             // Skips the paragraph-mode enablement block in the refresh below for this one call.
             // updateFromControl sets the flag back to true when it finishes.
             this.doEnableCheck = false;
-            updateFromControl();
+            if (WordTools.useContentControls) updateFromControl();
+            else updateFromNode();
             filter1.updateTextInSectionNodes();
         }
 
@@ -158,11 +159,12 @@ namespace AMP.TaskPanel.Config.Elements
             loading_ = true;
 
             int tableCount = 0;
-            // Counts only tables that are not wholly inside the control's range. Any such table
+            // Counts only tables that are not wholly inside the element's range. Any such table
             // disables paragraph mode for sub-sections.
-            foreach (Microsoft.Office.Interop.Word.Table tbl in ctrl_.Range.Tables)
+            Range sectionRange = WordTools.useContentControls ? ctrl_.Range : node_.Range;
+            foreach (Microsoft.Office.Interop.Word.Table tbl in sectionRange.Tables)
             {
-                if (!tbl.Range.InRange(ctrl_.Range)) tableCount++;
+                if (!tbl.Range.InRange(sectionRange)) tableCount++;
             }
             bool hasTable = (tableCount > 0);
             subSectionAsParagraphBox.Enabled =  !hasTable;
@@ -1201,6 +1203,7 @@ namespace AMP.TaskPanel.Config.Elements
                 form.updateFromNode(node_);
             }
             form.ShowDialog();
+            form.Dispose();
             updateButtons();
         }
 

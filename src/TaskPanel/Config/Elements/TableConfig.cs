@@ -641,10 +641,15 @@ namespace AMP.TaskPanel.Config.Elements
         }
 
         /// <summary>
-        /// Every committed cell edit rewrites the whole config attribute.
+        /// Every committed cell edit rewrites the whole config attribute; values set while loading
+        /// write nothing.
         /// </summary>
         private void dataGridView1_CellValueChanged(object sender, DataGridViewCellEventArgs e)
         {
+            if (loading_)
+            {
+                return;
+            }
             updateConfigAttribute();
         }
 
