@@ -22,11 +22,11 @@ namespace AMP.Tests
 
         public SectionCodeTests()
         {
-            string common = m_common = AddInFixture.Connect();
+            m_common = AddInFixture.Connect();
             m_addIn = new AddInFixture(AddInFixture.Document(AddInFixture.Cc("AMP",
                 Section(WordTools.ELEM_SECTION, Section(WordTools.ELEM_SUBSECTION, "")))));
             // The start downloads the vocabulary in the background.
-            AddInFixture.Until(() => File.Exists(common + "SurfaceForms.1.xml"), 10000);
+            AddInFixture.Until(() => File.Exists(m_common + "SurfaceForms.1.xml"), 10000);
             AddInFixture.ClickRibbon("Configuration");
         }
 

@@ -98,16 +98,12 @@ namespace AMP.TaskPanel.Error {
             // Only one worker thread exists at a time. A check still running when the timer fires
             // is left to stop at its flag, and the timer tries again a second later, so the latest
             // edit gets a check of its own.
-            if (checkThread != null)
-            {
-                return;
-            }
-            // The flag must be cleared before the thread starts, or a fresh check would abort at
-            // its first loop.
-            interruptErrorCheck = false;
-            startErrorCheckTimer.Enabled = false;
             if (checkThread == null)
             {
+                // The flag must be cleared before the thread starts, or a fresh check would abort
+                // at its first loop.
+                interruptErrorCheck = false;
+                startErrorCheckTimer.Enabled = false;
                 checkThread = new Thread(new ThreadStart(DoWork));
                 checkThread.Start();
             }
